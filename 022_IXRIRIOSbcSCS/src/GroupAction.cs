@@ -1,0 +1,10 @@
+namespace IXRIRIO.SbcSCS
+{
+    internal enum GroupAction
+    {
+        NOTHING,
+        READ_ASYNC,
+        WRITE_ASYNC,
+        CYCLIC
+    }
+}

@@ -1,0 +1,8 @@
+namespace IXRIRIO.SbcSCS
+{
+    public struct TTCPConnectionInfo
+    {
+        public string clientComputerName;
+        public string clientUserName;
+    }
+}
