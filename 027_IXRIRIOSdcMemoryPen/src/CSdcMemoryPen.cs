@@ -239,8 +239,8 @@ namespace IXRIRIO.SdcMemoryPen
                 }
 
                 // A "Filename" key selects file communication, whatever its position among the
-                // keys.
-                if (kvp.Key == "Filename")
+                // keys; matched as the file transport reads it (case and spaces ignored).
+                if (kvp.Key.ToLowerInvariant().Trim() == "filename")
                 {
                     m_memPenCommunication = new CMemPenFileCommunication();
                 }
@@ -463,7 +463,6 @@ namespace IXRIRIO.SdcMemoryPen
             WaitCallback dlgReadWork =
                 delegate
                     {
-                        m_bCurrentActionRunning = true;
                         try
                         {
                             foreach (var currentBlockToRead in blocksToRead)
@@ -536,6 +535,7 @@ namespace IXRIRIO.SdcMemoryPen
                         }
                     };
 
+            m_bCurrentActionRunning = true;
             ThreadPool.QueueUserWorkItem( dlgReadWork );
         }
 
@@ -607,7 +607,6 @@ namespace IXRIRIO.SdcMemoryPen
                     {
                         try
                         {
-                            m_bCurrentActionRunning = true;
                             var readErrorBlocks = new List<CEEpromBlock>();
 
                             //read blocks partialy     
@@ -721,6 +720,7 @@ namespace IXRIRIO.SdcMemoryPen
                             m_bCurrentActionRunning = false;
                         }
                     };
+            m_bCurrentActionRunning = true;
             ThreadPool.QueueUserWorkItem( dlgWriteWork );
         }
 
