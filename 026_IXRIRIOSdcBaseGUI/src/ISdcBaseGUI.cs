@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using IXRIRIO.BaseInterfacesAndTypes;
 
-namespace IXRIRIO.SdcBaseGUI
+namespace IXRIRIO.BaseInterfacesAndTypes
 {
     /// <summary>
     /// Contract for a device configuration front end: named dialogs, a language setting,

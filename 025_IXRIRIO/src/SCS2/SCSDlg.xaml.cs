@@ -567,7 +567,7 @@ namespace IXRIRIO.SCS2
         {
             get
             {
-                return BetaVersionAttribute.isBetaAppDomain();
+                return BetaVersionAttribute.isNightlyBuildAppDomain();
             }
         }
 
