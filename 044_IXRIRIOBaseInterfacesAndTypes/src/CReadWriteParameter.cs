@@ -11,5 +11,18 @@ namespace IXRIRIO.BaseInterfacesAndTypes
 		public RWParameterErrorEnum errorEnum { get; set; }
 		public string errorText { get; set; }
 		public virtual long timeStamp { get; set; }
+
+		/// <summary>
+		/// errorEnum as a whole: hasError unless it is success.
+		/// </summary>
+		public TRWParameterError error
+		{
+			get { return new TRWParameterError { hasError = errorEnum != RWParameterErrorEnum.SUCCESS }; }
+		}
+	}
+
+	public struct TRWParameterError
+	{
+		public bool hasError;
 	}
 }
