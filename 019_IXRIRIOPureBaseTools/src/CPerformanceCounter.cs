@@ -3,17 +3,19 @@ using System.Diagnostics;
 namespace IXRIRIO.PureBaseTools
 {
 	/// <summary>
-	/// Monotonic time: getAbsoluteMS never goes back and is never 0; start/endus measure
-	/// microseconds.
+	/// Monotonic time: getAbsoluteMS is UTC in milliseconds counted from DateTime ticks zero
+	/// (as 039 reads device timestamps), taken at start and advanced by a monotonic clock, so it
+	/// never goes back; start/endus measure microseconds.
 	/// </summary>
 	public class CPerformanceCounter
 	{
+		private static readonly long s_nStartMS = System.DateTime.UtcNow.Ticks / System.TimeSpan.TicksPerMillisecond;
 		private static readonly Stopwatch s_clock = Stopwatch.StartNew();
 		private long m_nStartTicks = 0;
 
 		public static long getAbsoluteMS()
 		{
-			return s_clock.ElapsedMilliseconds + 1;
+			return s_nStartMS + s_clock.ElapsedMilliseconds;
 		}
 
 		public void start()
