@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Windows.Input;
 
-namespace IXRIRIO.Common.Controls
+namespace IXRIRIO.Common.Controls.Mvvm
 {
     public class CRelayCommand : ICommand
     {
@@ -11,6 +11,11 @@ namespace IXRIRIO.Common.Controls
 
         public CRelayCommand(Action<object> a_commandAction)
             : this(a_commandAction, null)
+        {
+        }
+
+        public CRelayCommand(Action a_commandAction, Func<bool> a_canExecute)
+            : this(a_commandAction == null ? null : new Action<object>(o => a_commandAction()), a_canExecute == null ? null : new Predicate<object>(o => a_canExecute()))
         {
         }
 
