@@ -130,9 +130,9 @@ namespace IXRIRIO.IGfWPF
                     return;
                 m_XColumns = value;
                 onPropertyChanged("XColumns");
-                // ONE_X_COLUMN_PER_FILE cannot stay with XML_MANY_TABLES. Switching to
+                // ONE_X_COLUMN cannot stay with XML_MANY_TABLES. Switching to
                 // XML_ONE_TABLE avoids the fileFormat rule that would reset the layout.
-                if (XColumns == TExportXColumns.ONE_X_COLUMN_PER_FILE && fileFormat == TExportFileFormat.XML_MANY_TABLES)
+                if (XColumns == TExportXColumns.ONE_X_COLUMN && fileFormat == TExportFileFormat.XML_MANY_TABLES)
                 {
                     fileFormat = TExportFileFormat.XML_ONE_TABLE;
                 }

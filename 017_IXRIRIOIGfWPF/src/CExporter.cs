@@ -167,7 +167,7 @@ namespace IXRIRIO.IGfWPF
                 for( int iPoint = 0; iPoint < vg.pointCount; iPoint++ )
                 {
                     IValueTablePoint tg = vg.getPoint( iPoint );
-                    if( !tg.isVisible && a_exportOptions.invisiblePoints == TExportInvisiblePoints.SKIP )
+                    if( !tg.isVisible && a_exportOptions.invisiblePoints == TExportInvisiblePoints.NO_EXPORT )
                         continue;
 
                     string[] astrPoint = new string[2];
@@ -237,7 +237,7 @@ namespace IXRIRIO.IGfWPF
                 for( int iPoint = 0; iPoint < graph.pointCount; iPoint++ )
                 {
                     IValueTablePoint tg = graph.getPoint( iPoint );
-                    if( !tg.isVisible && a_exportOptions.invisiblePoints == TExportInvisiblePoints.SKIP )
+                    if( !tg.isVisible && a_exportOptions.invisiblePoints == TExportInvisiblePoints.NO_EXPORT )
                         continue;
                    
                     if( a_table.rowCount <= iRow )
@@ -334,7 +334,7 @@ namespace IXRIRIO.IGfWPF
         {
             if( a_exportOptions.hasTimeXAxe )
             {
-                if( a_exportOptions.timeAxeFormat == TExportTimeAxeFormat.AS_IS )
+                if( a_exportOptions.timeAxeFormat == TExportTimeAxeFormat.FORMATTED )
                     return getValue( a_fValue, a_AxeCore, a_exportOptions, a_strFixedXFormat );
                 // A time axis not exported as-is uses the fixed X format on the raw number,
                 // independent of the current culture.
