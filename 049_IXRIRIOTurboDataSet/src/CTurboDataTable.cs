@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 
 namespace IXRIRIO.TurboDataSet
@@ -58,10 +59,15 @@ namespace IXRIRIO.TurboDataSet
 			return m_columns.Contains( a_strColumn );
 		}
 
-		/// -1 when the table has no such column.
+		/// A missing column throws IOException (callers test containsColumn first or catch it).
 		public int indexOfColumn( string a_strColumn )
 		{
-			return m_columns.IndexOf( a_strColumn );
+			int nColumn = m_columns.IndexOf( a_strColumn );
+			if( nColumn < 0 )
+			{
+				throw new IOException( "Column '" + a_strColumn + "' not found in table '" + name + "'" );
+			}
+			return nColumn;
 		}
 
 		public string getColumnName( int a_nColumn )
@@ -102,7 +108,7 @@ namespace IXRIRIO.TurboDataSet
 
 		public string getItem( string a_strColumn, int a_nRow )
 		{
-			return getItem( checkedColumn( a_strColumn ), a_nRow );
+			return getItem( indexOfColumn( a_strColumn ), a_nRow );
 		}
 
 		public void setItem( int a_nColumn, int a_nRow, string a_strValue )
@@ -112,7 +118,7 @@ namespace IXRIRIO.TurboDataSet
 
 		public void setItem( string a_strColumn, int a_nRow, string a_strValue )
 		{
-			setItem( checkedColumn( a_strColumn ), a_nRow, a_strValue );
+			setItem( indexOfColumn( a_strColumn ), a_nRow, a_strValue );
 		}
 
 		/// Index of the first row whose cell in the column equals the value, or -1.
@@ -123,12 +129,12 @@ namespace IXRIRIO.TurboDataSet
 
 		public int findRowIndex( string a_strColumn, string a_strValue )
 		{
-			return findRowIndex( checkedColumn( a_strColumn ), a_strValue );
+			return findRowIndex( indexOfColumn( a_strColumn ), a_strValue );
 		}
 
 		public IList<int> findRowIndexes( string a_strColumn, string a_strValue )
 		{
-			int nColumn = checkedColumn( a_strColumn );
+			int nColumn = indexOfColumn( a_strColumn );
 			return Enumerable.Range( 0, m_rows.Count ).Where( i => m_rows[i][nColumn] == a_strValue ).ToList();
 		}
 
@@ -144,17 +150,7 @@ namespace IXRIRIO.TurboDataSet
 
 		public void sort( string a_strColumn )
 		{
-			sort( checkedColumn( a_strColumn ) );
-		}
-
-		private int checkedColumn( string a_strColumn )
-		{
-			int nColumn = m_columns.IndexOf( a_strColumn );
-			if( nColumn < 0 )
-			{
-				throw new ArgumentException( "Column '" + a_strColumn + "' not found in table '" + name + "'" );
-			}
-			return nColumn;
+			sort( indexOfColumn( a_strColumn ) );
 		}
 	}
 }

@@ -48,9 +48,9 @@ namespace IXRIRIO.Tests.DataLayer
             ds.addTable(t);
             Assert.Null(ds.getTable("X"));
             Assert.False(t.containsColumn("Name"));
-            Assert.Equal(-1, t.indexOfColumn("Name"));
+            Assert.Throws<IOException>(() => t.indexOfColumn("Name"));
             Assert.Equal(-1, t.findRowIndex(0, "2"));
-            Assert.Throws<ArgumentException>(() => t.getItem("Name", 0));
+            Assert.Throws<IOException>(() => t.getItem("Name", 0));
         }
 
         [Fact]
