@@ -17,6 +17,7 @@ namespace IXRIRIO.SbcSCS
       CCoreSCS m_coreSCS;
       List<CTCPConnectionThread> m_tcpConnectionThreads = new List<CTCPConnectionThread>();
       bool m_bClosing = false;
+      bool m_bStarted = false;
 
       public event EventHandler tcpConnectionEstablishedEvent;
       public event EventHandler tcpConnectionGoneEvent;
@@ -40,8 +41,13 @@ namespace IXRIRIO.SbcSCS
       /// All normal IPs will be truncated to "127.0.0.1" in this case.</param>
       public void startServer(int a_nPort, bool a_bOnlyLocalConnection)
       {
-          m_tcpConnectionThreads.Add(new CTCPConnectionThread(this));
-          m_coreSCS.monitorFunctionsChangedEvent += new EventHandler(m_coreSCS_monitorFunctionsChangedEvent);
+          // the waiting thread and the event survive a restart: add them only once
+          if (!m_bStarted)
+          {
+              m_bStarted = true;
+              m_tcpConnectionThreads.Add(new CTCPConnectionThread(this));
+              m_coreSCS.monitorFunctionsChangedEvent += new EventHandler(m_coreSCS_monitorFunctionsChangedEvent);
+          }
           m_Server.startServer(a_nPort, a_bOnlyLocalConnection, "client->CTCPServer");
           addLogLine("TCP-Server started at Port:" + a_nPort, 0);
       }

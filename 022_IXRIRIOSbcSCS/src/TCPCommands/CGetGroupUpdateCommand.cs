@@ -1,4 +1,3 @@
-using PureComponents.TCPCommunication;
 using IXRIRIO.BaseInterfacesAndTypes;
 
 namespace IXRIRIO.SbcSCS.TCPCommands
@@ -48,7 +47,7 @@ namespace IXRIRIO.SbcSCS.TCPCommands
                 }
             }
 
-            m_tcpConnection.addLogLine("CGetGroupUpdateCommand dataSend=" + (data != null), CTCPConnection.LOG_VERBOSITY.DEBUG);
+            m_tcpConnection.addLogLine("CGetGroupUpdateCommand dataSend=" + (data != null), 1);
             m_tcpConnection.sbc.writeBOOLToSendBuffer(data != null, "dataSend");
             m_tcpConnection.addLogLine("parameterIDs", parameterIDs);
             m_tcpConnection.sbc.writeStringArrayToSendBuffer(parameterIDs, "parameterIDs");            

@@ -1,4 +1,3 @@
-using PureComponents.TCPCommunication;
 
 namespace IXRIRIO.SbcSCS.TCPCommands
 {

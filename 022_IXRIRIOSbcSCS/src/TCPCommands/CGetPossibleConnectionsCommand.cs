@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PureComponents.TCPCommunication;
 using IXRIRIO.BaseInterfacesAndTypes;
 
 namespace IXRIRIO.SbcSCS.TCPCommands

@@ -1,4 +1,3 @@
-using PureComponents.TCPCommunication;
 using IXRIRIO.BaseInterfacesAndTypes;
 
 namespace IXRIRIO.SbcSCS.TCPCommands

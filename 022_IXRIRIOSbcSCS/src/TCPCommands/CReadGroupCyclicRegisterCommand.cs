@@ -1,5 +1,4 @@
 using System;
-using PureComponents.TCPCommunication;
 using IXRIRIO.BaseInterfacesAndTypes;
 
 namespace IXRIRIO.SbcSCS.TCPCommands

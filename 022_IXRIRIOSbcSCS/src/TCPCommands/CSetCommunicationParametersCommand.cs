@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PureComponents.TCPCommunication;
 
 namespace IXRIRIO.SbcSCS.TCPCommands
 {

@@ -1,5 +1,4 @@
 using System;
-using PureComponents.TCPCommunication;
 
 namespace IXRIRIO.SbcSCS.TCPCommands
 {
