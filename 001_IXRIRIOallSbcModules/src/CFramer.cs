@@ -611,7 +611,7 @@ namespace IXRIRIO.allSbcModules
                 {
                     m_WriteFormatter.streamType = a_nStream.ToString();
 
-                    if (m_strSharedSecret[a_nStream] != "")
+                    if (a_bUseSharedSecret && m_strSharedSecret[a_nStream] != "")
                     {
                         CByteArray objByteArray = m_WriteData[a_nStream].getByteArray();
                         objByteArray.add(System.Text.Encoding.UTF8.GetBytes(m_strSharedSecret[a_nStream]));

@@ -181,8 +181,9 @@ namespace IXRIRIO.SbcSCS
 
                 m_sbc.clearWriteBuffer();
                 m_sbc.writeBYTEToSendBuffer((byte)TCPServerAnswer.CONNECTION_ACCEPTED, "ServerAnswer");
-                m_sbc.writeBuffer();
+                // the secret is set before the (unsigned) answer, so the client's first signed frame is never dropped
                 m_sbc.sbc.setSharedSecrect(0, password);
+                m_sbc.sbc.writeBuffer(0, false);
 
                 commandLoop();
                 return 0;

@@ -151,6 +151,16 @@ namespace IXRIRIO.CoreSCS
             return properties;
         }
 
+        public int requestAdditionalService(string a_strName, string[] a_strLocalParams, string[] a_strRemoteParams)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void releaseAdditonalService(int a_nHandle)
+        {
+            throw new NotSupportedException();
+        }
+
         #region notification and monitoring functions
 
         public string[] getNotificationMethod()
