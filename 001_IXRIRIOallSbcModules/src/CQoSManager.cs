@@ -55,6 +55,13 @@ namespace IXRIRIO.allSbcModules{
 		}
 
 		public void sendData( int a_nStream, int a_nSize )  {
+			lock ( m_StreamDesc ) {		// the sizes feed the 5 s statistics that weigh the priorities
+				if ( m_StreamDesc.ContainsKey( a_nStream ) ) {
+					TStreamDesc streamDesc = (TStreamDesc)m_StreamDesc[a_nStream];
+					streamDesc.times.Add( DateTime.Now );
+					streamDesc.sizes.Add( a_nSize );
+				}
+			}
 			lock ( m_waitingStreams ) {
 				TWaitingStream waitingStream;
 				waitingStream.nStream = a_nStream;
@@ -90,6 +97,7 @@ namespace IXRIRIO.allSbcModules{
 			int[] statistics = new int[3];
 			for ( int i = 0; i < statistics.Length; i++)
 				statistics[i] = 0;
+			lock ( m_StreamDesc )
 			foreach(DictionaryEntry de in m_StreamDesc) {
 				TStreamDesc streamDesc = (TStreamDesc)de.Value;
 				int nStream = (int)de.Key;
