@@ -91,7 +91,10 @@ namespace IXRIRIO.SbcSCS
       public void close()
       {
           m_bClosing = true;
-          foreach (CTCPConnectionThread temp in m_tcpConnectionThreads)
+          CTCPConnectionThread[] threads;
+          lock (this)
+              threads = m_tcpConnectionThreads.ToArray();   // the threads' callbacks change the list meanwhile
+          foreach (CTCPConnectionThread temp in threads)
           {
               temp.stopThread();
               temp.waitForTerminate();
