@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.IO;
+using System.Linq;
 using System.Collections.Generic;
 using IXRIRIO.HART;
 using IXRIRIO.BaseInterfacesAndTypes;
@@ -461,7 +462,7 @@ namespace IXRIRIO.HARTSCM2
 			try
 			{
 				log.addLogLine("HARTSCM2", "Enum Ports...", 0);
-				ret.AddRange(CHART.provider.getPossibleConnections());
+				ret.AddRange(CHART.provider.getPossibleConnections().Select(c => c.connection));
 			}
 			catch (Exception e)
 			{
