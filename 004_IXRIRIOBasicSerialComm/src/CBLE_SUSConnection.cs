@@ -32,7 +32,7 @@ namespace IXRIRIO.BasicSerialComm
 
             foreach (string strAddress in s_scanner.devices)
             {
-                devices.Add(new CConnectionInfo() { connection = CONNECTION_HEADER + strAddress, description = "BLE " + strAddress });
+                devices.Add(new CConnectionInfo() { connection = CONNECTION_HEADER + strAddress });
             }
 
             return devices;

@@ -24,7 +24,7 @@ namespace IXRIRIO.BasicSerialComm
 
         public static IEnumerable<CConnectionInfo> detectEmulatorPorts()
         {
-            return new CConnectionInfo[] { new CConnectionInfo() { connection = CONNECTION_HEADER, description = "Emulator (127.0.0.1:" + DEFAULT_PORT + ")" } };
+            return new CConnectionInfo[] { new CConnectionInfo() { connection = CONNECTION_HEADER } };
         }
 
         protected override void openConnectionInternal()

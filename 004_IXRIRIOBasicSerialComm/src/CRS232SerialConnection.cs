@@ -24,7 +24,7 @@ namespace IXRIRIO.BasicSerialComm
 
             foreach (string strPort in SerialPort.GetPortNames())
             {
-                ports.Add(new CConnectionInfo() { connection = strPort, description = strPort });
+                ports.Add(new CConnectionInfo() { connection = strPort });
             }
 
             return ports;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
 using IXRIRIO.BaseInterfacesAndTypes;
 
 namespace IXRIRIO.BasicSerialComm
@@ -42,12 +41,7 @@ namespace IXRIRIO.BasicSerialComm
 
             for (uint i = 0; i < nCount; i++)
             {
-                uint nFlags, nType, nId, nLocId, nHandle;
-                StringBuilder serial = new StringBuilder(128);
-                StringBuilder description = new StringBuilder(128);
-
-                CFT232RPInvoke.FT_GetDeviceInfoDetail(i, out nFlags, out nType, out nId, out nLocId, serial, description, out nHandle);
-                ports.Add(new CConnectionInfo() { connection = CONNECTION_HEADER + i, description = description + " (" + serial + ")" });
+                ports.Add(new CConnectionInfo() { connection = CONNECTION_HEADER + i });
             }
 
             return ports;

@@ -112,7 +112,7 @@ namespace IXRIRIO.HARTMonitor
     {
       string strData = a_nData == null ? "" : System.BitConverter.ToString(a_nData);
 
-      BeginInvoke((MethodInvoker)delegate
+      BeginInvoke((System.Windows.Forms.MethodInvoker)delegate
       {
         m_frameList.Items.Add(new ListViewItem(new string[] { a_nTime.ToString(), a_strDirection, strData, a_strCommand ?? "" }));
       });

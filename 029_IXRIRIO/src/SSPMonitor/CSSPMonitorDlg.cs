@@ -57,12 +57,12 @@ namespace IXRIRIO.SSPMonitor
         {
             string strText = "SSP Monitor - " + a_settings.connection + ", " + a_settings.baud + " Bd";
 
-            BeginInvoke((MethodInvoker)delegate { Text = strText; });
+            BeginInvoke((System.Windows.Forms.MethodInvoker)delegate { Text = strText; });
         }
 
         private void addRow(long a_nTime, string a_strDirection, string a_strData, string a_strCommand)
         {
-            BeginInvoke((MethodInvoker)delegate
+            BeginInvoke((System.Windows.Forms.MethodInvoker)delegate
             {
                 m_frameList.Items.Add(new ListViewItem(new string[] { a_nTime.ToString(), a_strDirection, a_strData, a_strCommand }));
             });
