@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using IXRIRIO.BaseInterfacesAndTypes;
+using IXRIRIO.HART;
 using IXRIRIO.SbcSCS;
 using IXRIRIO.SbcSCSClient;
 using Xunit;
@@ -52,6 +53,67 @@ namespace IXRIRIO.Tests.CommServer
             {
                 a_server.stopServer();
                 a_server.close();
+            }
+        }
+
+        private static void waitFor(Func<bool> a_condition)
+        {
+            for (int i = 0; i < 200 && !a_condition(); i++)
+                Thread.Sleep(50);
+            Assert.True(a_condition());
+        }
+
+        [Fact]
+        public void clientReadsWritesAndCyclesParametersOfAHARTDeviceThroughTheServer()
+        {
+            CHARTDevice device = new CHARTDevice { expandedDeviceType = 0xE1AB, serialNumber = 0x123456 };
+            device.values["PV_UNIT"] = "32";
+            device.values["PV"] = "21.5";
+            device.values["TAG"] = "TT-1";
+            CHARTDevice.attach("COM71", device);
+            int nPort;
+            CTCPServer server = startServer(out nPort);
+            CTCPClientConnection client = null;
+            try
+            {
+                client = connect(nPort, "rw");
+                client.setScmTypeName("IXRIRIO.HARTSCM2.CHARTSCM2, HARTSCM2");
+                Assert.Equal("HARTSCM2 for CEL-Devices", client.moduleName);
+                client.connection = "COM71";
+                client.setCommunicationParameters(new SortedList<string, string> {
+                    { "databasefilename", System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExampleHARTDatabase.xml") }, { "busaddress", "0" } });
+                Assert.Equal("0", client.getCommunicationParameter("busaddress"));
+                client.connectToDevice();
+                Assert.True(client.isDeviceConnected);
+
+                List<CReadWriteParameter> read = new List<CReadWriteParameter> { new CReadWriteParameter { id = "PV" }, new CReadWriteParameter { id = "TAG" } };
+                client.readGroupAsync("read", read);
+                waitFor(() => read.All(p => p.timeStamp != 0));
+                Assert.Equal(new[] { "21.5", "TT-1" }, read.Select(p => p.data));
+
+                List<CReadWriteParameter> write = new List<CReadWriteParameter> { new CReadWriteParameter { id = "TAG", data = "TT-2" } };
+                client.writeGroupAsync("write", write);
+                waitFor(() => write[0].timeStamp != 0);
+                Assert.Equal(RWParameterErrorEnum.SUCCESS, write[0].errorEnum);
+                Assert.Equal("TT-2", device.values["TAG"]);
+
+                List<CReadWriteParameter> cyclic = new List<CReadWriteParameter> { new CReadWriteParameter { id = "PV" } };
+                client.readGroupCyclicRegister("cyclic", cyclic);
+                waitFor(() => cyclic[0].data == "21.5");
+                lock (device.values)
+                    device.values["PV"] = "30";
+                waitFor(() => cyclic[0].data == "30");
+
+                client.abortAsyncGroupAction("cyclic");
+                Thread.Sleep(500);
+                long nLastUpdate = cyclic[0].timeStamp;
+                Thread.Sleep(1000);
+                Assert.Equal(nLastUpdate, cyclic[0].timeStamp);
+                client.disconnectFromDevice();
+            }
+            finally
+            {
+                stop(server, client);
             }
         }
 
