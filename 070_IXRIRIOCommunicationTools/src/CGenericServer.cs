@@ -17,6 +17,7 @@ namespace IXRIRIO.CommunicationTools
         internal const int ACK_BUFFER_SIZE = 16;
 
         private TcpListener m_listener;
+        private Thread m_acceptThread;
         private Queue<IfSbc> m_pendingConnections = new Queue<IfSbc>();
         private AutoResetEvent m_connectionEvent = new AutoResetEvent(false);
         private string m_strServiceTag;
@@ -30,9 +31,9 @@ namespace IXRIRIO.CommunicationTools
                 TcpListener listener = new TcpListener(a_bOnlyLocalConnection ? IPAddress.Loopback : IPAddress.Any, a_nPort);
                 listener.Start();
                 m_listener = listener;
-                Thread acceptThread = new Thread(() => acceptLoop(listener));
-                acceptThread.IsBackground = true;
-                acceptThread.Start();
+                m_acceptThread = new Thread(() => acceptLoop(listener));
+                m_acceptThread.IsBackground = true;
+                m_acceptThread.Start();
             }
         }
 
@@ -45,6 +46,8 @@ namespace IXRIRIO.CommunicationTools
                 {
                     m_listener.Stop();
                     m_listener = null;
+                    m_acceptThread.Join(); // the port is free again only once the blocked accept has returned
+
                 }
             }
         }

@@ -150,6 +150,9 @@ namespace IXRIRIO.Tests.CommServer
             int nPort;
             CTCPServer server = startServer(out nPort);
             server.saveMonitoringFunctions = true;
+            server.startServer(nPort, true);   // a restart, as SCSDlg's Apply does
+            int nChanges = 0;
+            server.monitorFunctionsChangedEvent += (sender, e) => nChanges++;
             CTCPClientConnection client = null;
             try
             {
@@ -160,6 +163,7 @@ namespace IXRIRIO.Tests.CommServer
                 };
                 client.registerMonitorFunction(ref desc);
                 Assert.NotEqual(Guid.Empty, desc.id);
+                Assert.Equal(1, nChanges);
                 TOnlineMonitoringFunctionDesc listed = client.getMonitorFunctions().Single(f => f.id == desc.id);
                 Assert.Equal(new object[] { "too hot", "PV > 80", "PV", true, 5, (byte)7 },
                              new object[] { listed.functionName, listed.function, listed.parameterIDs[0], listed.notifyOnBackToNormal, listed.notifyDelay, listed.metaData[0] });
