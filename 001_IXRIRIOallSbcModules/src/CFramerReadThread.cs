@@ -89,23 +89,23 @@ namespace IXRIRIO.allSbcModules {
 									byte[] aComputedHash = m_md5Hash.ComputeHash(md5Input.getData());
 									byte[] aReceivedHash = hashNode.objectByteArray;
 									if ( aComputedHash.Length != aReceivedHash.Length )
-										continue;
+										{ m_Framer.ackManager.readPackage(nStream); continue; }
 									bool bDifference = false;
 									for ( int i = 0; i < aComputedHash.Length; i++ )
 										if ( aComputedHash[i] != aReceivedHash[i] )
 											bDifference = true;
 									if ( bDifference ) {
 										Trace.WriteLine("Hashwerte simmten nicht!");
-										continue;
+										{ m_Framer.ackManager.readPackage(nStream); continue; }
 									}
 								}
 								else	// Paket ohne Hashwert verwerfen
-									continue;
+									{ m_Framer.ackManager.readPackage(nStream); continue; }
 							}
 							else {	// prüfen ob Paket nicht verschlüsselt sein sollte, aber Hashwert enthält
 								if ( hashNode.name == "MD5" ) {
 									Trace.WriteLine("Es wurde ein Paket mit Hashwert empfangen!");
-									continue;
+									{ m_Framer.ackManager.readPackage(nStream); continue; }
 								}
 							}
 							// Hinzufügen der gelesenen Knoten in den Datenpuffer des passenden Streams

@@ -64,10 +64,14 @@ namespace IXRIRIO.Tests.CommServer
                     Assert.Equal((byte)i, client.readBYTEFromInputBuffer(2, "b"));
                 }
 
-                // signed with another secret: dropped; signed correctly: taken
+                // signed with another secret: dropped, yet acked, so more than a window of them
+                // does not stall the stream; signed correctly: taken
                 client.setSharedSecrect(1, "wrong");
-                client.writeBYTEArrayToOutputBuffer(1, new byte[] { 1 }, "x");
-                client.writeBuffer(1);
+                for (int i = 0; i < 6; i++)
+                {
+                    client.writeBYTEArrayToOutputBuffer(1, new byte[] { 1 }, "x");
+                    client.writeBuffer(1);
+                }
                 Assert.False(server.isDataAvailable(1, 1000));
                 client.setSharedSecrect(1, "secret");
                 client.writeBYTEArrayToOutputBuffer(1, new byte[] { 2 }, "x");
