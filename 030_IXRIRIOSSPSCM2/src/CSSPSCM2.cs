@@ -209,15 +209,17 @@ namespace IXRIRIO.SSPSCM2
 
         internal void doDelayOperationsAtSafePoint()
         {
-            if (m_nDelayedBaud != 0)
+            // Every worker passes its safe points, so the change is taken exactly once.
+            int nBaud = Interlocked.Exchange(ref m_nDelayedBaud, 0);
+
+            if (nBaud != 0)
             {
                 if (m_SSP.log != null)
                 {
-                    m_SSP.log.addLogLine("SSPSCM2", "No answer at " + m_SSP.baud + " Bd, falling back to " + m_nDelayedBaud + " Bd", 1);
+                    m_SSP.log.addLogLine("SSPSCM2", "No answer at " + m_SSP.baud + " Bd, falling back to " + nBaud + " Bd", 1);
                 }
 
-                m_SSP.baud = m_nDelayedBaud;
-                m_nDelayedBaud = 0;
+                m_SSP.baud = nBaud;
             }
         }
 
