@@ -101,8 +101,6 @@ namespace IXRIRIO.HARTMonitor
 
     public CHARTMonitor monitor { get; set; }
 
-    internal ListView frameList { get { return m_frameList; } }
-
     public void addSendData(CMonitorDataset a_data)
     {
       addRow(a_data.startTime, "Sent", a_data.data, a_data.command == null ? null : a_data.command.id);

@@ -28,11 +28,6 @@ namespace IXRIRIO.SSPMonitor
 
         public CSSPMonitor monitor { get; set; }
 
-        internal ListView frameList
-        {
-            get { return m_frameList; }
-        }
-
         public void addTimeout(long a_nTime)
         {
             addRow(a_nTime, "Timeout", "", "");
