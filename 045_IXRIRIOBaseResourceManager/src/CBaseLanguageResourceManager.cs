@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -29,15 +30,16 @@ namespace IXRIRIO.BaseResourceManager
 		}
 
 		/// <summary>
-		/// A relative name that is not found from the current directory is looked for beside
-		/// this assembly, where the build puts the language files.
+		/// A relative name that is not found from the current directory is looked for in the
+		/// program's base directory, where the build puts the language files (the assembly's own
+		/// location may be a shadow copy).
 		/// </summary>
 		public void loadFromXMLFile(string a_strXMLFile)
 		{
 			string strPath = a_strXMLFile;
 			if (!File.Exists(strPath) && !Path.IsPathRooted(strPath))
 			{
-				strPath = Path.Combine(Path.GetDirectoryName(typeof(CBaseLanguageResourceManager).Assembly.Location), a_strXMLFile);
+				strPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, a_strXMLFile);
 			}
 			XmlDocument doc = new XmlDocument();
 			doc.Load(strPath);
