@@ -24,6 +24,9 @@ namespace IXRIRIO.SSPMonitor
             m_frameList.Columns.Add("Data", 450);
             m_frameList.Columns.Add("Command", 150);
             Controls.Add(m_frameList);
+            // The handle exists before the monitor thread hands the dialog out, so rows can be
+            // posted to it at once.
+            CreateHandle();
         }
 
         public CSSPMonitor monitor { get; set; }
