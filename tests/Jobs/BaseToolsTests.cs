@@ -7,6 +7,11 @@ using Xunit;
 
 namespace IXRIRIO.Tests.Jobs
 {
+    // Changes the current directory, so it runs alone.
+    [CollectionDefinition("CurrentDirectory", DisableParallelization = true)]
+    public class CurrentDirectoryCollection { }
+
+    [Collection("CurrentDirectory")]
     public class BaseToolsTests
     {
         // CRC-16/MODBUS computed bitwise here, independently of CCrc16.
