@@ -161,6 +161,16 @@ namespace IXRIRIO.TrovisView4SettingsManager
 			return null;
 		}
 
+		internal string readModuleVersion(string a_strModuleKey)
+		{
+			RegistryKey ModulesKey = getRegistryKey(TLocalMachineTrovisRegistryKeys.Modules, false);
+			RegistryKey _key = ModulesKey?.OpenSubKey(a_strModuleKey);
+			object objectValueVersion = _key?.GetValue("Version");
+			_key?.Close();
+			ModulesKey?.Close();
+			return objectValueVersion?.ToString();
+		}
+
 		//************************************************************************************
 
 	}

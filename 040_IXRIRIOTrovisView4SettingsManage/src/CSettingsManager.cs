@@ -71,7 +71,7 @@ namespace IXRIRIO.TrovisView4SettingsManager
 		//**************************************************************************************************
 		#region ***  public static methods  ********************************************************
 
-		public static IList<CAddOnDesc> getInstalledAddOns(string a_strModuleFullKey)
+		public static List<TAddOnDesc> getInstalledAddOns(string a_strModuleFullKey)
 		{
 			return CApplicationConfig.getInstalledAddOns(a_strModuleFullKey);
 		}
@@ -284,6 +284,21 @@ namespace IXRIRIO.TrovisView4SettingsManager
 			}
 
 			return CFamilyConfig.families[a_strModuleFullKey.Split('\\')[0]].modules[a_strModuleFullKey].isFilenameFormatEnabled;
+		}
+
+		/// <summary>
+		/// The installed program version of a module (a packed number such as "1020034"): from the family
+		/// config, else the HKLM module key's "Version" value; null when neither has one.
+		/// </summary>
+		public static string getModuleVersion(string a_strModuleFullKey)
+		{
+			CFamilyConfig family;
+			CModuleConfig module;
+			if (CFamilyConfig.families.TryGetValue(a_strModuleFullKey.Split('\\')[0], out family) && family.modules.TryGetValue(a_strModuleFullKey, out module))
+			{
+				return module.version;
+			}
+			return m_LocalMachineTrovisRegistry.readModuleVersion(a_strModuleFullKey);
 		}
 
 		public static void setFilenameFormatEnabled(string a_strModuleFullKey, bool a_bEnabled)
