@@ -40,7 +40,7 @@ namespace IXRIRIO.TrovisView4SettingsManager
 
 		internal static string configDirectory
 		{
-			get { return Path.GetDirectoryName(typeof(CFamilyConfig).Assembly.Location); }
+			get { return Path.GetDirectoryName(new Uri(typeof(CFamilyConfig).Assembly.CodeBase).LocalPath); }
 		}
 
 		internal static XElement configRoot
