@@ -14,6 +14,15 @@ namespace IXRIRIO.TV4Interfaces
         Memopen = 0x4,
         Edit = 0x8,
         IO = 0x10,
-        File = 0x80
+        File = 0x80,
+
+        // The callers' other names for the same sources
+        pdsParameter = None, Unknown = None,
+        defaultValue = Default, calculatedValue = Default,
+        pdsDevice = Device, deviceDataSource = Device, deviceValue = Device, normalParameter = Device, paramDataSource_fromDevice = Device,
+        pdsMemopen = Memopen, memoryModuleDataSource = Memopen, MemoryModule = Memopen,
+        pdsEdit = Edit, deviceValueEdited = Edit, vis_user = Edit, User = Edit,
+        pdsIO = IO,
+        pdsFile = File
     }
 }
