@@ -2471,7 +2471,7 @@ namespace IXRIRIO.TrovisView4Logic
 			List<TTreeNodeFindInfo> currentSelectionList = saveCurrentSelectionState();
 			// The selection is saved before loading and found again afterwards by name or id,
 			// because loading replaces the nodes. Both conversion flags are ignored here.
-			if (fileOperationManager.loadFile(a_strPath, this, checkLoad, true) != CTV4FileOperationManager.TLoadResult.success)
+			if (fileOperationManager.loadFile(a_strPath, this, checkLoad, true) != CTV4FileOperationManager.LoadFileResult.OK)
 			{
 				return false;
 			}

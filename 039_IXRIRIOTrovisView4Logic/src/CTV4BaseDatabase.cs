@@ -9,13 +9,13 @@ using IXRIRIO.BaseInterfacesAndTypes;
 using IXRIRIO.TV4Interfaces;
 using IXRIRIO.TurboDataSet;
 using IXRIRIO.PureBaseTools;
-using IXRIRIO.TrovisView4Settings;
+using IXRIRIO.TrovisView4SettingsManager;
 using IXRIRIO.CommunicationUtils;
 
 using System.IO;
 using System.Threading;
 using System.Windows;
-using BaseResourceManager;
+using IXRIRIO.BaseResourceManager;
 
 using Microsoft.Win32;
 

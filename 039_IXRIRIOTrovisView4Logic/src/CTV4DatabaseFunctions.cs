@@ -454,8 +454,8 @@ namespace IXRIRIO.TrovisView4Logic
                                         // Do not execute executable parameters
                                         continue;
 
-                                    bool bResult = executeParameterPrePostFunctionInternal(treeNode, a_commParameters, a_prePostFunction, a_bAbortOnError);
-                                    if (a_bAbortOnError && !bResult)
+                                    bool bTreeNodeResult = executeParameterPrePostFunctionInternal(treeNode, a_commParameters, a_prePostFunction, a_bAbortOnError);
+                                    if (a_bAbortOnError && !bTreeNodeResult)
                                         return;
                                 }
                             }

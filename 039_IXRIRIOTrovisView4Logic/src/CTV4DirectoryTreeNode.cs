@@ -6,6 +6,7 @@ using IXRIRIO.CoreDatabaseLogic.LinkResolver;
 using IXRIRIO.Common;
 using IXRIRIO.BaseInterfacesAndTypes;
 using IXRIRIO.TV4Interfaces;
+using IXRIRIO.TrovisView4Logic.Database;
 using System.ComponentModel;
 
 

@@ -3,6 +3,7 @@ using System.Linq;
 
 using IXRIRIO.CoreDatabaseLogic;
 using IXRIRIO.CoreObjects;
+using IXRIRIO.TV4Interfaces;
 using IXRIRIO.Common;
 
 namespace IXRIRIO.TrovisView4Logic

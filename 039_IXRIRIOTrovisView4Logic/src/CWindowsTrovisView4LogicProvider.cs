@@ -262,7 +262,7 @@ namespace IXRIRIO.TrovisView4Logic
         {
             get
             {
-                return CSettingsManager.getFilenameFormatEnabled(database.moduleFullKey);
+                return CSettingsManager.isFilenameFormatEnabled(database.moduleFullKey);
             }
             set
             {

@@ -122,6 +122,7 @@ namespace IXRIRIO.CoreObjects
 	{
 		IBaseTreeNode rootNode { get; }
 		IDictionary<int, IBaseTreeNode> nodeDictionary { get; }
+		IList<IBaseTreeNode> nodeList { get; }
 	}
 
 	public interface IBaseParameterTable

@@ -134,10 +134,18 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public IDictionary<int, IBaseSeparator> separators { get; } = new SortedDictionary<int, IBaseSeparator>();
 	}
 
-	/// <summary>The names of the module's menu entries (MENU functions).</summary>
+	/// <summary>The module's menu entries (MENU functions): their names, whether they talk to the device, and their action.</summary>
 	public class CBaseMenuTable
 	{
 		public string[] names { get; set; } = new string[0];
+
+		public bool[] needsCommunication { get; set; } = new bool[0];
+
+		/// <summary>Runs entry a_nIndex; a concrete table calls the module's function, the base does nothing.</summary>
+		public virtual IActionResult executeEntry(int a_nIndex, IList<IDelayedOperation> a_delayedOperations)
+		{
+			return (CSimpleActionResult)true;
+		}
 	}
 
 	/// <summary>One communication protocol of the module: the SDC library that speaks it and its parameters.</summary>

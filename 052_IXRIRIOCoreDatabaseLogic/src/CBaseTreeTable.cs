@@ -43,6 +43,11 @@ namespace IXRIRIO.CoreDatabaseLogic
 			get { return m_treeNodeDictionary; }
 		}
 
+		IList<IBaseTreeNode> IBaseTreeTable.nodeList
+		{
+			get { return m_treeNodeList; }
+		}
+
 		public IBaseTreeNode rootNode
 		{
 			get { IBaseTreeNode root; m_treeNodeDictionary.TryGetValue(0, out root); return root; }
