@@ -29,6 +29,9 @@ namespace IXRIRIO.CoreDatabaseLogic
 
 		public IDictionary<int, IBaseParameter> parameters { get; } = new SortedDictionary<int, IBaseParameter>();
 
+		/// <summary>Defaults the module's settings put in place of the DEFAULT cells, by parameter id.</summary>
+		public IDictionary<int, string> defaultValues { get; } = new Dictionary<int, string>();
+
 		public IEnumerable<IBaseParameter> statusParameters
 		{
 			get { return parameters.Values.Where(p => p.statusFlag); }
@@ -103,7 +106,10 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public virtual string shortName { get { return text("SHORTNAME"); } }
 		public virtual string comment { get { return text("COMMENT"); } }
 		public virtual string unit { get { return text("UNIT"); } }
-		public virtual string defaultValue { get { return cell("DEFAULT"); } }
+		public virtual string defaultValue
+		{
+			get { string str; return m_table.defaultValues.TryGetValue(id, out str) ? str : cell("DEFAULT"); }
+		}
 		public virtual string communicationItem { get { return cell("ITEM"); } }
 
 		public virtual double minValue

@@ -40,7 +40,6 @@ namespace IXRIRIO.TV4ModuleDatabase
 			{
 				throw new InvalidDataException("The module file " + a_strModuleName + ".xml holds the module '" + moduleFile.name + "'");
 			}
-			isVersion42OrNewer = true;
 			languageFilePath = a_strModuleDirectory;
 			language = a_strLanguage;
 

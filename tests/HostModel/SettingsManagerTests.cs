@@ -7,6 +7,7 @@ using Xunit;
 
 namespace IXRIRIO.Tests.HostModel
 {
+	[Collection("HostModel")]
 	public class SettingsManagerTests
 	{
 		private const string KEY = "Trovis5000\\Trovis5007";

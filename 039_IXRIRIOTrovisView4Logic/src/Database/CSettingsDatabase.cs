@@ -6,8 +6,8 @@ namespace IXRIRIO.TrovisView4Logic.Database
 {
 	/// <summary>
 	/// A module's fixed settings (&lt;module&gt;_TV4Settings.xml): table SETTINGS with columns ID (a
-	/// parameter id) and VALUE. The values are set on the current version when loaded and again on
-	/// every version change.
+	/// parameter id) and VALUE. Each value becomes the parameter's value and default in the current
+	/// version when loaded and again on every version change, so loading defaults keeps it.
 	/// </summary>
 	public class CSettingsDatabase
 	{
@@ -41,6 +41,7 @@ namespace IXRIRIO.TrovisView4Logic.Database
 				IBaseParameter parameter;
 				if (database.currentParameterTable.parameters.TryGetValue(entry.Key, out parameter))
 				{
+					database.currentParameterTable.defaultValues[entry.Key] = entry.Value;
 					parameter.Value = entry.Value;
 				}
 			}
