@@ -20,7 +20,7 @@ namespace IXRIRIO.Tests.HostModel
 			Assert.Contains(KEY, CSettingsManager.installedModulesKeys);
 			Assert.Equal("Trovis5007", CSettingsManager.getModuleDatabaseName(KEY));
 			Assert.True(File.Exists(Path.Combine(CSettingsManager.getModuleDirectory(KEY, true), "Trovis5007_version.xml")));
-			Assert.Equal("1000000", CSettingsManager.getModuleVersion(KEY));
+			Assert.Equal("10200034", CSettingsManager.getModuleVersion(KEY));
 
 			// the family config's defaults until the user stores his own per module and version
 			Assert.False(CSettingsManager.isFilenameFormatEnabled(KEY));
