@@ -13,6 +13,21 @@ using Xunit;
 namespace IXRIRIO.Tests.HostModel
 {
 	/// <summary>The host jobs of 039 on the shipped Trovis5007 module (numbers of shared/gaps/039-host-logic.md B).</summary>
+	/// <summary>The type of a user's folders, as the user tree add-on has one.</summary>
+	internal class CUserDirectoryType : IDirectoryType
+	{
+		public bool isPrintable => true;
+		public bool isVisibleInNormalTree => false;
+		public bool isSearchable => true;
+		public System.Windows.Media.ImageSource closedFolderImage => null;
+		public System.Windows.Media.ImageSource openFolderImage => null;
+		public bool isInNavigation => false;
+		public bool isDragAndDropMoveAllowed => true;
+		public bool isCutable => true;
+		public bool isPasteable => true;
+		public bool isDeleteable => true;
+	}
+
 	[Collection("HostModel")]
 	public class HostJobsTests
 	{
@@ -247,6 +262,37 @@ namespace IXRIRIO.Tests.HostModel
 				CKernel.manager.appClosingEvent += veto;
 				Assert.False(CKernel.manager.appClosing());
 				CKernel.manager.appClosingEvent -= veto;
+			});
+		}
+
+		[Fact]
+		public void job15_userTreeIsSavedAndLoadedAgain()
+		{
+			CKernel.run(() =>
+			{
+				IDirectoryType type = new CUserDirectoryType();
+				ITV4DirectoryTreeNode folder = CKernel.manager.createVirtualDirectory((IBaseDirectoryTreeNode)node(0), type);
+				((ITV4Directory)folder.treeItemDirectory).currentLanguageName = "Mine";
+				ITV4TreeNode link = CKernel.manager.addVirtualTreeNode(folder, node(3), type, true);
+				Assert.Same(parameter(2), link.treeItemParameter);
+				CTurboDataSet dataSet = new CTurboDataSet();
+				CKernel.manager.saveVirtualTreeToDataset(dataSet, type);
+				CKernel.manager.deleteVirtualTreeNode(folder);
+				Assert.DoesNotContain(folder, CKernel.database.currentTreeTable.nodeList);
+
+				CKernel.manager.loadVirtualTreeFromDataset(dataSet, type);
+				IBaseTreeNode loaded = CKernel.database.currentTreeTable.nodeList.Last(n => n.treeItemType == TTreeItemTypes.directory);
+				Assert.Equal("Mine", loaded.treeItemDirectory.name);
+				Assert.Same(parameter(2), loaded.childNodes.Single().treeItemParameter);
+				CKernel.manager.deleteVirtualTreeNode(loaded);
+
+				// a tree saved with version 2 does not load into version 1
+				CKernel.manager.setVersion(1);
+				CKernel.manager.createVirtualDirectory((IBaseDirectoryTreeNode)node(0), type);
+				CTurboDataSet version2 = new CTurboDataSet();
+				CKernel.manager.saveVirtualTreeToDataset(version2, type);
+				CKernel.manager.setVersion(0);
+				Assert.Contains("Version 2.00", Assert.Throws<Exception>(() => CKernel.manager.loadVirtualTreeFromDataset(version2, type)).Message);
 			});
 		}
 	}
