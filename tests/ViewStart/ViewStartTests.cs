@@ -1,0 +1,42 @@
+using System;
+using System.Linq;
+using IXRIRIO.PureBaseTools;
+using IXRIRIO.TrovisView4Logic;
+using IXRIRIO.View4;
+using Xunit;
+
+namespace IXRIRIO.Tests.ViewStart
+{
+	public class ViewStartTests
+	{
+		/// <summary>
+		/// View4's start as App runs it, up to the main window: the command line names module and version,
+		/// the installed module's database is set up, the kernel started with its add-ons, then closed.
+		/// It runs in an AppDomain of its own, as the kernel is a singleton that the host model tests start too.
+		/// </summary>
+		[Fact]
+		public void startLoadsTheModuleTheCommandLineNames()
+		{
+			AppDomain domain = AppDomain.CreateDomain("View4", null, AppDomain.CurrentDomain.SetupInformation);
+			domain.DoCallBack(start);
+			Assert.Equal("Trovis5000\\Trovis5007 v2, 95, add-ons 0, edit, started", domain.GetData("result"));
+			AppDomain.Unload(domain);
+		}
+
+		private static void start()
+		{
+			string strModuleKey;
+			int nVersionNr;
+			CProgramm.parseCommandLine(new[] { "/script:a.py", "/db", "Trovis5007:2" }, out strModuleKey, out nVersionNr);
+			CProgramm.createDatabase(CProgramm.getModuleFullKey(strModuleKey), "eng", new CDirectExecuteInvokeWrapper());
+			CProgramm.start(nVersionNr);
+			string strStarted = "";
+			CProgramm.applicationControlManager.appStartedEvent += (s, e) => strStarted = "started";
+			CProgramm.applicationControlManager.appStarted();
+			AppDomain.CurrentDomain.SetData("result", CProgramm.database.moduleFullKey + " v" + CProgramm.database.versionTable.currentVersionNr + ", "
+				+ CProgramm.database.currentParameterTable.parameters[10].Value + ", add-ons " + CProgramm.applicationControlManager.addOns.Count
+				+ (CTV4ValueParameter.editDelegate != null && CProgramm.database.getAdditionalValue("MessageBoxProvider") is CView4MessageBoxProvider ? ", edit, " : ", ") + strStarted);
+			CProgramm.exit();
+		}
+	}
+}
