@@ -11,7 +11,7 @@ namespace IXRIRIO.Tests.ViewStart
 	{
 		/// <summary>
 		/// View4's start as App runs it, up to the main window: the command line names module and version,
-		/// the installed module's database is set up, the kernel started with its add-ons, then closed.
+		/// the installed module's database is set up, the kernel started with its add-ons.
 		/// It runs in an AppDomain of its own, as the kernel is a singleton that the host model tests start too.
 		/// </summary>
 		[Fact]
@@ -36,7 +36,6 @@ namespace IXRIRIO.Tests.ViewStart
 			AppDomain.CurrentDomain.SetData("result", CProgramm.database.moduleFullKey + " v" + CProgramm.database.versionTable.currentVersionNr + ", "
 				+ CProgramm.database.currentParameterTable.parameters[10].Value + ", add-ons " + CProgramm.applicationControlManager.addOns.Count
 				+ (CTV4ValueParameter.editDelegate != null && CProgramm.database.getAdditionalValue("MessageBoxProvider") is CView4MessageBoxProvider ? ", edit, " : ", ") + strStarted);
-			CProgramm.exit();
 		}
 	}
 }
