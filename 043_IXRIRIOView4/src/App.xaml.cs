@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Threading;
 using IXRIRIO.CommonWPFControls;
+using IXRIRIO.TrovisView4SettingsManager;
 
 namespace IXRIRIO.View4
 {
@@ -16,6 +17,12 @@ namespace IXRIRIO.View4
 		protected override void OnStartup(StartupEventArgs e)
 		{
 			base.OnStartup(e);
+			if (CSettingsManager.languageDefault != null)
+			{
+				// the language chosen last time
+				CGUIResourceManager.resourceManager.setLanguage(CSettingsManager.languageDefault);
+				CWPFCommonLanguages.rm.setLanguage(CSettingsManager.languageDefault);
+			}
 			string strModuleKey;
 			int nVersionNr;
 			CProgramm.parseCommandLine(e.Args, out strModuleKey, out nVersionNr);

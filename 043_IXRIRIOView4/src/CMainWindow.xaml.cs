@@ -71,7 +71,7 @@ namespace IXRIRIO.View4
 				m_ctrlLanguageMenuItem.Items.Add(menuItem(culture.NativeName, () =>
 				{
 					CGUIResourceManager.resourceManager.setLanguage(strLanguage);
-					((IXRIRIO.BaseResourceManager.CBaseLanguageResourceManager)CWPFCommonLanguages.rm).setLanguage(strLanguage);
+					CWPFCommonLanguages.rm.setLanguage(strLanguage);
 					CGUIResourceManager.resourceManager.translateControl(this);
 					CProgramm.database.language = strLanguage;
 				}));
@@ -90,6 +90,7 @@ namespace IXRIRIO.View4
 			m_manager.ensureVisibilityOfTreeNodeCallback = a_node => m_ctrlListView.ScrollIntoView(m_ctrlListView.Items.Cast<CListViewEntry>().FirstOrDefault(l => l.treeNode == a_node));
 			m_manager.focusTreeNodeCallback = a_node => m_ctrlListView.SelectedItem = m_ctrlListView.Items.Cast<CListViewEntry>().FirstOrDefault(l => l.treeNode == a_node);
 			fillTree();
+			((TreeViewItem)m_ctrlTree.Items[0]).IsSelected = true;
 			CGUIResourceManager.resourceManager.translateControl(this);
 		}
 
