@@ -378,6 +378,15 @@ namespace IXRIRIO.TV4Interfaces
 		public object contextMenu { get; private set; }
 
 		public TContextMenuPopupSource contextMenuPopupSource { get; private set; }
+
+		/// <summary>Set by a handler to keep the menu from showing.</summary>
+		public bool cancelPopup { get; set; }
+
+		/// <summary>The add-on whose tree opens the menu, e.g. "UserTreeAddOn".</summary>
+		public string addOnName { get; set; }
+
+		/// <summary>Where the menu opens: the tree node under it, or null for free space.</summary>
+		public object popupSituation { get; set; }
 	}
 
 	public class CFlashInfo

@@ -968,7 +968,7 @@ namespace IXRIRIO.View4.UserTreeAddOn
             if (!m_applicationRemoteControl.isOnlineMode)
             {
                 
-                m_lastCreatedDirectory =  m_applicationRemoteControl.createVirtualDirectory(m_database.currentTreeTable.rootNode, CUserTreeDirectoryType.singelton);
+                m_lastCreatedDirectory =  m_applicationRemoteControl.createVirtualDirectory(m_database.currentTreeTable.rootNode as IBaseDirectoryTreeNode, CUserTreeDirectoryType.singelton);
 
                 m_applicationRemoteControl.fireEvents();
 
@@ -1433,7 +1433,7 @@ namespace IXRIRIO.View4.UserTreeAddOn
                 return;
             }
 
-            if (e.rebuildAllByDatabaseChange == true)
+            if (e.byDatabaseChange == true)
             {
                 m_ctrlRecentTreeCombobox.SelectedItem = null;
             }

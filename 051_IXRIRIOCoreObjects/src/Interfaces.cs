@@ -149,6 +149,10 @@ namespace IXRIRIO.CoreObjects
 		IBaseParameterTable currentParameterTable { get; }
 		string language { get; set; }
 		object getAdditionalValue(string a_strKey);
+		string moduleName { get; }
+		IBaseVersionTable versionTable { get; }
+		event EventHandler languageChangedEvent;
+		event EventHandler userLevelChangedEvent;
 	}
 
 	/// <summary>What the database tells a device module about the running application.</summary>
