@@ -140,19 +140,29 @@ namespace IXRIRIO.CoreObjects
 	public interface IBaseMainTable
 	{
 		IBaseSdcTable currentSdcProtocolTable { get; }
+		void globalValidate();
+	}
+
+	public interface IBaseVersionTable
+	{
+		int currentVersionNr { get; }
+		int getVersionCount();
+		int getVersionNr(int a_nIndex);
 	}
 
 	public interface IBaseDatabase
 	{
+		string moduleName { get; }
+		event EventHandler userLevelChangedEvent;
 		IBaseMainTable currentMainTable { get; }
 		IBaseTreeTable currentTreeTable { get; }
 		IBaseParameterTable currentParameterTable { get; }
 		string language { get; set; }
 		object getAdditionalValue(string a_strKey);
-		string moduleName { get; }
-		IBaseVersionTable versionTable { get; }
+		void setAdditionalValue(string a_strKey, object a_value);
+		int userLevel { get; set; }
 		event EventHandler languageChangedEvent;
-		event EventHandler userLevelChangedEvent;
+		IBaseVersionTable versionTable { get; }
 	}
 
 	/// <summary>What the database tells a device module about the running application.</summary>
