@@ -282,9 +282,9 @@ namespace IXRIRIO.SearchAddOn
             {
                 return false;
             }
-            // Button items never match, and neither do items under a directory whose type is not
-            // searchable.
-            if (a_treeNode.treeItemType == TTreeItemTypes.itButton)
+            // Button items and separators never match, and neither do items under a directory whose
+            // type is not searchable.
+            if (a_treeNode.treeItemType == TTreeItemTypes.itButton || a_treeNode.treeItemType == TTreeItemTypes.separator)
             {
                 return false;
             }

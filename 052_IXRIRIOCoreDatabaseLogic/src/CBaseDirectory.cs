@@ -7,7 +7,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 	/// A directory of the module's tree, shared by all versions. A concrete directory supplies its
 	/// name, its SIF ("data core type;gui type" in SIFAssemblyName) and the tree items handed to it.
 	/// </summary>
-	public abstract class CBaseDirectory : IBaseDirectory
+	public abstract partial class CBaseDirectory : IBaseDirectory, ITreeItem
 	{
 		protected CBaseDatabase m_database;
 
