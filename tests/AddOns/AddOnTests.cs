@@ -3,8 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
+using IXRIRIO.InfoWindowAddOn;
 using IXRIRIO.ScriptingAddOn;
 using IXRIRIO.Tests.HostModel;
+using IXRIRIO.TurboDataSet;
 using IXRIRIO.TV4Interfaces;
 using Xunit;
 
@@ -46,6 +48,39 @@ namespace IXRIRIO.Tests.AddOns
 				Assert.True(CKernel.manager.isModified());
 			});
 			File.Delete(strScript);
+		}
+
+		/// <summary>018 job 2: the info window's _MAIN settings and _LINKS table as a definition file holds them.</summary>
+		[Fact]
+		public void infoWindowDefinitionIsRead()
+		{
+			CTurboDataTable main = new CTurboDataTable("_MAIN");
+			main.addColumn("ID");
+			main.addColumn("Value");
+			main.addRow(" DefaultDock ", "right");
+			main.addRow("AllowedDocking", "All");
+			main.addRow("RequestedWidth", "12,5");
+			main.addRow("Order", "3");
+			CInfoWindowMainTable settings = new CInfoWindowMainTable(main);
+			Assert.Equal(TDockSituations.right, settings.defaultDock);
+			Assert.Equal(TDockSituations.All, settings.allowedDocking);
+			Assert.Equal(12.5, settings.requestedWidth);
+			Assert.Equal(3, settings.order);
+			main.addRow("Colour", "red");
+			Assert.Throws<Exception>(() => new CInfoWindowMainTable(main));
+
+			CTurboDataTable links = new CTurboDataTable("_LINKS");
+			links.addColumn("ID");
+			links.addColumn("Link");
+			links.addRow("temp", "&T12");
+			links.addRow("mode", "&7");
+			links.addRow("temp", "&T13");
+			CInfoWindowLinksTable table = new CInfoWindowLinksTable(links);
+			Assert.Equal(3, table.links.Count);
+			Assert.True(table.linksDict["temp"].link.isTreeLink);
+			Assert.Equal(12, table.linksDict["temp"].link.linkID);
+			Assert.False(table.linksDict["mode"].link.isTreeLink);
+			Assert.Equal(7, table.linksDict["mode"].link.linkID);
 		}
 	}
 }
