@@ -1,41 +1,19 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 
 namespace IXRIRIO.CommonWPFControls
 {
     /// <summary>
-    /// A text that can be renamed in place: in edit mode it shows a text box; Return or leaving the
-    /// box takes the new text into the "text" property (two-way), Escape keeps the old one. Either
-    /// way the bubbling event endEdit is raised.
+    /// A text that turns into a text box while IsInEditMode is set: Enter or leaving the box
+    /// takes the new text, Escape keeps the old one; both leave edit mode and raise the bubbling
+    /// event endEdit. The command renameCommand (F2) is the one a window binds to start renaming.
     /// </summary>
     public class CEditableTextBlock : ContentControl
     {
-        /// <summary>The command that starts renaming (F2); the window decides in its binding what is renamed.</summary>
         public static readonly RoutedCommand renameCommand = new RoutedCommand("rename", typeof(CEditableTextBlock), new InputGestureCollection { new KeyGesture(Key.F2) });
-
         public static readonly RoutedEvent endEditEvent = EventManager.RegisterRoutedEvent("endEdit", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(CEditableTextBlock));
-
-        public static readonly DependencyProperty textProperty = DependencyProperty.Register("text", typeof(string), typeof(CEditableTextBlock),
-            new FrameworkPropertyMetadata("", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((CEditableTextBlock)d).m_textBlock.Text = (string)e.NewValue));
-
-        private readonly TextBlock m_textBlock = new TextBlock();
-        private readonly TextBox m_textBox = new TextBox { MinWidth = 60 };
-        private bool m_bInEditMode;
-
-        public CEditableTextBlock()
-        {
-            Content = m_textBlock;
-            m_textBox.KeyDown += (sender, e) =>
-            {
-                if (e.Key == Key.Return || e.Key == Key.Escape)
-                {
-                    endEdit(e.Key == Key.Return);
-                    e.Handled = true;
-                }
-            };
-            m_textBox.LostKeyboardFocus += (sender, e) => endEdit(true);
-        }
 
         public static void AddendEditHandler(DependencyObject a_element, RoutedEventHandler a_handler)
         {
@@ -47,39 +25,63 @@ namespace IXRIRIO.CommonWPFControls
             ((UIElement)a_element).RemoveHandler(endEditEvent, a_handler);
         }
 
-        public string text
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string),
+            typeof(CEditableTextBlock), new FrameworkPropertyMetadata("", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+        public static readonly DependencyProperty IsInEditModeProperty = DependencyProperty.Register("IsInEditMode", typeof(bool),
+            typeof(CEditableTextBlock), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
+                (d, e) => ((CEditableTextBlock)d).showMode()));
+
+        private readonly TextBlock m_textBlock = new TextBlock();
+        private readonly TextBox m_textBox = new TextBox { MinWidth = 40 };
+
+        public CEditableTextBlock()
         {
-            get { return (string)GetValue(textProperty); }
-            set { SetValue(textProperty, value); }
+            m_textBlock.SetBinding(TextBlock.TextProperty, new Binding("Text") { Source = this });
+            m_textBox.KeyDown += textBox_KeyDown;
+            m_textBox.LostKeyboardFocus += (s, e) => leaveEditMode(true);
+            showMode();
         }
 
-        public bool isInEditMode
+        public string Text
         {
-            get { return m_bInEditMode; }
-            set
+            get { return (string)GetValue(TextProperty); }
+            set { SetValue(TextProperty, value); }
+        }
+
+        public bool IsInEditMode
+        {
+            get { return (bool)GetValue(IsInEditModeProperty); }
+            set { SetValue(IsInEditModeProperty, value); }
+        }
+
+        private void showMode()
+        {
+            if (IsInEditMode)
             {
-                if (value == m_bInEditMode)
-                    return;
-                if (!value)
-                {
-                    endEdit(true);
-                    return;
-                }
-                m_bInEditMode = true;
-                m_textBox.Text = text;
+                m_textBox.Text = Text;
                 Content = m_textBox;
-                Dispatcher.BeginInvoke(new System.Action(() => { m_textBox.Focus(); m_textBox.SelectAll(); }));
+                m_textBox.Dispatcher.BeginInvoke(new System.Action(() => { m_textBox.Focus(); m_textBox.SelectAll(); }));
+            }
+            else
+                Content = m_textBlock;
+        }
+
+        private void textBox_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Enter || e.Key == Key.Escape)
+            {
+                leaveEditMode(e.Key == Key.Enter);
+                e.Handled = true;
             }
         }
 
-        private void endEdit(bool a_bTakeText)
+        private void leaveEditMode(bool a_bTakeText)
         {
-            if (!m_bInEditMode)
+            if (!IsInEditMode)
                 return;
-            m_bInEditMode = false;
             if (a_bTakeText)
-                text = m_textBox.Text;
-            Content = m_textBlock;
+                Text = m_textBox.Text;
+            IsInEditMode = false;
             RaiseEvent(new RoutedEventArgs(endEditEvent, this));
         }
     }

@@ -187,7 +187,7 @@ namespace IXRIRIO.SearchAddOn
                 if(bNotFirst)
                 {
                     // The cursor is now null, so the next search starts again from the root.
-                    m_MessageBoxProvider.Show(m_rm.getString("strNothingMoreFound"), m_strAppTitle, ProviderMessageBoxButtons.OK, ProviderMessageBoxIcon.Information, ProviderMessageBoxDefaultButton.Button1);
+                    m_MessageBoxProvider.Show(m_rm.getString("strNothingMoreFound"), "", m_strAppTitle, ProviderMessageBoxButtons.OK, ProviderMessageBoxIcon.Information, ProviderMessageBoxDefaultButton.Button1);
                 }
                 else
                 {

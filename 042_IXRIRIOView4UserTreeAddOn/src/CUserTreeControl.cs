@@ -425,7 +425,7 @@ namespace IXRIRIO.View4.UserTreeAddOn
                 catch (Exception exception)
                 {
                     IMessageBoxProvider messageBoxProvider = m_database.getAdditionalValue("MessageBoxProvider") as IMessageBoxProvider;
-                    messageBoxProvider.Show(exception);
+                    messageBoxProvider.Show(exception.Message, "", m_rm.getString("strError"), ProviderMessageBoxButtons.OK, ProviderMessageBoxIcon.Error, ProviderMessageBoxDefaultButton.Button1);
                 }
             }
             // fireEvents runs even when nothing was loaded so the view reflects a tree emptied
@@ -1018,7 +1018,7 @@ namespace IXRIRIO.View4.UserTreeAddOn
             // so that later loads, such as scrolling items back in, do not start editing again.
             if(viewItem.Tag == m_lastCreatedDirectory)
             {
-                (sender as CEditableTextBlock).isInEditMode= true;
+                (sender as CEditableTextBlock).IsInEditMode= true;
                 m_lastCreatedDirectory = null;
             }
             
@@ -1032,7 +1032,7 @@ namespace IXRIRIO.View4.UserTreeAddOn
 
             // While the text is being edited, keys are handled here so Insert typed in the name
             // box does not create a folder.
-            if(ctrl_editableTextBlock.isInEditMode == true)
+            if(ctrl_editableTextBlock.IsInEditMode == true)
             {
                 e.Handled = true;
                 return;
@@ -1100,7 +1100,7 @@ namespace IXRIRIO.View4.UserTreeAddOn
             m_applicationRemoteControl.openDirectory(directory);
 
             CEditableTextBlock ctrl_editText = item.getVisualChildByName("m_ctrlEditableTextBlock") as CEditableTextBlock;
-            ctrl_editText.isInEditMode = true;
+            ctrl_editText.IsInEditMode = true;
         }
 
         private void m_ctrlUserTree_endEdit(object sender, RoutedEventArgs e)
@@ -1145,7 +1145,7 @@ namespace IXRIRIO.View4.UserTreeAddOn
                 {                    
                     //Find the editable text block
                     CEditableTextBlock ctrl_editableTextBlock = item.getVisualChildByName("m_ctrlEditableTextBlock") as CEditableTextBlock;
-                    ctrl_editableTextBlock.isInEditMode = true;
+                    ctrl_editableTextBlock.IsInEditMode = true;
                     m_LastClickTime = DateTime.MinValue;
                 }
                 else
@@ -1491,7 +1491,7 @@ namespace IXRIRIO.View4.UserTreeAddOn
                     //"Would you like to save your User Tree?"
                     //"If you click On Save, then the changes will be exported to an Savable file. If you " +
                     // "click Don't Save then will you lose the changes that you made."
-                    ProviderMessageBoxResultEx result = messageBoxProvider.Show(m_rm.getString("strCheckSave"), m_rm.getString("strCheckSaveDesc"), m_database.getAdditionalValue("ApplicationTitle").ToString(), new string[] { m_rm.getString("strSaveButton"), m_rm.getString("strDontSaveButton"), m_rm.getString("strCancelButton") }, ProviderMessageBoxIcon.mbiQuestion);
+                    ProviderMessageBoxResultEx result = messageBoxProvider.Show(m_rm.getString("strCheckSave"), m_rm.getString("strCheckSaveDesc"), m_database.getAdditionalValue("ApplicationTitle").ToString(), ProviderMessageBoxButtons.YesNoCancel, ProviderMessageBoxIcon.mbiQuestion, ProviderMessageBoxDefaultButton.Button1);
                     if (result == ProviderMessageBoxResultEx.mbrSave)
                     {
                         // Choosing save continues only if the save really succeeded; a cancelled
@@ -1580,7 +1580,7 @@ namespace IXRIRIO.View4.UserTreeAddOn
                     catch (Exception exception)
                     {
                         IMessageBoxProvider messageBoxProvider = m_database.getAdditionalValue("MessageBoxProvider") as IMessageBoxProvider;
-                        messageBoxProvider.Show(exception);
+                        messageBoxProvider.Show(exception.Message, "", m_rm.getString("strError"), ProviderMessageBoxButtons.OK, ProviderMessageBoxIcon.Error, ProviderMessageBoxDefaultButton.Button1);
                     }
 
                 }
