@@ -58,6 +58,7 @@ namespace IXRIRIO.View4.CommonTreeAddOn
 			m_applicationRemoteControl.parametersRebuildAndTreeVisualsEvent += (sender, e) => rebuildTree();
 			m_applicationRemoteControl.currentDirectoryChangedEvent += (sender, e) => selectCurrentDirectory();
 			m_database.languageChangedEvent += (sender, e) => updatedLanguage();
+			updatedLanguage();
 		}
 
 		// ------------------------------------------------------------ IAddOnWindow
@@ -122,8 +123,10 @@ namespace IXRIRIO.View4.CommonTreeAddOn
 		{
 		}
 
+		/// <summary>The database's language changed (and once at setDatabase): texts and folder names follow it.</summary>
 		protected virtual void updatedLanguage()
 		{
+			m_rm.setLanguage(m_database.language);
 			foreach (TreeViewItem item in m_directoryTreeNodesDict.Values)
 			{
 				((CTreeViewEntry)item.Header).refresh();
