@@ -53,6 +53,7 @@ namespace IXRIRIO.Tests.SerialScm
             ssp.start();
             rowsOf(ssp, 0);
             ssp.onSendData(new byte[] { 0, 2, 0 }, 10, 11, new CCommunicationCommand<CSSPReadCommand, CSSPWriteCommand>() { id = "cmdP1" });
+            rowsOf(ssp, 1);
             ssp.onReceivedData(new byte[] { 0x2A }, 12, 13);
             ssp.onNoiseData(new byte[] { 0xFF });
             ssp.onTimeout();
@@ -63,6 +64,7 @@ namespace IXRIRIO.Tests.SerialScm
             hart.start();
             rowsOf(hart, 0);
             hart.onSendData(new byte[] { 0x82, 0x03 }, 1, 2, new CCommunicationCommand<CHartReadCommand, CHartWriteCommand>() { id = "3" });
+            rowsOf(hart, 1);
             hart.onReceivedData(new byte[] { 0x86 }, 3, 4);
             hart.onNoiseData(new byte[] { 0x00 });
             hart.onTimeout();

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace IXRIRIO.Tests.ViewStart
 {
+	[Collection("HostModel")]
 	public class ViewStartTests
 	{
 		/// <summary>
