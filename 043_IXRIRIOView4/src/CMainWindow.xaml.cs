@@ -33,17 +33,17 @@ namespace IXRIRIO.View4
 
 			foreach (ITV4AddOn addOn in m_manager.addOns)
 			{
-				foreach (IAddOnWindow window in addOn.addOnWindows.OrderBy(w => w.order))
+				foreach (IAddOnWindow window in (addOn.addOnWindows ?? new IAddOnWindow[0]).OrderBy(w => w.order))
 				{
 					TabItem tab = new TabItem { Header = window.windowTitle, Content = window.frameworkElement };
 					window.visiblityRequestedEvent += (s, e) => tab.IsSelected = true;
 					m_ctrlAddOnTabControl.Items.Add(tab);
 				}
-				foreach (IAddOnMenuItem item in addOn.addOnMenuItems.OrderBy(i => i.order))
+				foreach (IAddOnMenuItem item in (addOn.addOnMenuItems ?? new IAddOnMenuItem[0]).OrderBy(i => i.order))
 				{
 					insert((ItemsControl)FindName(item.parentMenuItemName), item.nextName, item.nextOffset, item.menuItem);
 				}
-				foreach (IAddOnToolBarItem item in addOn.addOnToolBarItems.OrderBy(i => i.order))
+				foreach (IAddOnToolBarItem item in (addOn.addOnToolBarItems ?? new IAddOnToolBarItem[0]).OrderBy(i => i.order))
 				{
 					ToolBar toolBar = m_ctrlToolBarTray.ToolBars.FirstOrDefault(t => t.Name == item.toolBarName);
 					if (toolBar == null)
@@ -53,7 +53,7 @@ namespace IXRIRIO.View4
 					}
 					insert(toolBar, item.nextName, item.nextOffset, item.toolBarItem);
 				}
-				m_addOnColumns.AddRange(addOn.addOnListViewColumns);
+				m_addOnColumns.AddRange(addOn.addOnListViewColumns ?? new IAddOnListViewColumn[0]);
 			}
 			foreach (IAddOnListViewColumn column in m_addOnColumns.OrderBy(c => c.order))
 			{
@@ -82,6 +82,7 @@ namespace IXRIRIO.View4
 			}
 			m_ctrlHelpMenuItem.Items.Add(menuItem(m_manager.getVersionInfo().tv4VersionText, null));
 
+			m_manager.registerCommand("View4.OpenMainWindow", new Action(() => Activate()));
 			m_manager.currentDirectoryChangedEvent += (s, e) => fillList();
 			m_manager.parametersRebuildAndTreeVisualsEvent += (s, e) => m_ctrlListView.Items.Refresh();
 			m_manager.allChangedEvent += (s, e) => fillTree();
