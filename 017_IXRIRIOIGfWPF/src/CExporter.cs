@@ -142,8 +142,8 @@ namespace IXRIRIO.IGfWPF
                 return;
 
             // Every graph's X values are formatted with the first graph's X axis.
-            CAxeCore xAxeCore = ((CGraph)a_Graphs[0]).xAxeCore;
-            foreach( CGraph graph in a_Graphs )
+            CAxeCore xAxeCore = a_Graphs[0].xAxeCore;
+            foreach( IValueTableGraph graph in a_Graphs )
             {
                 string strID = graph.graphName;
                 // Graph names that repeat get a leading '_' until the table name is unique, e.g.
@@ -163,10 +163,9 @@ namespace IXRIRIO.IGfWPF
                     strYColumn += "[" + graph.yAxeCore.axeUnit + "]";
                 table.addColumn( strYColumn );
 
-                IValueTableGraph vg = (IValueTableGraph)graph;
-                for( int iPoint = 0; iPoint < vg.pointCount; iPoint++ )
+                for( int iPoint = 0; iPoint < graph.pointCount; iPoint++ )
                 {
-                    IValueTablePoint tg = vg.getPoint( iPoint );
+                    IValueTablePoint tg = graph.getPoint( iPoint );
                     if( !tg.isVisible && a_exportOptions.invisiblePoints == TExportInvisiblePoints.NO_EXPORT )
                         continue;
 
@@ -209,8 +208,8 @@ namespace IXRIRIO.IGfWPF
             if( a_Graphs.Count == 0 )
                 return;
 
-            CAxeCore xAxeCore = ((CGraph)a_Graphs[0]).xAxeCore;
-            foreach( CGraph graph in a_Graphs )
+            CAxeCore xAxeCore = a_Graphs[0].xAxeCore;
+            foreach( IValueTableGraph graph in a_Graphs )
             {
                 // The X column name includes the graph's short name so each graph's X column is
                 // distinct.
@@ -244,7 +243,7 @@ namespace IXRIRIO.IGfWPF
                         a_table.addRow( new string[a_table.columnCount] );
                     a_table.setItem( iGraph * 2, iRow, getTimeValue( tg.x, xAxeCore, a_exportOptions, graph.fixedXFormatString ) );
                     if( tg.isVisible )
-                        a_table.setItem( iGraph * 2 + 1, iRow, getValue( tg.y, ((CGraph)graph).yAxeCore, a_exportOptions, graph.fixedYFormatString ) );
+                        a_table.setItem( iGraph * 2 + 1, iRow, getValue( tg.y, graph.yAxeCore, a_exportOptions, graph.fixedYFormatString ) );
                     else if( a_exportOptions.invisiblePoints == TExportInvisiblePoints.DASHES_Y_VALUE )
                         a_table.setItem( iGraph * 2 + 1, iRow, "---" );
                     iRow++;
@@ -265,12 +264,12 @@ namespace IXRIRIO.IGfWPF
                 return;
 
             // Columns:
-            CAxeCore xAxeCore = ((CGraph)a_Graphs[0]).xAxeCore;
+            CAxeCore xAxeCore = a_Graphs[0].xAxeCore;
             string strXColumn = xAxeCore.axeName;
             if( !string.IsNullOrEmpty( xAxeCore.axeUnit ) )
                 strXColumn += "[" + xAxeCore.axeUnit + "]";
             a_table.addColumn( strXColumn );
-            foreach( CGraph graph in a_Graphs )
+            foreach( IValueTableGraph graph in a_Graphs )
             {
                 string strYColumn = graph.graphShortName;
                 if( !string.IsNullOrEmpty( graph.yAxeCore.axeUnit ) )
@@ -300,7 +299,7 @@ namespace IXRIRIO.IGfWPF
                             astrRows[iPoint] = "---";
                         continue;
                     }
-                    astrRows[iPoint] = getValue( fValue, ((CGraph)a_Graphs[iPoint - 1]).yAxeCore, a_exportOptions, ((CGraph)a_Graphs[iPoint - 1]).fixedYFormatString );
+                    astrRows[iPoint] = getValue( fValue, a_Graphs[iPoint - 1].yAxeCore, a_exportOptions, a_Graphs[iPoint - 1].fixedYFormatString );
                 }
 
                 // A row is dropped when every Y cell is empty, even though its X cell is set.

@@ -16,5 +16,7 @@ namespace IXRIRIO.IGfWPF
         bool IsVisible { get; }
         CAxeCore xAxeCore { get; }
         CAxeCore yAxeCore { get; }
+        string graphName { get; }
+        string graphShortName { get; }
     } 
 }
