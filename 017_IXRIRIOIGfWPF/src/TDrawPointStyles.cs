@@ -17,6 +17,8 @@ namespace IXRIRIO.IGfWPF
         Square,
         Triangle,
         DoubleTriangle,
-        FilledDoubleTriangle
+        FilledDoubleTriangle,
+        Diamond,
+        FilledDiamond
     }
 }

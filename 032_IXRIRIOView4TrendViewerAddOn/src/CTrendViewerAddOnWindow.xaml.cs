@@ -579,6 +579,14 @@ namespace IXRIRIO.View4.TrendViewerAddOn
             get { return m_strWindowTitle; }
         }
 
+        /// <summary>Asks the host to show this window (the menu item).</summary>
+        internal void requestVisibility()
+        {
+            EventHandler handler = m_visiblityRequestedEvent;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
+        }
+
         public event EventHandler visiblityRequestedEvent
         {
             add { m_visiblityRequestedEvent += value; }
@@ -1520,22 +1528,22 @@ namespace IXRIRIO.View4.TrendViewerAddOn
                     // column further down overrides it.
                     Color lineColor = Color.FromRgb((Byte)(colorValue & 0xff), (Byte)((colorValue >> 8) & 0xff), (Byte)((colorValue >> 16) & 0xff));
 
-                    TDrawPointStyles drawPointStyle = TDrawPointStyles.NONE;
-                    // DrawState codes 0 to 3 map to point styles, and any other code leaves NONE.
+                    TDrawPointStyles drawPointStyle = TDrawPointStyles.None;
+                    // DrawState codes 0 to 3 map to point styles, and any other code leaves None.
                     // A DrawPointStyle column overrides the result.
                     switch (mainTable.getItem("DrawState", i))
                     {
                         case "0":
-                            drawPointStyle = TDrawPointStyles.NONE;
+                            drawPointStyle = TDrawPointStyles.None;
                             break;
                         case "1":
-                            drawPointStyle = TDrawPointStyles.RECTANGLE;
+                            drawPointStyle = TDrawPointStyles.Square;
                             break;
                         case "2":
-                            drawPointStyle = TDrawPointStyles.ELLIPSE_RND;
+                            drawPointStyle = TDrawPointStyles.FilledCircle;
                             break;
                         case "3":
-                            drawPointStyle = TDrawPointStyles.SQUARE_RND;
+                            drawPointStyle = TDrawPointStyles.FilledSquare;
                             break;
                     }
                     if (mainTable.containsColumn("DrawPointStyle") == true)

@@ -192,7 +192,7 @@ namespace IXRIRIO.View4.TrendViewerAddOn
 						{
 							double diff = x - graph.dataCore.graphPoints[graph.dataCore.graphPoints.Count - 1].x;
 							if (trendViewerAddOnWindow.internalOnlineModeType == TTrendViewOnlineModeType.INDIVIDUAL_ONLINE_MODE &&
-								trendViewerAddOnWindow.samplingTime != TSamplingTimes.Off)
+								trendViewerAddOnWindow.samplingTime != TTrendViewerSamplingTimes.MAX)
 							{
 								// In individual online mode with a sampling time set, a sample
 								// closer than 90% of the sampling interval to the last stored
