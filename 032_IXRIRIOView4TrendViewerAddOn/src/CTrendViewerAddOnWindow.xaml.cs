@@ -1206,7 +1206,7 @@ namespace IXRIRIO.View4.TrendViewerAddOn
         {
             // Only rebuilds caused by a database change are handled. New trend directories get a
             // tab, and tabs whose directory is gone are removed.
-            if (e.rebuildAllByDatabaseChange == true)
+            if (e.byDatabaseChange == true)
             {
                 foreach (IBaseTreeNode child in database.currentTreeTable.rootNode.childNodes)
                 {
@@ -1336,7 +1336,7 @@ namespace IXRIRIO.View4.TrendViewerAddOn
         private ITV4DirectoryTreeNode addNewTrendViewer(bool a_bEditName)
         {
             ITV4DirectoryTreeNode newDir = null;
-            newDir = applicationRemoteControl.createVirtualDirectory(database.currentTreeTable.rootNode, CTrendViewerDirectoryType.singelton);
+            newDir = applicationRemoteControl.createVirtualDirectory((IBaseDirectoryTreeNode)database.currentTreeTable.rootNode, CTrendViewerDirectoryType.singelton);
             m_lastCreatedDir = newDir;
             m_bEditLastCreatedDirNew = a_bEditName;
 

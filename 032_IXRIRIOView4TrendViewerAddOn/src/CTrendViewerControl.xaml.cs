@@ -118,7 +118,7 @@ namespace IXRIRIO.View4.TrendViewerAddOn
 
 		private void applicationRemoteControl_allChangedEvent( object sender, IXRIRIO.TV4Interfaces.CRebuildAllEventArgs e )
 		{
-			if (e.rebuildAllByDatabaseChange)
+			if (e.byDatabaseChange)
 				rebuildList();
 			else
 				updateOrRebuild();

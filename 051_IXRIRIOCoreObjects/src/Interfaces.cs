@@ -59,6 +59,10 @@ namespace IXRIRIO.CoreObjects
 	public interface IBaseComboParameter : IBaseParameter
 	{
 		bool isToggle { get; }
+		IBaseLinkedTable getLinkedTable();
+		string getValueColumn();
+		string getNameColumn();
+		string rangeString { get; }
 	}
 
 	public interface IBaseDirectory
@@ -140,6 +144,7 @@ namespace IXRIRIO.CoreObjects
 	public interface IBaseMainTable
 	{
 		IBaseSdcTable currentSdcProtocolTable { get; }
+		double precision { get; }
 	}
 
 	public interface IBaseDatabase
@@ -149,6 +154,9 @@ namespace IXRIRIO.CoreObjects
 		IBaseParameterTable currentParameterTable { get; }
 		string language { get; set; }
 		object getAdditionalValue(string a_strKey);
+		string moduleName { get; }
+		IBaseVersionTable versionTable { get; }
+		event EventHandler languageChangedEvent;
 	}
 
 	/// <summary>What the database tells a device module about the running application.</summary>

@@ -79,6 +79,11 @@ namespace IXRIRIO.CoreDatabaseLogic
 
 		public CBaseVersionTable versionTable { get; protected set; }
 
+		IBaseVersionTable IBaseDatabase.versionTable
+		{
+			get { return versionTable; }
+		}
+
 		public CBaseVersionTable versionTableInternal
 		{
 			get { return versionTable; }
@@ -180,6 +185,9 @@ namespace IXRIRIO.CoreDatabaseLogic
 		}
 
 		public List<CBaseSdcTable> sdcProtocolTables { get; } = new List<CBaseSdcTable>();
+
+		/// <summary>Values closer than this count as equal (trend logging of parameters without decimals of their own).</summary>
+		public double precision { get; set; } = 0.001;
 
 		public IEnumerable<IBaseSdcTable> sdcProtcolTables
 		{

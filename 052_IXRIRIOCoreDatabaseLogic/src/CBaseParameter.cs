@@ -323,7 +323,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 	}
 
 	/// <summary>A text parameter; a concrete module class derives from it.</summary>
-	public abstract class CStringParameter : CBaseParameter
+	public abstract class CStringParameter : CBaseParameter, IBaseStringParameter
 	{
 		protected CStringParameter(CBaseParameterTable a_table) : base(a_table)
 		{
@@ -336,10 +336,23 @@ namespace IXRIRIO.CoreDatabaseLogic
 	}
 
 	/// <summary>A number between minValue and maxValue, shown in the EDIT format (e.g. "0.0").</summary>
-	public class CValueParameter : CBaseParameter
+	public class CValueParameter : CBaseParameter, IBaseValueParameter
 	{
 		public CValueParameter(CBaseParameterTable a_table) : base(a_table)
 		{
+		}
+
+		string IBaseValueParameter.formatConversion
+		{
+			get { return formatEditValue; }
+		}
+
+		/// <summary>The decimals of the edit format ("0.0" gives 1).</summary>
+		public int getDecimalPlaces()
+		{
+			string strFormat = CAnsiCFormatter.getNETFormatString(formatEditValue);
+			int nPoint = strFormat.IndexOf('.');
+			return nPoint < 0 ? 0 : strFormat.Length - nPoint - 1;
 		}
 
 		protected virtual string formatEditValue
@@ -385,6 +398,22 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public bool isToggle
 		{
 			get { return cell("FLAGS").IndexOf('T') >= 0; }
+		}
+
+		/// <summary>The entries as a table of the columns VALUE and NAME.</summary>
+		public IBaseLinkedTable getLinkedTable()
+		{
+			return new CComboLinkedTable(entries);
+		}
+
+		public string getValueColumn()
+		{
+			return CComboLinkedTable.VALUE_COLUMN;
+		}
+
+		public string getNameColumn()
+		{
+			return CComboLinkedTable.NAME_COLUMN;
 		}
 
 		/// <summary>The entries as value and text, in table order.</summary>
