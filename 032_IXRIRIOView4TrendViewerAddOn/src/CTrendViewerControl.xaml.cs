@@ -392,8 +392,10 @@ namespace IXRIRIO.View4.TrendViewerAddOn
 			{
 				CPointLineGraph graph = getGraphFromEntry( entry );
 
-				( graph.dataCore as COptimizingLoggingDataCore ).isOptimizationEnabled =
-					trendViewerAddOnWindow.isOptimizationEnabled;
+				// Curves loaded from a .log file keep their plain logging core.
+				COptimizingLoggingDataCore core = graph.dataCore as COptimizingLoggingDataCore;
+				if (core != null)
+					core.isOptimizationEnabled = trendViewerAddOnWindow.isOptimizationEnabled;
 			}
 		}
 
@@ -1589,8 +1591,8 @@ namespace IXRIRIO.View4.TrendViewerAddOn
 				// Limits at or beyond about ±7.92e28 are treated as no limit.
 				if (parameter.minValue > -7.922816251426434e+28 && parameter.maxValue < 7.922816251426434e+28)
 				{
-					bHasLimits = Double.TryParse( (string)parameter.getProcessedFromRaw( parameter.minValue.ToString() ), NumberStyles.Float, CultureInfo.InvariantCulture, out minY );
-					bHasLimits |= Double.TryParse( (string)parameter.getProcessedFromRaw( parameter.maxValue.ToString() ), NumberStyles.Float, CultureInfo.InvariantCulture, out maxY );
+					bHasLimits = Double.TryParse( (string)parameter.getProcessedFromRaw( parameter.minValue.ToString( CultureInfo.InvariantCulture ) ), NumberStyles.Float, CultureInfo.InvariantCulture, out minY );
+					bHasLimits |= Double.TryParse( (string)parameter.getProcessedFromRaw( parameter.maxValue.ToString( CultureInfo.InvariantCulture ) ), NumberStyles.Float, CultureInfo.InvariantCulture, out maxY );
 				}
 
 				foreach (CPointLineGraph foundGraph in m_parameterGraphDict[parameter.id])
