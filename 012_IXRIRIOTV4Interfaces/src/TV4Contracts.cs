@@ -237,6 +237,7 @@ namespace IXRIRIO.TV4Interfaces
 		bool writeSyncWithMessageQueue(string a_strItem, double a_fValue);
 		bool isDeviceConnectedWithMessageQueue();
 		int readCommandDistance { get; set; }
+		IXRIRIO.PureBaseTools.IInvokeObject invokeObject { get; set; }
 	}
 
 	// ------------------------------------------------------------ add-ons

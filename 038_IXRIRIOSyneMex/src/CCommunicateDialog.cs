@@ -38,7 +38,7 @@ namespace IXRIRIO.SyneMex
       Owner = Application.Current.Windows.Cast<Window>().FirstOrDefault(w => w.IsActive);
       Icon = Application.Current.MainWindow.Icon;
 
-      CStaticLanguage.rm.translateObject(this);
+      CStaticLanguage.rm.translateControl(this);
       Title = CStaticLanguage.rm.getString("CCommunicateDialog");
 
       // Closing is refused until this becomes true, which happens only after the last reply or
@@ -61,7 +61,7 @@ namespace IXRIRIO.SyneMex
 
       // The adapter raises its result events through this wrapper, which brings the handlers back
       // onto the dialog's thread.
-      m_invokeObject = (CWPFInvokeWrapper)this;
+      m_invokeObject = new CWPFInvokeWrapper(this);
       a_Communication.invokeObject = m_invokeObject;
 
 
@@ -85,7 +85,7 @@ namespace IXRIRIO.SyneMex
 
       while (!m_bCanClose)
       {
-        CWPFInvokeWrapper.pumpInvokesOnCurrentThread();
+        m_invokeObject.pumpInvokes();
         Thread.Sleep(50);
       }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using IXRIRIO.CoreObjects;
+using IXRIRIO.CommonWPFControls;
 using IXRIRIO.TV4Interfaces;
 using IXRIRIO.SyneMex;
 
@@ -53,7 +54,7 @@ namespace IXRIRIO.SyneMex
 
       try
       {
-        if (bVB0TTransferListSend && (((IOperatingMode)a_applicationInfo.getAdditionalValue("OperatingMode")).getAction() & TAllowedOperatingModeActions.NO_COMMUNICATION) == TAllowedOperatingModeActions.NO_COMMUNICATION)
+        if (bVB0TTransferListSend && (((IOperatingMode)a_applicationInfo.getAdditionalValue("OperatingMode")).getAllowedActions() & TAllowedOperatingModeActions.NO_COMMUNICATION) == TAllowedOperatingModeActions.NO_COMMUNICATION)
           return true;
 
 
@@ -155,7 +156,7 @@ namespace IXRIRIO.SyneMex
     {
       // This checks the action flags of the object returned by getDatabase, not the OperatingMode
       // value used in SendCommandList.
-      if ((((IOperatingMode)a_applicationInfo.getDatabase()).getAction() & TAllowedOperatingModeActions.NO_ONLINE_FUNCTION) == TAllowedOperatingModeActions.NO_ONLINE_FUNCTION)
+      if ((((IOperatingMode)a_applicationInfo.getDatabase()).getAllowedActions() & TAllowedOperatingModeActions.NO_ONLINE_FUNCTION) == TAllowedOperatingModeActions.NO_ONLINE_FUNCTION)
         return SendCommandList(a_data, a_applicationInfo);
       return true;
     }
@@ -205,7 +206,7 @@ namespace IXRIRIO.SyneMex
         switch (type)
         {
           case 0x01:
-            a_data[0].intValue = (int)data[1];
+            a_data[0].intValue = (int)data[0];
             break;
           case 0x02:
           case 0x06:
@@ -235,7 +236,7 @@ namespace IXRIRIO.SyneMex
             a_data[0].Value = ui32.ToString();
             break;
           case 0x0e:
-            a_data[0].intValue = (int)(sbyte)data[1];
+            a_data[0].intValue = (int)(sbyte)data[0];
             break;
           default:
             strErrorMessage = CStaticLanguage.rm.getString("strInvalidAnswerFromDevice");

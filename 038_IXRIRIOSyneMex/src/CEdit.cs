@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows;
 using IXRIRIO.BaseResourceManager;
 using IXRIRIO.CoreObjects;
+using IXRIRIO.CommonWPFControls;
 using IXRIRIO.SyneMex.EditLineDialog;
 using IXRIRIO.IGfWPF;
 using IXRIRIO.TurboDataSet;
@@ -101,7 +102,7 @@ namespace IXRIRIO.SyneMex
 			// Layout: 0 value, 1 number of pairs, then pairs of compare value and message. Two
 			// pairs need exactly six entries; any other count throws.
 			if ( a_data.Count != count * 2 + 2 ) {
-				throw new ArgumentOutOfRangeException("a_data", a_data.Count, "Die Anzahl der Parameter stimmt mit der angegenen überein.");
+				throw new ArgumentOutOfRangeException("a_data", a_data.Count, "Die Anzahl der Parameter stimmt nicht mit der angegebenen überein.");
 			}
 
 			// The first pair whose compare value matches wins. Without a match, or with an empty
@@ -272,7 +273,7 @@ namespace IXRIRIO.SyneMex
 			a_editLineUserControl.deltaX = a_data[ 18 ].doubleValue;
 			a_editLineUserControl.deltaY = a_data[ 19 ].doubleValue;
 			
-			a_editLineUserControl.editFlags = ( EEditXYLineFlags ) CView.convertEnum( typeof( EEditXYLineFlags ), a_data[ 20 ].Value );
+			a_editLineUserControl.editFlags = ( TEditXYLineFlags ) CView.convertEnum( typeof( TEditXYLineFlags ), a_data[ 20 ].Value );
 
 			// Löschen aller vorhandenen Punkte
 			a_editLineUserControl.graphData.Clear();
@@ -402,18 +403,18 @@ namespace IXRIRIO.SyneMex
 			
 			// Axis limits are written back only when the matching edit flag allows it. Max is
 			// stored again as min plus range.
-			if ( ( a_editLineUserControl.editFlags & EEditXYLineFlags.EditMinX ) == EEditXYLineFlags.EditMinX ) {
+			if ( ( a_editLineUserControl.editFlags & TEditXYLineFlags.EditMinX ) == TEditXYLineFlags.EditMinX ) {
 				a_data[ 12 ].doubleValue = a_editLineUserControl.xAxe.absoluteMin;
 			}
 			
-			if ( ( a_editLineUserControl.editFlags & EEditXYLineFlags.EditMaxX ) == EEditXYLineFlags.EditMaxX ) {
+			if ( ( a_editLineUserControl.editFlags & TEditXYLineFlags.EditMaxX ) == TEditXYLineFlags.EditMaxX ) {
 				a_data[ 13 ].doubleValue = a_editLineUserControl.xAxe.absoluteMin + a_editLineUserControl.xAxe.absoluteRange;
 			}
-			if ( ( a_editLineUserControl.editFlags & EEditXYLineFlags.EditMinY ) == EEditXYLineFlags.EditMinY ) {
+			if ( ( a_editLineUserControl.editFlags & TEditXYLineFlags.EditMinY ) == TEditXYLineFlags.EditMinY ) {
 				a_data[ 14 ].doubleValue = a_editLineUserControl.yAxe.absoluteMin;
 			}
 			
-			if ( ( a_editLineUserControl.editFlags & EEditXYLineFlags.EditMaxY ) == EEditXYLineFlags.EditMaxY ) {
+			if ( ( a_editLineUserControl.editFlags & TEditXYLineFlags.EditMaxY ) == TEditXYLineFlags.EditMaxY ) {
 				a_data[ 15 ].doubleValue = a_editLineUserControl.yAxe.absoluteMin + a_editLineUserControl.yAxe.absoluteRange;
 			}
 						
@@ -780,9 +781,10 @@ namespace IXRIRIO.SyneMex
 			    }
 			  }
 
-				// Defaults apply only when no range matched. When one did, the default strings are
-				// not skipped, so the next group starts at the wrong index.
-				if ( !done ) {
+				// Defaults apply only when no range matched; when one did, they are skipped.
+				if ( done ) {
+					index += countFlags;
+				} else {
 			    for ( int i2 = 0; i2 < countFlags; i2++ ) {
 			      String strFlags = a_data[ index ].Value;
 			      index++;

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 
-using BaseResourceManager;
+using IXRIRIO.BaseResourceManager;
 
 
 

@@ -742,6 +742,12 @@ namespace IXRIRIO.TrovisView4Logic
             return tv4Action;
         }
 
+        /// <summary>This host has no operating mode that forbids communication or online functions.</summary>
+        public TAllowedOperatingModeActions getAllowedActions()
+        {
+            return TAllowedOperatingModeActions.NONE;
+        }
+
         public string moduleKey
         {
             get

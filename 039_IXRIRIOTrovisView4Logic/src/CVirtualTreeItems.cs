@@ -148,7 +148,7 @@ namespace IXRIRIO.TrovisView4Logic
 			treeItemFlags = a_treeItemFlags;
 		}
 
-		public TTreeItemFlags treeItemFlags { get; private set; }
+		public TTreeItemFlags treeItemFlags { get; set; }
 		public override IBaseParameter treeItemParameter { get { return m_parameter; } }
 	}
 

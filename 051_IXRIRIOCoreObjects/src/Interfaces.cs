@@ -17,7 +17,7 @@ namespace IXRIRIO.CoreObjects
 		double doubleValue { get; set; }
 		string errorMessage { get; set; }
 		TParameterFlags parameterFlags { get; set; }
-		TTreeItemFlags treeItemFlags { get; }
+		TTreeItemFlags treeItemFlags { get; set; }
 		double minValue { get; }
 		double maxValue { get; }
 	}

@@ -63,14 +63,25 @@ namespace IXRIRIO.CoreObjects
 			return a_provider.Show(a_exception.Message, "", a_exception.GetType().Name, ProviderMessageBoxButtons.OK, ProviderMessageBoxIcon.Error, ProviderMessageBoxDefaultButton.Button1);
 		}
 
-		public static ProviderMessageBoxResultEx Show(this IMessageBoxProvider a_provider, string a_strText, string a_strDescText, string a_strCaption, ProviderMessageBoxButtons a_buttons, ProviderMessageBoxIcon a_icon)
+		// The parameter names are those the callers name (applicationTitle:, buttons:, icon:).
+		public static ProviderMessageBoxResultEx Show(this IMessageBoxProvider a_provider, string a_strText, string a_strDescText, string applicationTitle, ProviderMessageBoxButtons buttons, ProviderMessageBoxIcon icon)
 		{
-			return a_provider.Show(a_strText, a_strDescText, a_strCaption, a_buttons, a_icon, ProviderMessageBoxDefaultButton.Button1);
+			return a_provider.Show(a_strText, a_strDescText, applicationTitle, buttons, icon, ProviderMessageBoxDefaultButton.Button1);
+		}
+
+		public static ProviderMessageBoxResultEx Show(this IMessageBoxProvider a_provider, string a_strText, string a_strCaption, ProviderMessageBoxButtons a_buttons)
+		{
+			return a_provider.Show(a_strText, "", a_strCaption, a_buttons, ProviderMessageBoxIcon.None, ProviderMessageBoxDefaultButton.Button1);
 		}
 
 		public static ProviderMessageBoxResultEx Show(this IMessageBoxProvider a_provider, string a_strText, string a_strCaption, ProviderMessageBoxButtons a_buttons, ProviderMessageBoxIcon a_icon)
 		{
 			return a_provider.Show(a_strText, "", a_strCaption, a_buttons, a_icon, ProviderMessageBoxDefaultButton.Button1);
+		}
+
+		public static ProviderMessageBoxResultEx Show(this IMessageBoxProvider a_provider, string a_strText, string a_strCaption, ProviderMessageBoxButtons a_buttons, ProviderMessageBoxIcon a_icon, ProviderMessageBoxDefaultButton a_defaultButton)
+		{
+			return a_provider.Show(a_strText, "", a_strCaption, a_buttons, a_icon, a_defaultButton);
 		}
 	}
 }

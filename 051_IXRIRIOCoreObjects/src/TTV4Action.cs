@@ -40,5 +40,6 @@ namespace IXRIRIO
 		void popTV4Action();
 		int getUserLevel();
 		TTV4Action getAction();
+		TAllowedOperatingModeActions getAllowedActions();
 	}
 }

@@ -140,7 +140,14 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public virtual bool actionFlag { get { return flag('A'); } }
 		public virtual bool communicationFlag { get { return (parameterFlags & TParameterFlags.hasCommunication) != 0; } }
 		public bool keepUnchangedByLoadingDefaultFlag { get { return flag('K'); } }
-		public virtual TTreeItemFlags treeItemFlags { get { return hasCommunicationEntries ? TTreeItemFlags.has_communicationItem : TTreeItemFlags.none; } }
+		private TTreeItemFlags? m_treeItemFlags;
+
+		/// <summary>The flags a routine set, else those of the parameter's communication entries.</summary>
+		public virtual TTreeItemFlags treeItemFlags
+		{
+			get { return m_treeItemFlags ?? (hasCommunicationEntries ? TTreeItemFlags.has_communicationItem : TTreeItemFlags.none); }
+			set { m_treeItemFlags = value; }
+		}
 
 		/// <summary>True while the value is not a valid value of this parameter.</summary>
 		public virtual bool invalidFlag
