@@ -60,6 +60,8 @@ namespace IXRIRIO.SyneMex
 
         int nCommandCount = a_data[3].intValue;
         List<CCommunicationCommand> cmdList = new List<CCommunicationCommand>(nCommandCount);
+        // The data item of each command sent, so the answers go back to their own items.
+        List<int> dataIndexes = new List<int>(nCommandCount);
 
         int n = 4;
 
@@ -78,7 +80,10 @@ namespace IXRIRIO.SyneMex
           n++;
           // Groups with an empty command are skipped, but they still use up their four items.
           if (!String.IsNullOrEmpty(c.command))
+          {
             cmdList.Add(c);
+            dataIndexes.Add(n - 1);
+          }
         }
 
         if (cmdList.Count == 0)
@@ -134,8 +139,8 @@ namespace IXRIRIO.SyneMex
         if (dlg != null)
           dlg.Dispose();
 
-        for (int i = 0; i < nCommandCount; i++)
-          a_data[i * 4 + 7].Value = cmdList[i].data;
+        for (int i = 0; i < cmdList.Count; i++)
+          a_data[dataIndexes[i]].Value = cmdList[i].data;
 
         return !dlg.error;
 

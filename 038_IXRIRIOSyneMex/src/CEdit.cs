@@ -395,9 +395,9 @@ namespace IXRIRIO.SyneMex
 				// parameter gets the displayed precision; dividing by the factor undoes the
 				// scaling applied on load. With factor 0.1 and a shown x of 12.3, the stored value
 				// is 123.
-				a_data[ i1 ].doubleValue = double.Parse( a_editLineUserControl.graph.xAxeCore.getFixedFormatNumber( a_editLineUserControl.graphData[ i ].x, a_editLineUserControl.graph.fixedXFormatString ), CultureInfo.InvariantCulture ) / xConversion;
+				a_data[ i1 ].doubleValue = double.Parse( a_editLineUserControl.graph.xAxeCore.getFixedFormatNumber( a_editLineUserControl.graphData[ i ].x, a_editLineUserControl.graph.fixedXFormatString ), CultureInfo.CurrentCulture ) / xConversion;
 				i1++;
-				a_data[ i1 ].doubleValue = double.Parse( a_editLineUserControl.graph.yAxeCore.getFixedFormatNumber( a_editLineUserControl.graphData[ i ].y, a_editLineUserControl.graph.fixedYFormatString ), CultureInfo.InvariantCulture ) / yConversion;
+				a_data[ i1 ].doubleValue = double.Parse( a_editLineUserControl.graph.yAxeCore.getFixedFormatNumber( a_editLineUserControl.graphData[ i ].y, a_editLineUserControl.graph.fixedYFormatString ), CultureInfo.CurrentCulture ) / yConversion;
 				i1++;
 			}
 			
