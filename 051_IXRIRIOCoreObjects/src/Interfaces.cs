@@ -17,7 +17,7 @@ namespace IXRIRIO.CoreObjects
 		double doubleValue { get; set; }
 		string errorMessage { get; set; }
 		TParameterFlags parameterFlags { get; set; }
-		TTreeItemFlags treeItemFlags { get; }
+		TTreeItemFlags treeItemFlags { get; set; }
 		double minValue { get; }
 		double maxValue { get; }
 	}
@@ -59,6 +59,10 @@ namespace IXRIRIO.CoreObjects
 	public interface IBaseComboParameter : IBaseParameter
 	{
 		bool isToggle { get; }
+		IBaseLinkedTable getLinkedTable();
+		string getValueColumn();
+		string getNameColumn();
+		string rangeString { get; }
 	}
 
 	public interface IBaseDirectory
@@ -141,6 +145,7 @@ namespace IXRIRIO.CoreObjects
 	{
 		IBaseSdcTable currentSdcProtocolTable { get; }
 		void globalValidate();
+		double precision { get; }
 	}
 
 	public interface IBaseVersionTable

@@ -16,7 +16,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 		double ITreeItem.doubleValue { get { return 0; } set { } }
 		string ITreeItem.errorMessage { get { return ""; } set { } }
 		TParameterFlags ITreeItem.parameterFlags { get { return TParameterFlags.none; } set { } }
-		TTreeItemFlags ITreeItem.treeItemFlags { get { return TTreeItemFlags.none; } }
+		TTreeItemFlags ITreeItem.treeItemFlags { get { return TTreeItemFlags.none; } set { } }
 		double ITreeItem.minValue { get { return 0; } }
 		double ITreeItem.maxValue { get { return 0; } }
 	}
