@@ -44,6 +44,8 @@ namespace IXRIRIO.TV4Interfaces
 		event EventHandler<CParameterCommunicationEventArgs> readOnlineParametersEvent;
 		event EventHandler<CParameterCommunicationEventArgs> writeParametersEvent;
 		string fileName { get; set; }
+		string localFilesPath { get; }
+		string localFamilyFilesPath { get; }
 		bool isOnlineMode { get; }
 		bool isUserInterfaceKernel { get; }
 		bool isDeviceConnectionOpen { get; }

@@ -80,6 +80,11 @@ namespace IXRIRIO.View4.LorraVia
         }
 
         /// <inheritdoc />
+        public void setRegistryPath(string a_strRegistryPath)
+        {
+        }
+
+        /// <inheritdoc />
         public void startAddOn()
         {
         }

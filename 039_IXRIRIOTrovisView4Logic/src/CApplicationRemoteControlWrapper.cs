@@ -548,6 +548,10 @@ namespace IXRIRIO.TrovisView4Logic
         /// </summary>
         public event EventHandler<CParameterCommunicationEventArgs> writeParametersEvent;
 
+        public string localFilesPath => m_wrappedInterface.localFilesPath;
+
+        public string localFamilyFilesPath => m_wrappedInterface.localFamilyFilesPath;
+
         /// <summary>
         /// This method has the same signature as the IApplicationRemoteControl interface, but is invoking the methods in the target thread!
         /// </summary>

@@ -54,6 +54,7 @@ namespace IXRIRIO.CoreObjects
 
 		event Action<IBaseParameter, EventArgs> parameterValueChangedEvent;
 		event Action<IBaseParameter, CancelEventArgs> beforeParameterValueChangedEvent;
+		event Action<IBaseParameter, EventArgs> parameterFlagsChangedEvent;
 	}
 
 	public interface IBaseComboParameter : IBaseParameter
@@ -107,6 +108,8 @@ namespace IXRIRIO.CoreObjects
 		bool isItemWriteable { get; }
 		bool isItemLocked { get; }
 		bool isItemVisible { get; }
+		bool isTreeNodeWriteable { get; }
+		bool isTreeNodeVisible { get; }
 		bool isInvalid { get; }
 		bool visibleFlag { get; }
 		string help { get; }
@@ -123,6 +126,7 @@ namespace IXRIRIO.CoreObjects
 		IBaseTreeNode rootNode { get; }
 		IDictionary<int, IBaseTreeNode> nodeDictionary { get; }
 		IList<IBaseTreeNode> nodeList { get; }
+		IList<IBaseTreeNode> getParameterTreeNodes(IBaseParameter a_parameter);
 	}
 
 	public interface IBaseParameterTable
@@ -140,6 +144,14 @@ namespace IXRIRIO.CoreObjects
 	public interface IBaseMainTable
 	{
 		IBaseSdcTable currentSdcProtocolTable { get; }
+		void globalValidate();
+	}
+
+	public interface IBaseVersionTable
+	{
+		int currentVersionNr { get; }
+		int getVersionCount();
+		int getVersionNr(int a_nIndex);
 	}
 
 	public interface IBaseDatabase
@@ -149,6 +161,10 @@ namespace IXRIRIO.CoreObjects
 		IBaseParameterTable currentParameterTable { get; }
 		string language { get; set; }
 		object getAdditionalValue(string a_strKey);
+		void setAdditionalValue(string a_strKey, object a_value);
+		int userLevel { get; set; }
+		event EventHandler languageChangedEvent;
+		IBaseVersionTable versionTable { get; }
 	}
 
 	/// <summary>What the database tells a device module about the running application.</summary>

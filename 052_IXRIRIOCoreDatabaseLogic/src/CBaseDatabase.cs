@@ -79,6 +79,11 @@ namespace IXRIRIO.CoreDatabaseLogic
 
 		public CBaseVersionTable versionTable { get; protected set; }
 
+		IBaseVersionTable IBaseDatabase.versionTable
+		{
+			get { return versionTable; }
+		}
+
 		public CBaseVersionTable versionTableInternal
 		{
 			get { return versionTable; }

@@ -159,6 +159,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 
 		public event Action<IBaseParameter, EventArgs> parameterValueChangedEvent;
 		public event Action<IBaseParameter, CancelEventArgs> beforeParameterValueChangedEvent;
+		public event Action<IBaseParameter, EventArgs> parameterFlagsChangedEvent;
 
 		/// <summary>The raw value. A change marks the parameter modified and tells the listeners; a listener may veto it.</summary>
 		public virtual string Value
@@ -223,6 +224,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 					TParameterFlags old = m_flags;
 					m_flags = value;
 					onParameterFlagsChanged(old);
+					parameterFlagsChangedEvent?.Invoke(this, EventArgs.Empty);
 				}
 			}
 		}
@@ -322,11 +324,44 @@ namespace IXRIRIO.CoreDatabaseLogic
 		protected virtual void onIconIndexChanged() { }
 	}
 
+	public enum StringType
+	{
+		STRING_TYPE_ASCII,
+		STRING_TYPE_UTF8,
+		STRING_TYPE_UNICODE
+	}
+
 	/// <summary>A text parameter; a concrete module class derives from it.</summary>
 	public abstract class CStringParameter : CBaseParameter
 	{
 		protected CStringParameter(CBaseParameterTable a_table) : base(a_table)
 		{
+		}
+
+		/// <summary>The encoding the device keeps the text in: EDIT "UTF8" or "UNICODE", else ASCII.</summary>
+		public StringType stringType
+		{
+			get
+			{
+				switch (cell("EDIT").ToUpperInvariant())
+				{
+					case "UTF8": return StringType.STRING_TYPE_UTF8;
+					case "UNICODE": return StringType.STRING_TYPE_UNICODE;
+					default: return StringType.STRING_TYPE_ASCII;
+				}
+			}
+		}
+
+		/// <summary>The room the device has for the text, in bytes of its encoding (the MAX cell).</summary>
+		public int maxStringByteLength
+		{
+			get { int n; return CMathHelper.tryParseInt(cell("MAX"), out n) ? n : int.MaxValue; }
+		}
+
+		/// <summary>Whether the device's encoding holds the character (ASCII: printable characters only).</summary>
+		public bool isCharInRange(char a_c)
+		{
+			return stringType != StringType.STRING_TYPE_ASCII || (a_c >= 32 && a_c <= 126);
 		}
 
 		protected override bool isValid(string a_strValue)
@@ -356,6 +391,16 @@ namespace IXRIRIO.CoreDatabaseLogic
 		{
 			double d;
 			return CMathHelper.tryParseDouble(a_strValue, out d) && d >= minValue && d <= maxValue;
+		}
+
+		/// <summary>"min .. max" in the shown format; empty for a parameter without range.</summary>
+		public string getProcessedRangeString()
+		{
+			if (cell("MIN") == "" && cell("MAX") == "")
+			{
+				return "";
+			}
+			return getProcessedFromRaw(minValue.ToString("r", CultureInfo.InvariantCulture)) + " .. " + getProcessedFromRaw(maxValue.ToString("r", CultureInfo.InvariantCulture));
 		}
 
 		public override string getProcessedFromRaw(string a_strRaw)

@@ -30,7 +30,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 	/// The versions of a module database and the switch between them. A concrete table lists the
 	/// versions and builds the tables of a version on demand (createTables).
 	/// </summary>
-	public abstract class CBaseVersionTable
+	public abstract class CBaseVersionTable : IBaseVersionTable
 	{
 		protected CBaseDatabase m_database;
 		protected readonly List<CVersionEntry> m_versions = new List<CVersionEntry>();

@@ -2,6 +2,7 @@ namespace IXRIRIO.View4.LorraVia.Model
 {
 	using System;
 	using System.Collections.Generic;
+	using IXRIRIO.CoreObjects;
 	using IXRIRIO.TV4Interfaces;
 
 	/// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
-using Oracle.ManagedDataAccess.Client;
+using System.Data.OracleClient;
 using IXRIRIO.Common;
 
 namespace IXRIRIO.View4.LorraVia.Model

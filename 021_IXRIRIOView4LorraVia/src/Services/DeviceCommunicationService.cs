@@ -120,7 +120,7 @@ namespace IXRIRIO.View4.LorraVia.Services
           m_connectToDeviceGuid = Guid.NewGuid();
           // The caller's callback is passed as the tag and is cast back in
           // ConnectToDeviceCallback.
-          m_applicationRemoteControl.beginConnectToDevice(m_connectToDeviceGuid, ConnectToDeviceCallback, true, a_callback);
+          m_applicationRemoteControl.beginConnectToDevice(m_connectToDeviceGuid, CAsyncCommResult.wrap(ConnectToDeviceCallback), true, a_callback);
         }
         else
         {
@@ -138,7 +138,7 @@ namespace IXRIRIO.View4.LorraVia.Services
         if (m_applicationRemoteControl.isDeviceConnectionOpen)
         {
           // The disconnect uses the GUID of the connection made in BeginConnectToDevice.
-          m_applicationRemoteControl.beginDisconnectFromDevice(m_connectToDeviceGuid, DisconnectFromDeviceCallback, a_callback);
+          m_applicationRemoteControl.beginDisconnectFromDevice(m_connectToDeviceGuid, CAsyncCommResult.wrap(DisconnectFromDeviceCallback), a_callback);
         }
         else
         {
@@ -180,7 +180,7 @@ namespace IXRIRIO.View4.LorraVia.Services
     {
       lock (m_myLock)
       {
-        m_applicationRemoteControl.beginReadCompleteDevice(DeviceReadCallback, a_callback);
+        m_applicationRemoteControl.beginReadCompleteDevice(CAsyncCommResult.wrap(DeviceReadCallback), a_callback);
       }
     }
 
@@ -193,7 +193,7 @@ namespace IXRIRIO.View4.LorraVia.Services
       {
         // The callback is passed as the tag and is answered in WriteTreeNodesToDeviceCallback.
         m_applicationRemoteControl.beginWriteTreeNodes(a_treeNodes, false, true, true, false,
-                                                      WriteTreeNodesToDeviceCallback, true, a_callback);
+                                                      CAsyncCommResult.wrap(WriteTreeNodesToDeviceCallback), true, a_callback);
       }
     }
 
@@ -205,7 +205,7 @@ namespace IXRIRIO.View4.LorraVia.Services
       // result is ignored.
       if (m_connectToDeviceGuid != Guid.Empty)
       {
-        m_applicationRemoteControl.beginDisconnectFromDevice(m_connectToDeviceGuid, DisconnectFromDeviceCallback, null);
+        m_applicationRemoteControl.beginDisconnectFromDevice(m_connectToDeviceGuid, CAsyncCommResult.wrap(DisconnectFromDeviceCallback), null);
       }
     }
 
@@ -266,7 +266,8 @@ namespace IXRIRIO.View4.LorraVia.Services
     /// <param name="a_tag"> The tag. </param>
     private void DisconnectFromDeviceCallback(AsyncCommResult a_result, bool a_bVersionConverted, object a_tag)
     {
-
+      // Dispose disconnects without a callback.
+      ((Action<bool, string>)a_tag)?.Invoke(a_result == AsyncCommResult.SUCCESSFUL, null);
     }
 
     /// <summary> Callback function for the <see cref="IApplicationRemoteControl.beginWriteTreeNodes" /> method. </summary>

@@ -3,7 +3,6 @@ namespace IXRIRIO.View4.LorraVia.Services
 	using System;
 	using IXRIRIO.Common;
 	using IXRIRIO.Common.Services;
-	using IXRIRIO.View4.LorraVia.Definitions;
 	using IXRIRIO.View4.LorraVia.Model;
 
 	/// <summary>

@@ -4,11 +4,8 @@ namespace IXRIRIO.View4.LorraVia.Services
 	using System.Windows.Threading;
 	using IXRIRIO.CoreObjects;
 	using IXRIRIO.TV4Interfaces;
-	using IXRIRIO.View4.LorraVia.Definitions;
 	using IXRIRIO.View4.LorraVia.Model;
-	using IXRIRIO.View4.LorraVia.Persistence;
 	using IXRIRIO.View4.LorraVia.Resources;
-	using _IXRIRIO.UtilityClasses;
 
 	/// <summary>
 	/// Key, version and remote control are read once in the constructor, so they describe the
@@ -85,12 +82,25 @@ namespace IXRIRIO.View4.LorraVia.Services
 		{
 			if (!Dispatcher.CheckAccess())
 			{
-				Dispatcher.Invoke(a_invokeAction);
+				// Send is the priority Invoke(Action) uses; this overload also exists in Mono's WindowsBase.
+				Dispatcher.Invoke(DispatcherPriority.Send, a_invokeAction);
 			}
 			else
 			{
 				a_invokeAction.Invoke();
 			}
+		}
+
+		/// <summary>
+		/// Shows the node in the host's tree and selects it.
+		/// </summary>
+		public void GoToTreeNode(IBaseTreeNode a_treeNode)
+		{
+			InvokeInDispatcherThread(() =>
+			{
+				m_applicationRemoteControl.ensureVisibilityOfTreeNode(a_treeNode);
+				m_applicationRemoteControl.focusTreeNode(a_treeNode);
+			});
 		}
 
 		public bool IsModuleChangeActive { get; internal set; }
@@ -171,7 +181,7 @@ namespace IXRIRIO.View4.LorraVia.Services
 				saveFilePath = System.IO.Path.Combine(a_directoryPath, m_applicationRemoteControl.fileName);
 			}
 			
-			m_applicationRemoteControl.saveFileAs(saveFilePath, Database.currentTreeTable.rootNode);
+			m_applicationRemoteControl.saveFileAs(saveFilePath, (IBaseDirectoryTreeNode)Database.currentTreeTable.rootNode);
 		}
 
 		/// <summary>

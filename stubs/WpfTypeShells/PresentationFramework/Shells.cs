@@ -4,6 +4,7 @@
 namespace System.Windows
 {
 	public class FrameworkElement { }
+	public class ResourceDictionary { }
 }
 
 namespace System.Windows.Controls
