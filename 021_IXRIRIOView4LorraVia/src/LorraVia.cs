@@ -61,17 +61,18 @@ namespace IXRIRIO.View4.LorraVia
             // throws from here.
             LorraViaCommandLineArguments l_addOnCommandLineArguments =
                 LorraViaCommandLineArguments.Parse(System.Environment.GetCommandLineArgs());
-            // The window builds its view at once, so services, and any automatic export, start
-            // during this call.
-            this.m_window = new LorraViaWindow(a_baseDatabase, l_addOnCommandLineArguments);
-
             LorraViaResources.LanguageManager.setLanguage(a_baseDatabase.language);
 
-            // Keeps the add-on language manager in step with the host language.
+            // Keeps the add-on language manager in step with the host language. Subscribed before
+            // the window's own handler, so the window refreshes its texts in the new language.
             a_baseDatabase.languageChangedEvent += delegate
             {
                 LorraViaResources.LanguageManager.setLanguage(a_baseDatabase.language);
             };
+
+            // The window builds its view at once, so services, and any automatic export, start
+            // during this call.
+            this.m_window = new LorraViaWindow(a_baseDatabase, l_addOnCommandLineArguments);
         }
 
         /// <inheritdoc />
