@@ -5,7 +5,6 @@ using System.Windows;
 using IXRIRIO.TV4Interfaces;
 using IXRIRIO.TroFileManager;
 using IXRIRIO.CoreObjects;
-using IXRIRIO.TV4UserSettings;
 using System.Collections;
 using IXRIRIO.View4.AutoTestAddOn.TestCreation.View;
 using IXRIRIO.View4.AutoTestAddOn.TestControlCreation;
@@ -118,6 +117,17 @@ namespace IXRIRIO.View4.AutoTestAddOn
         }
 
         private Dictionary<string, string> m_otherSettings;
+        /// <summary>
+        /// A host that hands the add-on its registry path has no other settings for it.
+        /// </summary>
+        public void setRegistryPath(string a_strRegistryPath)
+        {
+            if (m_otherSettings == null)
+            {
+                m_otherSettings = new Dictionary<string, string>();
+            }
+        }
+
         public void setOtherSettings(Dictionary<string, string> a_otherSettings)
         {
             m_otherSettings = a_otherSettings;

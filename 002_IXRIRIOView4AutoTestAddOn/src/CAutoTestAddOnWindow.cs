@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using IXRIRIO.CommonWPFControls;
 using IXRIRIO.CoreObjects;
-using IXRIRIO.GUIBaseFramework;
 using IXRIRIO.TV4Interfaces;
 using IXRIRIO.View4.AutoTestAddOn.Funktionstest;
 using IXRIRIO.View4.AutoTestAddOn.TestCreation.View;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using IXRIRIO.TV4Interfaces;
 using IXRIRIO.BaseResourceManager;
 using IXRIRIO.CommonWPFControls;
-using IXRIRIO.SSGUIF;
 using IXRIRIO.View4.AutoTestAddOn.Funktionstest;
 using IXRIRIO.View4.AutoTestAddOn.TestCreation.View;
 using IXRIRIO.View4.AutoTestAddOn.TestControlCreation;
@@ -150,7 +149,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
             }
         }
 
-        public object frameworkElement
+        public FrameworkElement frameworkElement
         {
             get
             {
@@ -166,12 +165,12 @@ namespace IXRIRIO.View4.AutoTestAddOn
             }
         }
 
-        public TSize requestedSize
+        public Size requestedSize
         {
             get
             {
                 // Requested width 300 and height 100.
-                return new TSize (300.0, 100.0);
+                return new Size (300.0, 100.0);
             }
         }    
 

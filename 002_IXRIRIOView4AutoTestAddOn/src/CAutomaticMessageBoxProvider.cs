@@ -8,13 +8,7 @@ using IXRIRIO.TroFileManager.BaseData;
 using IXRIRIO.TroFileManager.IDs;
 using System.Windows;
 using System.Windows.Controls;
-using IXRIRIO.View4.TestMethod;
-using IXRIRIO.View4.TestMethod.TestMethodElements;
-using IXRIRIO.View4.TestMethod.TestMethodCollections;
 using System.Resources;
-using IXRIRIO.View4.EstimatingAndCalculation;
-using IXRIRIO.View4.TestMethod.UI.Converters;
-using IXRIRIO.TV4UserSettings;
 
 
 namespace IXRIRIO.View4.AutoTestAddOn

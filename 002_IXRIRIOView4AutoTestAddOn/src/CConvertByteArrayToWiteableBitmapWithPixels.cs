@@ -1,7 +1,6 @@
 using DisplaySnifferGUI;
 using IXRIRIO.Common;
 using IXRIRIO.CoreObjects;
-using IXRIRIO.GUIBaseFramework;
 using IXRIRIO.TV4Interfaces;
 using IXRIRIO.View4.AutoTestAddOn.Funktionstest;
 using System;

@@ -1,7 +1,6 @@
 using DisplaySnifferGUI;
 using IXRIRIO.Common;
 using IXRIRIO.CoreObjects;
-using IXRIRIO.GUIBaseFramework;
 using IXRIRIO.TV4Interfaces;
 using IXRIRIO.View4.AutoTestAddOn.Funktionstest;
 using System;
@@ -65,7 +64,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
             }
             // This call only begins the read; DisplayData is filled later in
             // readDisplayParamCallback.
-            appRemoteControl.beginReadTreeNodes(m_TreeNodesToRead, false, false, false, true, readDisplayParamCallback, "");
+            appRemoteControl.beginReadTreeNodes(m_TreeNodesToRead, false, false, false, true, CAsyncCommResult.wrap(readDisplayParamCallback), "");
         }
         public void getDisplayDataViaSPI(Action a_Callback)
         {

@@ -15,7 +15,6 @@ using IXRIRIO.View4.AutoTestAddOn.Funktionstest;
 using System.Threading;
 using System.Windows;
 using System.Windows.Media;
-using IXRIRIO.FileManagerComponent;
 
 namespace IXRIRIO.View4.AutoTestAddOn
 {
@@ -145,14 +144,14 @@ namespace IXRIRIO.View4.AutoTestAddOn
                     }
                     else
                     {
-                        appRemoteControl.beginDisconnectFromDevice(m_guid, disconnectEnd, true );
+                        appRemoteControl.beginDisconnectFromDevice(m_guid, CAsyncCommResult.wrap(disconnectEnd), true );
                     }
                     
                     if (TestConfiguration.saveTroFile)
                     {
                         // The device read runs asynchronously next to the disconnect or logger
                         // read. SaveFile is only called back when that read completes.
-                        appRemoteControl.beginReadCompleteDevice(SaveFile);
+                        appRemoteControl.beginReadCompleteDevice(CAsyncCommResult.wrap(SaveFile), null);
                     }
 
                     TestConfiguration.FunctionTestXML.setNewStatus(CFunctionTestXML.MyTestStatus.Fail);
@@ -460,10 +459,10 @@ namespace IXRIRIO.View4.AutoTestAddOn
                                 bContinueLoop = false;
                                 if (this.TestConfiguration.saveTroFile)
                                 {
-                                    this.appRemoteControl.beginReadCompleteDevice(this.SaveFile);
+                                    this.appRemoteControl.beginReadCompleteDevice(CAsyncCommResult.wrap(this.SaveFile), null);
                                 }
                                 // disconnect from device
-                                this.appRemoteControl.beginDisconnectFromDevice(m_guid, this.disconnectEnd, true );
+                                this.appRemoteControl.beginDisconnectFromDevice(m_guid, CAsyncCommResult.wrap(this.disconnectEnd), true );
                                 break;
                             }
                             break;
@@ -509,7 +508,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
                                 bContinueLoop = false;
                                 if (this.TestConfiguration.saveTroFile)
                                 {
-                                    this.appRemoteControl.beginReadCompleteDevice(this.SaveFile);
+                                    this.appRemoteControl.beginReadCompleteDevice(CAsyncCommResult.wrap(this.SaveFile), null);
                                 }
                                 //read Datalogger data if desired
                                 if (TestConfiguration.saveDataLoggerData)
@@ -521,7 +520,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
                                 }
                                 
                                 // disconnect from device
-                                appRemoteControl.beginDisconnectFromDevice(m_guid, disconnectEnd, true);
+                                appRemoteControl.beginDisconnectFromDevice(m_guid, CAsyncCommResult.wrap(disconnectEnd), true);
                                 break;
                             }
                             break;
@@ -605,7 +604,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
 
             // consistentDataSet is set only for the duration of the save.
             appRemoteControl.projectData.consistentDataSet = true;
-            appRemoteControl.saveFile(database.currentTreeTable.rootNode);// rootNode
+            appRemoteControl.saveFile((IBaseDirectoryTreeNode)database.currentTreeTable.rootNode);// rootNode
             appRemoteControl.projectData.consistentDataSet = false;
 
         }
@@ -746,7 +745,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
         {
             // The data logger node is read with its data, and saveDataLoggerData is called back
             // when the read is done.
-            appRemoteControl.beginReadTreeNodes(new IBaseTreeNode[] { database.currentTreeTable.nodeDictionary[TestConfiguration.dataLoggerId] }, true, true, false, true, saveDataLoggerData, "");
+            appRemoteControl.beginReadTreeNodes(new IBaseTreeNode[] { database.currentTreeTable.nodeDictionary[TestConfiguration.dataLoggerId] }, true, true, false, true, CAsyncCommResult.wrap(saveDataLoggerData), "");
         }
 
         private void saveDataLoggerData(AsyncCommResult a_result, bool a_bVersionConverted, object a_tag)
@@ -845,7 +844,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
 
 
             // disconnect from device
-            appRemoteControl.beginDisconnectFromDevice(m_guid, disconnectEnd, true);
+            appRemoteControl.beginDisconnectFromDevice(m_guid, CAsyncCommResult.wrap(disconnectEnd), true);
         }
 
 
@@ -868,7 +867,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
             this.StepCounter = myStepCounterEnum.configure;
             this.isTestActive = true;
             // nextFunctionTestStep first runs in connectEnd, even when the connect fails.
-            this.appRemoteControl.beginConnectToDevice(this.m_guid, this.connectEnd, false, true); //next functiontest step startet in der Rückruffunktion connect end
+            this.appRemoteControl.beginConnectToDevice(this.m_guid, CAsyncCommResult.wrap(this.connectEnd), false, true); //next functiontest step startet in der Rückruffunktion connect end
         }
 
         /// <summary>
@@ -965,7 +964,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
             // The node is kept in the field because ReadCrossReferenceParameterEnd reads its value
             // from there.
             parameterTreeNode = a_Treenode;
-            appRemoteControl.beginReadTreeNodes(new IBaseTreeNode[] { this.parameterTreeNode }, false, false, false, true, this.ReadCrossReferenceParameterEnd,a_Callback);
+            appRemoteControl.beginReadTreeNodes(new IBaseTreeNode[] { this.parameterTreeNode }, false, false, false, true, CAsyncCommResult.wrap(this.ReadCrossReferenceParameterEnd),a_Callback);
         }
 
         private void ReadCrossReferenceParameterEnd(AsyncCommResult a_result, bool a_bVersionConverted, object a_tag)

@@ -70,9 +70,9 @@ namespace IXRIRIO.View4.AutoTestAddOn
             {
                 // The value is set between preEdit and postEdit and only then written to the
                 // device.
-                parameterTreeNode.treeItemParameter.preEdit();
+                parameterTreeNode.treeItemParameter.preEdit(null);
                 parameterTreeNode.treeItemParameter.Value = startItem.rawValue;
-                parameterTreeNode.treeItemParameter.postEdit();
+                parameterTreeNode.treeItemParameter.postEdit(null);
                 beginWrite(writeStartValueCallback, " ");
             }
             else

@@ -1,5 +1,4 @@
 using System;
-using IXRIRIO.GUIBaseFramework;
 using IXRIRIO.TrovisView4Logic;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -11,14 +10,10 @@ using IXRIRIO.Common;
 using IXRIRIO.CommonWPFControls;
 using IXRIRIO.CoreObjects;
 using IXRIRIO.TurboDataSet;
-using IXRIRIO.TV4Helper;
 using IXRIRIO.TV4Interfaces;
 using System.ComponentModel;
 using System.IO;
 using IXRIRIO.View4.AutoTestAddOn.TestDocumentation;
-using IXRIRIO.LanguageResourceManager;
-using IXRIRIO.TV4CompositeCommandPattern;
-using IXRIRIO.TV4FeedbackValueConstants;
 
 namespace IXRIRIO.View4.AutoTestAddOn.Funktionstest
 {
@@ -323,7 +318,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.Funktionstest
 				{
 					//falls es sich um eine Control Datei handelt, muss diese rekursiv bearbeitet werden.
 					//erste Phase: Vorbereitung, Laden der xml und pfad aktualisieren
-					string[] splitFilePath = a_XmlFiles[i].Split( @"\" );
+					string[] splitFilePath = a_XmlFiles[i].Split( '\\' );
 					string filePath = splitFilePath[0];
 					for ( int j = 1; j < splitFilePath.Count()-1; j++ )
 					{
@@ -349,7 +344,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.Funktionstest
 
       internal void MultipleFunctionTestsControlUnit()
       {
-         ((CWPFInvokeWrapper)Application.Current.MainWindow).beginInvoke( new Action( MultipleFunctionTestsControlUnitInvoked ) );
+         new CWPFInvokeWrapper(Application.Current.MainWindow).beginInvoke( new Action( MultipleFunctionTestsControlUnitInvoked ) );
       }
 
       private void MultipleFunctionTestsControlUnitInvoked()

@@ -11,7 +11,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.Funktionstest
   /// handles the file itself; this class maps tables to lists.
   /// </summary>
   public class CTestFile
-    : TurboDataSetFileBase<CTestControlFile>
+    : CTurboDataSetFileBase<CTestControlFile>
   {
     #region Private Fields
     /// <summary>

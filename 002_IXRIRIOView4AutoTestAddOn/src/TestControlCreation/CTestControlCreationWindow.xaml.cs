@@ -7,7 +7,6 @@ using IXRIRIO.View4.AutoTestAddOn.TestControlCreation.ViewModel;
 using IXRIRIO.View4.AutoTestAddOn.TestControlCreation.Model;
 using IXRIRIO.TV4Interfaces;
 using System.ComponentModel;
-using IXRIRIO.SSGUIF;
 using IXRIRIO.CommonWPFControls;
 using IXRIRIO.CoreObjects;
 
@@ -89,7 +88,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestControlCreation
       }
     }
 
-    public object frameworkElement
+    public FrameworkElement frameworkElement
     {
       get
       {
@@ -105,11 +104,11 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestControlCreation
       }
     }
 
-    public TSize requestedSize
+    public Size requestedSize
     {
       get
       {
-        return new TSize(500, 500);
+        return new Size(500, 500);
       }
     }
     #endregion

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using IXRIRIO.Common;
+using IXRIRIO.TurboDataSet;
 
 namespace IXRIRIO.View4.AutoTestAddOn.TestControlCreation.Model
 {
@@ -33,7 +34,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestControlCreation.Model
             // Every root is written to the same file name, so with more than one root the last
             // write wins.
             foreach (CTestControlModel l_rootTestControlModel in rootTestControlModels)
-                l_rootTestControlModel.saveToFile(a_strFullFileName);
+                l_rootTestControlModel.saveTestControl(a_strFullFileName);
         }
 
         internal void newTestControl()

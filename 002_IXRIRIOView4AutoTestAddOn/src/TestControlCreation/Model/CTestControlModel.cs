@@ -114,7 +114,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestControlCreation.Model
                     if (strAbsoluteTestFilePath != path)    // prevent self reference (infinite loop) by checking full path of new test control file with path of test control (currently loaded)
                     {
                         // add new test control model
-                        children.Add(new CTestControlModel(CTestControlFile.LoadFromXml(strAbsoluteTestFilePath), strTestName, nTestExecutionCount, strTestEntryPath));
+                        children.Add(new CTestControlModel(CTestControlFile.loadFromXml(strAbsoluteTestFilePath), strTestName, nTestExecutionCount, strTestEntryPath));
                     }
                 }
                 else if (CTestFile.isTestFile(strAbsoluteTestFilePath) && string.IsNullOrEmpty(strEntryErrorMessage))     // if it is a valid test file and there is no entry error message
@@ -210,7 +210,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestControlCreation.Model
         /// <param name="a_nPosition">Position where elements should be inserted</param>
         /// <param name="a_strNewFilePaths">New path for inserting</param>
         /// <param name="a_bReplace">True if new file paths are used to replace paths at a_nPosition</param>
-        internal void insertChildren(int a_nPosition, IList<string> a_strNewFilePaths, bool a_bReplace)
+        internal void insertChildren(int a_nPosition, IList<string> a_strNewFilePaths, bool a_bReplace = false)
         {
             // if replace then delete previous items at given position
             if (a_bReplace)
@@ -251,7 +251,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestControlCreation.Model
                 // if file is test control file 
                 if (CTestControlFile.isControlFile(strFileName))
                 {
-                    item = new CTestControlModel(CTestControlFile.LoadFromXml(strFileName), strTestName, nExecutionCount, strRelativePath);
+                    item = new CTestControlModel(CTestControlFile.loadFromXml(strFileName), strTestName, nExecutionCount, strRelativePath);
                 }
                 else  // test model with prepared values (execution 1, relative path and ...)
                 {
@@ -273,7 +273,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestControlCreation.Model
         {
             // The file is loaded before clearing, so a failed load leaves the current children as
             // they were.
-            CTestControlFile testControlFile = CTestControlFile.LoadFromXml(a_strFullFileName);
+            CTestControlFile testControlFile = CTestControlFile.loadFromXml(a_strFullFileName);
 
             m_children.Clear();
             m_children.Add(new CTestControlModel(testControlFile));

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 
 using IXRIRIO.View4.AutoTestAddOn.TestControlCreation.ViewModel;
 using IXRIRIO.TV4Interfaces;
-using IXRIRIO.View4.AutoTestAddOn.TestControlCreation.DataModel;
+using IXRIRIO.View4.AutoTestAddOn.TestControlCreation.Model;
 using System;
 
 namespace IXRIRIO.View4.AutoTestAddOn.TestControlCreation.View

@@ -13,7 +13,6 @@ using IXRIRIO.BaseResourceManager;
 using IXRIRIO.CommonWPFControls;
 using IXRIRIO.CoreDatabaseLogic;
 using IXRIRIO.CoreObjects;
-using IXRIRIO.SSGUIF;
 using IXRIRIO.TV4Interfaces;
 using IXRIRIO.View4.AutoTestAddOn.Controls;
 using IXRIRIO.View4.AutoTestAddOn.TestCreation.DataModel;
@@ -851,9 +850,9 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestCreation.View {
         public TDockSituations allowedDocking { get { return TDockSituations.bottom | TDockSituations.top | TDockSituations.left | TDockSituations.right | TDockSituations.floating | TDockSituations.merge; } }
         public Guid mergeWithWindow { get { return Guid.Empty; } }
         public int order { get { return 0; } }
-        public object frameworkElement { get { return this; } }
+        public FrameworkElement frameworkElement { get { return this; } }
         public string windowTitle { get { return m_rm.getString("strAutoTestDesignWindowTitle"); } }
-        public TSize requestedSize { get { return new TSize(500, 500); } }
+        public Size requestedSize { get { return new Size(500, 500); } }
 
         public event EventHandler visiblityRequestedEvent;
 
