@@ -105,6 +105,10 @@ namespace IXRIRIO.Tests.LorraVia
 				["SERIALNO"] = "1000002", ["SHOPORDER"] = "4712", ["CO_POS"] = "1", ["DEVICE_TYPE"] = "TROVIS-5007", ["FIRMWARE"] = "9.99"
 			});
 			Assert.Equal("The mapping file has no entry for firmware 9.99.", record.GetStatusInfo().Single().Text);
+			// The mounting file is named after order, position and tag (without characters a file name cannot hold), else the serial number.
+			string stamp = "_" + DateTime.Now.ToString("yyyyMMdd_");
+			Assert.StartsWith("4712_1_TANK7" + stamp, ((RenvirexExportDataRecord)record).CreateMountingFileNameWithoutExtension("TANK/7"));
+			Assert.StartsWith("4712_1_1000002" + stamp, ((RenvirexExportDataRecord)record).CreateMountingFileNameWithoutExtension(" "));
 			Assert.Equal("The order database has no data for this serial number.", orderDatabase.GetDataRecordBySerialNumber(5).GetStatusInfo().Single().Text);
 		}
 	}
