@@ -11,6 +11,8 @@ using Xunit;
 
 namespace IXRIRIO.Tests.LorraVia
 {
+	// Uses the host model's kernel, as its tests do.
+	[Collection("HostModel")]
 	public class LorraViaTests
 	{
 		[Fact]
