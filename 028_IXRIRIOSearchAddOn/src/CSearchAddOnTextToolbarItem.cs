@@ -187,7 +187,7 @@ namespace IXRIRIO.SearchAddOn
                 if(bNotFirst)
                 {
                     // The cursor is now null, so the next search starts again from the root.
-                    m_MessageBoxProvider.Show(m_rm.getString("strNothingMoreFound"), m_strAppTitle, ProviderMessageBoxButtons.OK, ProviderMessageBoxIcon.Information, ProviderMessageBoxDefaultButton.Button1);
+                    m_MessageBoxProvider.Show(m_rm.getString("strNothingMoreFound"), "", m_strAppTitle, ProviderMessageBoxButtons.OK, ProviderMessageBoxIcon.Information, ProviderMessageBoxDefaultButton.Button1);
                 }
                 else
                 {
@@ -282,9 +282,9 @@ namespace IXRIRIO.SearchAddOn
             {
                 return false;
             }
-            // Button items never match, and neither do items under a directory whose type is not
-            // searchable.
-            if (a_treeNode.treeItemType == TTreeItemTypes.itButton)
+            // Button items and separators never match, and neither do items under a directory whose
+            // type is not searchable.
+            if (a_treeNode.treeItemType == TTreeItemTypes.itButton || a_treeNode.treeItemType == TTreeItemTypes.separator)
             {
                 return false;
             }

@@ -156,6 +156,8 @@ namespace IXRIRIO.CoreObjects
 
 	public interface IBaseDatabase
 	{
+		string moduleName { get; }
+		event EventHandler userLevelChangedEvent;
 		IBaseMainTable currentMainTable { get; }
 		IBaseTreeTable currentTreeTable { get; }
 		IBaseParameterTable currentParameterTable { get; }
