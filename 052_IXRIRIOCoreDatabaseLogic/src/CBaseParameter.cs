@@ -324,18 +324,28 @@ namespace IXRIRIO.CoreDatabaseLogic
 		protected virtual void onIconIndexChanged() { }
 	}
 
-	public enum StringType
-	{
-		STRING_TYPE_ASCII,
-		STRING_TYPE_UTF8,
-		STRING_TYPE_UNICODE
-	}
-
 	/// <summary>A text parameter; a concrete module class derives from it.</summary>
 	public abstract class CStringParameter : CBaseParameter
 	{
 		protected CStringParameter(CBaseParameterTable a_table) : base(a_table)
 		{
+		}
+
+		/// <summary>The MAX cell; without one, the length of the default text.</summary>
+		public virtual int maxStringByteLength
+		{
+			get { int n; return CMathHelper.tryParseInt(cell("MAX"), out n) ? n : (defaultValue ?? "").Length; }
+		}
+
+		/// <summary>Any text is valid (isValid); only control characters are not typed into one.</summary>
+		public virtual bool isCharInRange(char a_c)
+		{
+			return !char.IsControl(a_c);
+		}
+
+		protected override bool isValid(string a_strValue)
+		{
+			return true;
 		}
 
 		/// <summary>The encoding the device keeps the text in: EDIT "UTF8" or "UNICODE", else ASCII.</summary>
@@ -350,23 +360,6 @@ namespace IXRIRIO.CoreDatabaseLogic
 					default: return StringType.STRING_TYPE_ASCII;
 				}
 			}
-		}
-
-		/// <summary>The room the device has for the text, in bytes of its encoding (the MAX cell).</summary>
-		public int maxStringByteLength
-		{
-			get { int n; return CMathHelper.tryParseInt(cell("MAX"), out n) ? n : int.MaxValue; }
-		}
-
-		/// <summary>Whether the device's encoding holds the character (ASCII: printable characters only).</summary>
-		public bool isCharInRange(char a_c)
-		{
-			return stringType != StringType.STRING_TYPE_ASCII || (a_c >= 32 && a_c <= 126);
-		}
-
-		protected override bool isValid(string a_strValue)
-		{
-			return true;
 		}
 	}
 
