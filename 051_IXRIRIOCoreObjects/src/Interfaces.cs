@@ -54,6 +54,7 @@ namespace IXRIRIO.CoreObjects
 
 		event Action<IBaseParameter, EventArgs> parameterValueChangedEvent;
 		event Action<IBaseParameter, CancelEventArgs> beforeParameterValueChangedEvent;
+		event Action<IBaseParameter, EventArgs> parameterFlagsChangedEvent;
 	}
 
 	public interface IBaseComboParameter : IBaseParameter
@@ -111,6 +112,8 @@ namespace IXRIRIO.CoreObjects
 		bool isItemWriteable { get; }
 		bool isItemLocked { get; }
 		bool isItemVisible { get; }
+		bool isTreeNodeWriteable { get; }
+		bool isTreeNodeVisible { get; }
 		bool isInvalid { get; }
 		bool visibleFlag { get; }
 		string help { get; }
@@ -127,6 +130,7 @@ namespace IXRIRIO.CoreObjects
 		IBaseTreeNode rootNode { get; }
 		IDictionary<int, IBaseTreeNode> nodeDictionary { get; }
 		IList<IBaseTreeNode> nodeList { get; }
+		IList<IBaseTreeNode> getParameterTreeNodes(IBaseParameter a_parameter);
 	}
 
 	public interface IBaseParameterTable

@@ -166,6 +166,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 
 		public event Action<IBaseParameter, EventArgs> parameterValueChangedEvent;
 		public event Action<IBaseParameter, CancelEventArgs> beforeParameterValueChangedEvent;
+		public event Action<IBaseParameter, EventArgs> parameterFlagsChangedEvent;
 
 		/// <summary>The raw value. A change marks the parameter modified and tells the listeners; a listener may veto it.</summary>
 		public virtual string Value
@@ -230,6 +231,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 					TParameterFlags old = m_flags;
 					m_flags = value;
 					onParameterFlagsChanged(old);
+					parameterFlagsChangedEvent?.Invoke(this, EventArgs.Empty);
 				}
 			}
 		}
@@ -336,9 +338,35 @@ namespace IXRIRIO.CoreDatabaseLogic
 		{
 		}
 
+		/// <summary>The MAX cell; without one, the length of the default text.</summary>
+		public virtual int maxStringByteLength
+		{
+			get { int n; return CMathHelper.tryParseInt(cell("MAX"), out n) ? n : (defaultValue ?? "").Length; }
+		}
+
+		/// <summary>Any text is valid (isValid); only control characters are not typed into one.</summary>
+		public virtual bool isCharInRange(char a_c)
+		{
+			return !char.IsControl(a_c);
+		}
+
 		protected override bool isValid(string a_strValue)
 		{
 			return true;
+		}
+
+		/// <summary>The encoding the device keeps the text in: EDIT "UTF8" or "UNICODE", else ASCII.</summary>
+		public StringType stringType
+		{
+			get
+			{
+				switch (cell("EDIT").ToUpperInvariant())
+				{
+					case "UTF8": return StringType.STRING_TYPE_UTF8;
+					case "UNICODE": return StringType.STRING_TYPE_UNICODE;
+					default: return StringType.STRING_TYPE_ASCII;
+				}
+			}
 		}
 	}
 
@@ -376,6 +404,16 @@ namespace IXRIRIO.CoreDatabaseLogic
 		{
 			double d;
 			return CMathHelper.tryParseDouble(a_strValue, out d) && d >= minValue && d <= maxValue;
+		}
+
+		/// <summary>"min .. max" in the shown format; empty for a parameter without range.</summary>
+		public string getProcessedRangeString()
+		{
+			if (cell("MIN") == "" && cell("MAX") == "")
+			{
+				return "";
+			}
+			return getProcessedFromRaw(minValue.ToString("r", CultureInfo.InvariantCulture)) + " .. " + getProcessedFromRaw(maxValue.ToString("r", CultureInfo.InvariantCulture));
 		}
 
 		public override string getProcessedFromRaw(string a_strRaw)
