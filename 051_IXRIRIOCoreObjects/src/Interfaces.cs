@@ -149,6 +149,9 @@ namespace IXRIRIO.CoreObjects
 		IBaseParameterTable currentParameterTable { get; }
 		string language { get; set; }
 		object getAdditionalValue(string a_strKey);
+		int userLevel { get; }
+		IBaseVersionTable versionTable { get; }
+		IBaseLevelTable currentLevelTable { get; }
 	}
 
 	/// <summary>What the database tells a device module about the running application.</summary>

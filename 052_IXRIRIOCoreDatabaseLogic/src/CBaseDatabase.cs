@@ -122,6 +122,19 @@ namespace IXRIRIO.CoreDatabaseLogic
 		{
 			get { return currentParameterTable; }
 		}
+
+		IBaseVersionTable IBaseDatabase.versionTable
+		{
+			get { return versionTable; }
+		}
+
+		/// <summary>The user levels; a concrete database fills it from its module.</summary>
+		public CBaseLevelTable currentLevelTable { get; protected set; } = new CBaseLevelTable();
+
+		IBaseLevelTable IBaseDatabase.currentLevelTable
+		{
+			get { return currentLevelTable; }
+		}
 	}
 
 	public class CBaseDirectoryTable

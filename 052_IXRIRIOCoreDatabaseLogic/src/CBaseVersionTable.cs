@@ -30,7 +30,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 	/// The versions of a module database and the switch between them. A concrete table lists the
 	/// versions and builds the tables of a version on demand (createTables).
 	/// </summary>
-	public abstract class CBaseVersionTable
+	public abstract class CBaseVersionTable : IBaseVersionTable
 	{
 		protected CBaseDatabase m_database;
 		protected readonly List<CVersionEntry> m_versions = new List<CVersionEntry>();
@@ -59,6 +59,11 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public int currentVersionNr
 		{
 			get { return m_versions[m_nCurrentVersionIndex].versionNr; }
+		}
+
+		public string currentVersionName
+		{
+			get { return m_versions[m_nCurrentVersionIndex].name; }
 		}
 
 		public void setCurrentVersionIndex(int a_nIndex)

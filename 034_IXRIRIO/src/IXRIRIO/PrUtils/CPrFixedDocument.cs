@@ -4,12 +4,8 @@ using System;
 using System.Windows;
 using System.Windows.Documents;
 using IXRIRIO.TV4DatabasePrinter;
-using IXRIRIO.Core.Documents;
 using TroDatabasePrinter;
 using System.Linq;
-using TroDBPrinterResources;
-using TroModelClasses.TV4Classes;
-using TrovisColorsLICTypes;
 
 
 namespace IXRIRIO.PrUtils

@@ -7,6 +7,7 @@ using System.Windows.Shapes;
 
 using IXRIRIO.TV4DatabasePrinter;
 using IXRIRIO.TV4Interfaces;
+using IXRIRIO.CoreObjects;
 
 namespace IXRIRIO.PrUtils
 {

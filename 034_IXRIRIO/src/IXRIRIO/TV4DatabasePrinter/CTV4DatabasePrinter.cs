@@ -79,7 +79,7 @@ namespace IXRIRIO.TV4DatabasePrinter
     /// </summary>
     public void print(IBaseTreeNode a_treeNode, CTroProjectData a_projectData, ITV4ParameterImageProvider a_parameterImageProvider, TPrintOptions a_printOptions)
     {
-      InitPrintDataObject(((ITreeItem)a_treeNode.treeItemDirectory).database);
+      InitPrintDataObject(a_treeNode.treeItemDirectory.database);
 
       m_PrintDaten.InitParentData(this, a_treeNode, a_projectData, a_parameterImageProvider, a_printOptions);
 
@@ -179,7 +179,7 @@ namespace IXRIRIO.TV4DatabasePrinter
       CPrFixedPage.SetLine1(strGeräteBezeichnung + ": " + strGeraetetyp);
       CPrFixedPage.SetLine2(strDateiname + ": " + fileName);
 
-      IBaseDatabase database = ((ITreeItem)a_treeNode.treeItemDirectory).database;
+      IBaseDatabase database = a_treeNode.treeItemDirectory.database;
 
       string idx_dbTxt = GetCurrentLevel(database);
       m_PrintDaten.myDoc.UserLevel = idx_dbTxt;	// String
@@ -381,7 +381,7 @@ namespace IXRIRIO.TV4DatabasePrinter
       Visual visual = new DrawingVisual();
       DrawingContext drawingContext = ((DrawingVisual)visual).RenderOpen();
       // The drawing is 2 units smaller than the area, so the 1-unit border fits around it.
-      a_directoryWithSIF.sif.print(drawingContext, new Rect(new Size(restX - 2, restY - 2))); // we can calculate min size (for merging of texts) without border
+      a_directoryWithSIF.sifGUI.print(drawingContext, new Rect(new Size(restX - 2, restY - 2))); // we can calculate min size (for merging of texts) without border
       drawingContext.Close();
 
       FrameworkElement FE = new Border() 
@@ -532,7 +532,7 @@ namespace IXRIRIO.TV4DatabasePrinter
       {
         return "";
       }
-      IBaseDirectoryTreeNode root = a_database.currentTreeTable.rootNode;
+      IBaseDirectoryTreeNode root = (IBaseDirectoryTreeNode)a_database.currentTreeTable.rootNode;
       if (root == null)
       {
         return "";
@@ -741,7 +741,7 @@ namespace IXRIRIO.TV4DatabasePrinter
           visual = new DrawingVisual();
           DrawingContext drawingContext = ((DrawingVisual)visual).RenderOpen();
 
-          var minPrintSize = BaseDirectory.sif.getMinPrintSize();
+          var minPrintSize = BaseDirectory.sifGUI.getMinPrintSize();
           // The SIF is allowed to grow to its minimum print height, but never beyond the page's
           // usable height.
           if (minPrintSize.Height > writeStandardYPage)
@@ -749,7 +749,7 @@ namespace IXRIRIO.TV4DatabasePrinter
             writeStandardYPage = Math.Min(myDoc.CurrentPage.usableHeight, minPrintSize.Height);
           }
 
-          BaseDirectory.sif.print(drawingContext, new Rect(new Size(writeStandardXPage, writeStandardYPage)));
+          BaseDirectory.sifGUI.print(drawingContext, new Rect(new Size(writeStandardXPage, writeStandardYPage)));
           drawingContext.Close();
 
           FE = new CMyVisualHost(visual);
