@@ -83,6 +83,11 @@ namespace IXRIRIO.View4.MibeTo
             m_appRemote.executeCommand("SearchAddOn.RegisterSearchDict", new object[] { tempTreeDict });
         }
 
+        /// <summary>The address files need no registry settings.</summary>
+        public void setRegistryPath(string a_strRegistryPath)
+        {
+        }
+
         public void setOtherSettings(Dictionary<string, string> a_otherSettings)
         {
 

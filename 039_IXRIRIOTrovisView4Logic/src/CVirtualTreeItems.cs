@@ -118,12 +118,12 @@ namespace IXRIRIO.TrovisView4Logic
 		public override IDirectoryType directoryType { get { return m_directoryType; } }
 	}
 
-	internal class CVirtualLinkedDirectoryTreeNode : CTV4DirectoryTreeNode
+	public class CVirtualLinkedDirectoryTreeNode : CTV4DirectoryTreeNode
 	{
 		private readonly CVirtualDirectory m_directory;
 		private readonly IDirectoryType m_directoryType;
 
-		public CVirtualLinkedDirectoryTreeNode(int a_nID, int a_nParentID, int a_nDirectoryID, CTV4DirectoryTreeNode a_linkedTreeNode, CTV4BaseDatabase a_database, CVirtualDirectory a_directory, IDirectoryType a_directoryType)
+		internal CVirtualLinkedDirectoryTreeNode(int a_nID, int a_nParentID, int a_nDirectoryID, CTV4DirectoryTreeNode a_linkedTreeNode, CTV4BaseDatabase a_database, CVirtualDirectory a_directory, IDirectoryType a_directoryType)
 			: base(a_nID, a_nParentID, a_nDirectoryID, "", "", "", "", null, 0, a_database)
 		{
 			linkedTreeNode = a_linkedTreeNode;
@@ -153,7 +153,7 @@ namespace IXRIRIO.TrovisView4Logic
 	}
 
 	/// <summary>A user's entry that shows a parameter node of the module, with the original's rights.</summary>
-	internal class CVirtualLinkedParameterTreeNode : CTV4ParameterTreeNode
+	public class CVirtualLinkedParameterTreeNode : CTV4ParameterTreeNode
 	{
 		public CVirtualLinkedParameterTreeNode(int a_nID, int a_nParentID, CTV4ParameterTreeNode a_linkedTreeNode, CTV4BaseDatabase a_database)
 			: base(a_nID, a_nParentID, -1, "", "", "", "", null, 0, a_database)
