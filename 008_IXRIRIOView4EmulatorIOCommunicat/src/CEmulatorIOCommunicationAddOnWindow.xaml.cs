@@ -284,7 +284,7 @@ namespace IXRIRIO.View4.EmulatorIOCommunicationAddOn
       // This contacts the server before the directory is created, so an unreachable server throws
       // before a tree node is made.
       cDeviceCommunication.sendReceive(0, true, null);
-      directoryNode = m_applicationRemoteControl.createVirtualDirectory(m_database.currentTreeTable.rootNode, CEmulatorIOCommunicationDirectoryType.singelton);
+      directoryNode = m_applicationRemoteControl.createVirtualDirectory((IBaseDirectoryTreeNode)m_database.currentTreeTable.rootNode, CEmulatorIOCommunicationDirectoryType.singelton);
       ((ITV4Directory)directoryNode.treeItemDirectory).currentLanguageName = cDeviceCommunication.serverTitle;
 
       // IOs are grouped by name, and each group becomes one parameter. A group may hold an input

@@ -21,7 +21,8 @@ namespace IXRIRIO.TV4Interfaces
         defaultValue = Default, calculatedValue = Default,
         pdsDevice = Device, deviceDataSource = Device, deviceValue = Device, normalParameter = Device, paramDataSource_fromDevice = Device,
         pdsMemopen = Memopen, memoryModuleDataSource = Memopen, MemoryModule = Memopen,
-        pdsEdit = Edit, deviceValueEdited = Edit, vis_user = Edit, User = Edit,
+        pdsEdit = Edit, deviceValueEdited = Edit, vis_user = Edit, User = Edit, Settings = Edit,
+        ReadBack = Device, RemoteSettings = Device,
         pdsIO = IO,
         pdsFile = File
     }

@@ -89,7 +89,7 @@ namespace IXRIRIO.TestDeviceAddOn
             m_msgProvider = (IMessageBoxProvider)m_database.getAdditionalValue("MessageBoxProvider");
             // Constructing a test therefore requires a running WPF application with its main
             // window already set.
-            m_invokeObject = (CommonWPFControls.CWPFInvokeWrapper)System.Windows.Application.Current.MainWindow;
+            m_invokeObject = new CommonWPFControls.CWPFInvokeWrapper(System.Windows.Application.Current.MainWindow);
         }
 
         #endregion protected calling conventions

@@ -68,7 +68,7 @@ namespace IXRIRIO.TestDeviceAddOn
                     treeNodeEntry.testResult = "Warten...";
                     // The source is reset to Settings so that checkCommunicationError can tell
                     // from RemoteSettings whether the device call actually took place.
-                    treeNodeEntry.treeNode.treeItemParameter.parameterSource = TParameterDataSource.Settings;
+                    ((ITV4Parameter)treeNodeEntry.treeNode.treeItemParameter).parameterSource = TParameterDataSource.Settings;
                 }
                 else
                     treeNodeEntry.testResult = "Nicht testbar.";
@@ -132,7 +132,7 @@ namespace IXRIRIO.TestDeviceAddOn
                 case TParameterTestStep.WriteInitValues:
                     resetTreeNode(node);
                     onProgress(node.treeItemParameter.name + ": " + "Schreiben des Mittelwertes min+(max-min)/2 : " + node.treeItemParameter.Value + " ...");
-                    m_applicationRemoteControl.beginWriteTreeNodes(new[] { node }, false, true, false, true, communicationDone, true);
+                    m_applicationRemoteControl.beginWriteTreeNodes(new[] { node }, false, true, false, true, communicationDone, true, null);
                     break;
 
                 case TParameterTestStep.WriteMinValues:
@@ -144,7 +144,7 @@ namespace IXRIRIO.TestDeviceAddOn
                     resetTreeNode(node);
                     node.treeItemParameter.Value = node.treeItemParameter.minValue.ToString(CultureInfo.InvariantCulture);
                     onProgress(node.treeItemParameter.name + ": " + "Schreiben des Min-Wertes : " + node.treeItemParameter.Value + " ...");
-                    m_applicationRemoteControl.beginWriteTreeNodes(new[] { node }, false, true, false, true, communicationDone, true);
+                    m_applicationRemoteControl.beginWriteTreeNodes(new[] { node }, false, true, false, true, communicationDone, true, null);
                     break;
 
                 case TParameterTestStep.VerifyMinValues:
@@ -155,7 +155,7 @@ namespace IXRIRIO.TestDeviceAddOn
                     }
                     resetTreeNode(node);
                     onProgress(node.treeItemParameter.name + ": " + "Lesen des Min-Wertes zur Kontrolle...");
-                    m_applicationRemoteControl.beginReadTreeNodes(new[] { node }, false, true, false, true, communicationDone);
+                    m_applicationRemoteControl.beginReadTreeNodes(new[] { node }, false, true, false, true, communicationDone, null);
                     break;
 
                 case TParameterTestStep.WriteMaxValues:
@@ -175,7 +175,7 @@ namespace IXRIRIO.TestDeviceAddOn
                     resetTreeNode(node);
                     node.treeItemParameter.Value = node.treeItemParameter.maxValue.ToString(CultureInfo.InvariantCulture);
                     onProgress(node.treeItemParameter.name + ": " + "Schreiben des Max-Wertes : " + node.treeItemParameter.Value + " ...");
-                    m_applicationRemoteControl.beginWriteTreeNodes(new[] { node }, false, true, false, true, communicationDone, true);
+                    m_applicationRemoteControl.beginWriteTreeNodes(new[] { node }, false, true, false, true, communicationDone, true, null);
                     break;
 
                 case TParameterTestStep.VerifyMaxValues:
@@ -186,7 +186,7 @@ namespace IXRIRIO.TestDeviceAddOn
                     }
                     resetTreeNode(node);
                     onProgress(node.treeItemParameter.name + ":" + "Lesen der Max-Werte zur Kontrolle...");
-                    m_applicationRemoteControl.beginReadTreeNodes(new[] { node }, false, true, false, true, communicationDone);
+                    m_applicationRemoteControl.beginReadTreeNodes(new[] { node }, false, true, false, true, communicationDone, null);
                     break;
 
                 case TParameterTestStep.WriteOutOfRangeMin:
@@ -216,7 +216,7 @@ namespace IXRIRIO.TestDeviceAddOn
                     }
                     onProgress(node.treeItemParameter.name + ":" + "Schreiben der Werte < min : " + node.treeItemParameter.Value + " ...");
                     // The last argument is false here, unlike the in-range writes.
-                    m_applicationRemoteControl.beginWriteTreeNodes(new[] { node }, false, true, false, true, communicationDone, false);
+                    m_applicationRemoteControl.beginWriteTreeNodes(new[] { node }, false, true, false, true, communicationDone, false, null);
                     break;
 
                 case TParameterTestStep.WriteOutOfRangeMax:
@@ -241,7 +241,7 @@ namespace IXRIRIO.TestDeviceAddOn
                         return;
                     }
                     onProgress(node.treeItemParameter.name + ":" + "Schreiben der Werte > max : " + node.treeItemParameter.Value + " ...");
-                    m_applicationRemoteControl.beginWriteTreeNodes(new[] { node }, false, true, false, true, communicationDone, false);
+                    m_applicationRemoteControl.beginWriteTreeNodes(new[] { node }, false, true, false, true, communicationDone, false, null);
                     break;
 
                 case TParameterTestStep.Finish:
@@ -293,7 +293,7 @@ namespace IXRIRIO.TestDeviceAddOn
             }
             // Anything other than RemoteSettings means the value did not come back through the
             // device, even though no error was reported.
-            if (entry.treeNode.treeItemParameter.parameterSource != TParameterDataSource.RemoteSettings)
+            if (((ITV4Parameter)entry.treeNode.treeItemParameter).parameterSource != TParameterDataSource.RemoteSettings)
             {
                 entry.testResult = "Datenpunkt wurde nicht geschrieben.";
                 return false;
@@ -307,7 +307,7 @@ namespace IXRIRIO.TestDeviceAddOn
             // decimal separator.
             a_treeNode.treeItemParameter.Value = (a_treeNode.treeItemParameter.minValue + (a_treeNode.treeItemParameter.maxValue - a_treeNode.treeItemParameter.minValue) / 2).ToString(CultureInfo.InvariantCulture);
             a_treeNode.treeItemParameter.errorMessage = "";
-            a_treeNode.treeItemParameter.parameterSource = TParameterDataSource.Settings;
+            ((ITV4Parameter)a_treeNode.treeItemParameter).parameterSource = TParameterDataSource.Settings;
         }
 
         /// <summary>

@@ -41,6 +41,7 @@ namespace IXRIRIO.CoreObjects
 		string getProcessed();
 		void setProcessed(string a_strValue);
 		string getProcessedFromRaw(string a_strRaw);
+		string getRawFromProcessed(string a_strProcessed);
 
 		IActionResult preRead(IList<IDelayedOperation> a_delayedOperations);
 		IActionResult preWrite(IList<IDelayedOperation> a_delayedOperations);
@@ -59,6 +60,10 @@ namespace IXRIRIO.CoreObjects
 	public interface IBaseComboParameter : IBaseParameter
 	{
 		bool isToggle { get; }
+		string rangeString { get; }
+		IBaseUserTable getLinkedTable();
+		string getValueColumn();
+		string getNameColumn();
 	}
 
 	public interface IBaseDirectory
@@ -150,6 +155,7 @@ namespace IXRIRIO.CoreObjects
 		string language { get; set; }
 		object getAdditionalValue(string a_strKey);
 		int userLevel { get; }
+		string moduleName { get; }
 		IBaseVersionTable versionTable { get; }
 		IBaseLevelTable currentLevelTable { get; }
 	}

@@ -249,6 +249,11 @@ namespace IXRIRIO.CoreDatabaseLogic
 			return a_strProcessed;
 		}
 
+		string IBaseParameter.getRawFromProcessed(string a_strProcessed)
+		{
+			return getRawFromProcessed(a_strProcessed);
+		}
+
 		/// <summary>Sets the default value (unless kept, or a_bForceDefault) and clears the modified flag.</summary>
 		public virtual bool loadDefault(bool a_bForceDefault, bool a_bCheckValid)
 		{
@@ -323,10 +328,22 @@ namespace IXRIRIO.CoreDatabaseLogic
 	}
 
 	/// <summary>A text parameter; a concrete module class derives from it.</summary>
-	public abstract class CStringParameter : CBaseParameter
+	public abstract class CStringParameter : CBaseParameter, IBaseStringParameter
 	{
 		protected CStringParameter(CBaseParameterTable a_table) : base(a_table)
 		{
+		}
+
+		/// <summary>The MAX cell; without one, the length of the default text.</summary>
+		public virtual int maxStringByteLength
+		{
+			get { int n; return CMathHelper.tryParseInt(cell("MAX"), out n) ? n : (defaultValue ?? "").Length; }
+		}
+
+		/// <summary>Any text is valid (isValid); only control characters are not typed into one.</summary>
+		public virtual bool isCharInRange(char a_c)
+		{
+			return !char.IsControl(a_c);
 		}
 
 		protected override bool isValid(string a_strValue)
@@ -336,8 +353,18 @@ namespace IXRIRIO.CoreDatabaseLogic
 	}
 
 	/// <summary>A number between minValue and maxValue, shown in the EDIT format (e.g. "0.0").</summary>
-	public class CValueParameter : CBaseParameter
+	public class CValueParameter : CBaseParameter, IBaseValueParameter
 	{
+		/// <summary>One unit of the EDIT format's last decimal ("0.0" gives 0.1), else 1.</summary>
+		public virtual double stepWidth
+		{
+			get
+			{
+				int nPoint = formatEditValue.IndexOf('.');
+				return nPoint < 0 ? 1 : Math.Pow(10, -(formatEditValue.Length - nPoint - 1));
+			}
+		}
+
 		public CValueParameter(CBaseParameterTable a_table) : base(a_table)
 		{
 		}
@@ -385,6 +412,22 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public bool isToggle
 		{
 			get { return cell("FLAGS").IndexOf('T') >= 0; }
+		}
+
+		/// <summary>The combo's own entries are its table: one row per entry, value and name.</summary>
+		public IBaseUserTable getLinkedTable()
+		{
+			return new CComboEntryTable(entries);
+		}
+
+		public string getValueColumn()
+		{
+			return CComboEntryTable.VALUE_COLUMN;
+		}
+
+		public string getNameColumn()
+		{
+			return CComboEntryTable.NAME_COLUMN;
 		}
 
 		/// <summary>The entries as value and text, in table order.</summary>
