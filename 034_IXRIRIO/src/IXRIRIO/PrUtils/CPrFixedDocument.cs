@@ -175,7 +175,7 @@ namespace IXRIRIO.PrUtils
         m_ContentList.Clear();
       }
 
-      numCover = CoverList.Count + ContentList.Count;
+      numCover = CoverList.Count + ( m_PrintDaten.ChkInhaltsverzeichnis ? ContentList.Count : 0 ); // contents pages count only when printed
       numTotal = numCover + PageList.Count;
       num = 0;
 

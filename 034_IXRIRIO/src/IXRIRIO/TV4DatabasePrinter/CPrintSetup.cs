@@ -130,6 +130,8 @@ namespace IXRIRIO.TV4DatabasePrinter
       try
       {
         m_PrintDaten.Rebuild();
+        // The range of an earlier job must not exceed this one's pages (BuildPages sets it anew).
+        m_PrintDaten.iPrintFromPage = 1;
         if (!m_PrintDaten.BuildPages())
         {
           return;

@@ -477,6 +477,9 @@ namespace IXRIRIO.TV4DatabasePrinter
       {
         m_PrintDaten = new CPrintDataObject();
       }
+      // The shared print data object starts each job with no pages and no page range of an earlier one.
+      m_PrintDaten.Rebuild();
+      m_PrintDaten.iPrintFromPage = 1;
 
       m_PrintDaten.MsgBox = (IMessageBoxProvider)a_database.getAdditionalValue("MessageBoxProvider");
 
