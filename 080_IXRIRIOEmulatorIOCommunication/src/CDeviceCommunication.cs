@@ -143,13 +143,28 @@ namespace IXRIRIO.EmulatorIOCommunication
 			}
 			disconnect();
 			TcpClient client = new TcpClient(m_endPoint.AddressFamily);
-			IAsyncResult result = client.BeginConnect(m_endPoint.Address, m_endPoint.Port, null, null);
-			if (!result.AsyncWaitHandle.WaitOne(m_nTimeout))
+			// A non-blocking connect polled for the timeout, so no worker thread is needed.
+			client.Client.Blocking = false;
+			try
+			{
+				client.Client.Connect(m_endPoint);
+			}
+			catch (SocketException e) when (e.SocketErrorCode == SocketError.WouldBlock || e.SocketErrorCode == SocketError.InProgress)
+			{
+			}
+			bool bWritable = client.Client.Poll(m_nTimeout * 1000, SelectMode.SelectWrite);
+			if (!bWritable || client.Client.Poll(0, SelectMode.SelectError))
 			{
 				client.Close();
 				throw new TimeoutException("The emulator IO server " + m_endPoint + " does not answer.");
 			}
-			client.EndConnect(result);
+			int nError = (int)client.Client.GetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Error);
+			if (nError != 0)
+			{
+				client.Close();
+				throw new SocketException(nError);
+			}
+			client.Client.Blocking = true;
 			client.ReceiveTimeout = m_nTimeout;
 			client.SendTimeout = m_nTimeout;
 			NetworkStream stream = client.GetStream();
