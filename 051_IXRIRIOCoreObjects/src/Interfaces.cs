@@ -41,6 +41,7 @@ namespace IXRIRIO.CoreObjects
 		string getProcessed();
 		void setProcessed(string a_strValue);
 		string getProcessedFromRaw(string a_strRaw);
+		string getRawFromProcessed(string a_strProcessed);
 
 		IActionResult preRead(IList<IDelayedOperation> a_delayedOperations);
 		IActionResult preWrite(IList<IDelayedOperation> a_delayedOperations);
@@ -60,10 +61,10 @@ namespace IXRIRIO.CoreObjects
 	public interface IBaseComboParameter : IBaseParameter
 	{
 		bool isToggle { get; }
-		IBaseLinkedTable getLinkedTable();
+		string rangeString { get; }
+		IBaseUserTable getLinkedTable();
 		string getValueColumn();
 		string getNameColumn();
-		string rangeString { get; }
 	}
 
 	public interface IBaseDirectory
@@ -155,6 +156,7 @@ namespace IXRIRIO.CoreObjects
 	public interface IBaseVersionTable
 	{
 		int currentVersionNr { get; }
+		string currentVersionName { get; }
 		int getVersionCount();
 		int getVersionNr(int a_nIndex);
 	}
@@ -172,6 +174,7 @@ namespace IXRIRIO.CoreObjects
 		int userLevel { get; set; }
 		event EventHandler languageChangedEvent;
 		IBaseVersionTable versionTable { get; }
+		IBaseLevelTable currentLevelTable { get; }
 	}
 
 	/// <summary>What the database tells a device module about the running application.</summary>

@@ -3,25 +3,6 @@ using System.Text.RegularExpressions;
 
 namespace IXRIRIO.CoreObjects
 {
-	/// <summary>A numeric parameter: its C format ("%5.1f") and the decimals it shows.</summary>
-	public interface IBaseValueParameter : IBaseParameter
-	{
-		string formatConversion { get; }
-		int getDecimalPlaces();
-	}
-
-	/// <summary>A text parameter.</summary>
-	public interface IBaseStringParameter : IBaseParameter
-	{
-	}
-
-	/// <summary>The table that lists a combo parameter's values and texts.</summary>
-	public interface IBaseLinkedTable
-	{
-		/// <summary>The texts of the parameter's entries whose values lie in the range ("min..max"), in table order.</summary>
-		string[] getCurrentNameColumn(int a_nParameterId, string a_strValueColumn, string a_strNameColumn, string a_strRange);
-	}
-
 	/// <summary>C printf formats of the module files as .NET number formats.</summary>
 	public static class CAnsiCFormatter
 	{

@@ -127,6 +127,14 @@ namespace IXRIRIO.CoreDatabaseLogic
 		{
 			get { return currentParameterTable; }
 		}
+
+		/// <summary>The user levels; a concrete database fills it from its module.</summary>
+		public CBaseLevelTable currentLevelTable { get; protected set; } = new CBaseLevelTable();
+
+		IBaseLevelTable IBaseDatabase.currentLevelTable
+		{
+			get { return currentLevelTable; }
+		}
 	}
 
 	public class CBaseDirectoryTable

@@ -258,6 +258,11 @@ namespace IXRIRIO.CoreDatabaseLogic
 			return a_strProcessed;
 		}
 
+		string IBaseParameter.getRawFromProcessed(string a_strProcessed)
+		{
+			return getRawFromProcessed(a_strProcessed);
+		}
+
 		/// <summary>Sets the default value (unless kept, or a_bForceDefault) and clears the modified flag.</summary>
 		public virtual bool loadDefault(bool a_bForceDefault, bool a_bCheckValid)
 		{
@@ -373,6 +378,16 @@ namespace IXRIRIO.CoreDatabaseLogic
 	/// <summary>A number between minValue and maxValue, shown in the EDIT format (e.g. "0.0").</summary>
 	public class CValueParameter : CBaseParameter, IBaseValueParameter
 	{
+		/// <summary>One unit of the EDIT format's last decimal ("0.0" gives 0.1), else 1.</summary>
+		public virtual double stepWidth
+		{
+			get
+			{
+				int nPoint = formatEditValue.IndexOf('.');
+				return nPoint < 0 ? 1 : Math.Pow(10, -(formatEditValue.Length - nPoint - 1));
+			}
+		}
+
 		public CValueParameter(CBaseParameterTable a_table) : base(a_table)
 		{
 		}
@@ -446,7 +461,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 		}
 
 		/// <summary>The entries as a table of the columns VALUE and NAME.</summary>
-		public IBaseLinkedTable getLinkedTable()
+		public IBaseUserTable getLinkedTable()
 		{
 			return new CComboLinkedTable(entries);
 		}

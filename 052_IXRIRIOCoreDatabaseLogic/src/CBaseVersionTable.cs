@@ -61,6 +61,11 @@ namespace IXRIRIO.CoreDatabaseLogic
 			get { return m_versions[m_nCurrentVersionIndex].versionNr; }
 		}
 
+		public string currentVersionName
+		{
+			get { return m_versions[m_nCurrentVersionIndex].name; }
+		}
+
 		public void setCurrentVersionIndex(int a_nIndex)
 		{
 			setCurrentVersionIndex(a_nIndex, true);

@@ -6,7 +6,7 @@ using IXRIRIO.CoreObjects;
 namespace IXRIRIO.CoreDatabaseLogic
 {
 	/// <summary>A combo parameter's entries seen as its linked table of values (VALUE) and texts (NAME).</summary>
-	public class CComboLinkedTable : IBaseLinkedTable
+	public class CComboLinkedTable : IBaseUserTable
 	{
 		public const string VALUE_COLUMN = "VALUE";
 		public const string NAME_COLUMN = "NAME";
@@ -29,6 +29,13 @@ namespace IXRIRIO.CoreDatabaseLogic
 			}
 			return m_entries.Where(e => inRange(e.Key, fMin, fMax))
 				.Select(e => a_strNameColumn == VALUE_COLUMN ? e.Key : e.Value).ToArray();
+		}
+
+		public double getValueForIndex(int a_nParameterId, string a_strValueColumn, int a_nIndex)
+		{
+			double d;
+			CMathHelper.tryParseDouble(m_entries[a_nIndex].Key, out d);
+			return d;
 		}
 
 		/// <summary>A value that is no number is always shown.</summary>

@@ -4,12 +4,8 @@ using System;
 using System.Windows;
 using System.Windows.Documents;
 using IXRIRIO.TV4DatabasePrinter;
-using IXRIRIO.Core.Documents;
 using TroDatabasePrinter;
 using System.Linq;
-using TroDBPrinterResources;
-using TroModelClasses.TV4Classes;
-using TrovisColorsLICTypes;
 
 
 namespace IXRIRIO.PrUtils
@@ -179,7 +175,7 @@ namespace IXRIRIO.PrUtils
         m_ContentList.Clear();
       }
 
-      numCover = CoverList.Count + ContentList.Count;
+      numCover = CoverList.Count + ( m_PrintDaten.ChkInhaltsverzeichnis ? ContentList.Count : 0 ); // contents pages count only when printed
       numTotal = numCover + PageList.Count;
       num = 0;
 
