@@ -1,5 +1,4 @@
 using System;
-using IXRIRIO.TroDatabase;
 
 namespace IXRIRIO.TroDatabaseCompiler
 {

@@ -8,8 +8,6 @@ using IXRIRIO.Trovis5007_TV4.Media;
 using IXRIRIO.Trovis5007_TV4.Containers;
 using IXRIRIO.Trovis5007_TV4.Characteristics;
 using IXRIRIO.Trovis5007_TV4.Enumerations;
-using IXRIRIO.Trovis5007_TV4.View;
-using IXRIRIO.Trovis5007_TV4.Forms.TreeView;
 using IXRIRIO.Trovis5007_TV4;
 using System.Collections;
 

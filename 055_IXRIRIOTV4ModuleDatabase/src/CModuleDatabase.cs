@@ -16,7 +16,8 @@ namespace IXRIRIO.TV4ModuleDatabase
 	/// module directory, beside its &lt;name&gt;_version.xml and language files &lt;name&gt;_&lt;lang&gt;.xml. Tables:
 	/// _VERSION (VER, NAME, MIN, MAX, COMPAT, GROUP), _MAIN (TYPE, VALUE, VERSIONS), _PARAMETER (see
 	/// CBaseParameterTable, plus TYPE VALUE/COMBO/STRING and VERSIONS), _DIRECTORY (ID, NAME, SIF,
-	/// SIFASSEMBLY, CYCLIC, INDIVIDUAL), _SEPARATOR (ID, NAME) and _TREE (ID, PARENT, TYPE D/P/S, ITEM,
+	/// SIFASSEMBLY, CYCLIC, INDIVIDUAL), _SEPARATOR (ID, NAME), _ACTION (see CModuleAction; a parameter's POSTEDIT
+	/// cell names one) and _TREE (ID, PARENT, TYPE D/P/S, ITEM,
 	/// READ, WRITE, LOCKED, VISIBLE, HELP, VERSIONS). A row whose VERSIONS cell is empty belongs to every
 	/// version, else to the listed version numbers ("1,2"). A text cell "$12" is text 12 of the language file.
 	/// </summary>
@@ -55,11 +56,19 @@ namespace IXRIRIO.TV4ModuleDatabase
 				CModuleSeparator separator = new CModuleSeparator(this, separators, i);
 				separatorTable.separators.Add(separator.id, separator);
 			}
+			CTurboDataTable actionRows = moduleFile.getTable("_ACTION");
+			for (int i = 0; actionRows != null && i < actionRows.rowCount; i++)
+			{
+				actions.Add(int.Parse(actionRows.getItem("ID", i)), new CModuleAction(this, actionRows, i));
+			}
 			versionTable = new CModuleVersionTable(this);
 			versionTable.setCurrentVersionIndex(0);
 		}
 
 		public CTurboDataSet moduleFile { get; private set; }
+
+		/// <summary>The device module's actions (_ACTION table) by ID.</summary>
+		public IDictionary<int, CModuleAction> actions { get; } = new Dictionary<int, CModuleAction>();
 
 		/// <summary>The text of a "$12" cell, else the cell itself.</summary>
 		internal string text(string a_strCell)
@@ -121,8 +130,8 @@ namespace IXRIRIO.TV4ModuleDatabase
 			for (int i = 0; i < parameters.rows.rowCount; i++)
 			{
 				string strType = parameters.rows.getItem("TYPE", i);
-				CBaseParameter parameter = strType == "VALUE" ? new CTV4ValueParameter(parameters)
-				                         : strType == "COMBO" ? new CTV4ComboParameter(parameters)
+				CBaseParameter parameter = strType == "VALUE" ? new CModuleValueParameter(parameters)
+				                         : strType == "COMBO" ? new CModuleComboParameter(parameters)
 				                         : strType == "STRING" ? (CBaseParameter)new CModuleStringParameter(parameters)
 				                         : throw new InvalidDataException("Parameter row " + i + " has the unknown type '" + strType + "'");
 				parameters.addParameter(parameter, i);

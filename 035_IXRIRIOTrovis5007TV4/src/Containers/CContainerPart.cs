@@ -1,6 +1,3 @@
-using IXRIRIO.Trovis5007_TV4.Utilities;
-using IXRIRIO.Trovis5007_TV4.Exceptions;
-using IXRIRIO.Trovis5007_TV4.Graphics;
 using System.ComponentModel;
 using System.Xml.Serialization;
 
@@ -76,5 +73,10 @@ namespace IXRIRIO.Trovis5007_TV4.Containers
          * Gets/sets the volume [cubic meter].
          */
         public virtual double volume { get; set; }
+
+        /**
+         * Gets/sets the weight [kg] of the container part (CContainer.weight sums them).
+         */
+        public virtual double weight { get; set; }
     }
 }

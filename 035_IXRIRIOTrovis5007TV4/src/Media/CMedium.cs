@@ -8,10 +8,6 @@ using IXRIRIO.Common;
 using IXRIRIO.TV4Interfaces;
 using IXRIRIO.Trovis5007_TV4.Containers;
 using IXRIRIO.Trovis5007_TV4.Enumerations;
-using IXRIRIO.Trovis5007_TV4.Exceptions;
-using IXRIRIO.Trovis5007_TV4.Forms.PropertyEditors;
-using IXRIRIO.Trovis5007_TV4.Forms.TabularView;
-using IXRIRIO.Trovis5007_TV4.Utilities;
 using IXRIRIO.CoreObjects;
 
 namespace IXRIRIO.Trovis5007_TV4.Media

@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using IXRIRIO.CoreDatabaseLogic;
+using IXRIRIO.CoreObjects;
+using IXRIRIO.TrovisView4Logic;
+using IXRIRIO.TurboDataSet;
+
+namespace IXRIRIO.TV4ModuleDatabase
+{
+	/// <summary>
+	/// An action of the device module, a row of the module file's _ACTION table (ID, TYPE, METHOD, ITEMS): the static
+	/// method METHOD of the class TYPE ("namespace.class, assembly", loaded as the host loads SIF assemblies), called as
+	/// method(IList&lt;ITreeItem&gt;, IApplicationInfo, IList&lt;IDelayedOperation&gt;) with the parameters whose IDs
+	/// ITEMS lists, in that order, and the database. A parameter names the action it runs after an edit in its POSTEDIT cell.
+	/// </summary>
+	public class CModuleAction
+	{
+		private readonly CModuleDatabase m_database;
+		private readonly string m_strType;
+		private readonly string m_strMethod;
+		private readonly int[] m_items;
+
+		public CModuleAction(CModuleDatabase a_database, CTurboDataTable a_rows, int a_nRow)
+		{
+			m_database = a_database;
+			m_strType = a_rows.getItem("TYPE", a_nRow);
+			m_strMethod = a_rows.getItem("METHOD", a_nRow);
+			m_items = a_rows.getItem("ITEMS", a_nRow).Split(',').Select(s => int.Parse(s.Trim())).ToArray();
+		}
+
+		public IActionResult invoke(IList<IDelayedOperation> a_delayedOperations)
+		{
+			MethodInfo method = Type.GetType(m_strType, true).GetMethod(m_strMethod, BindingFlags.Public | BindingFlags.Static);
+			IList<ITreeItem> items = m_items.Select(nID => (ITreeItem)m_database.currentParameterTable.parameters[nID]).ToList();
+			try
+			{
+				return (IActionResult)method.Invoke(null, new object[] { items, m_database, a_delayedOperations });
+			}
+			catch (TargetInvocationException e)
+			{
+				ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+				throw;
+			}
+		}
+
+		/// <summary>Runs the action a parameter's cell names; an empty cell runs nothing.</summary>
+		internal static IActionResult run(IBaseParameter a_parameter, string a_strActionID, IList<IDelayedOperation> a_delayedOperations)
+		{
+			if (string.IsNullOrEmpty(a_strActionID))
+			{
+				return (CSimpleActionResult)true;
+			}
+			return ((CModuleDatabase)a_parameter.database).actions[int.Parse(a_strActionID)].invoke(a_delayedOperations);
+		}
+	}
+
+	public class CModuleValueParameter : CTV4ValueParameter
+	{
+		public CModuleValueParameter(CBaseParameterTable a_table) : base(a_table)
+		{
+		}
+
+		public override IActionResult postEdit(IList<IDelayedOperation> a_delayedOperations)
+		{
+			return CModuleAction.run(this, cell("POSTEDIT"), a_delayedOperations);
+		}
+	}
+
+	public class CModuleComboParameter : CTV4ComboParameter
+	{
+		public CModuleComboParameter(CBaseParameterTable a_table) : base(a_table)
+		{
+		}
+
+		public override IActionResult postEdit(IList<IDelayedOperation> a_delayedOperations)
+		{
+			return CModuleAction.run(this, cell("POSTEDIT"), a_delayedOperations);
+		}
+	}
+}
