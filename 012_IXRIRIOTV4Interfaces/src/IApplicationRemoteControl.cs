@@ -44,6 +44,8 @@ namespace IXRIRIO.TV4Interfaces
 		event EventHandler<CParameterCommunicationEventArgs> readOnlineParametersEvent;
 		event EventHandler<CParameterCommunicationEventArgs> writeParametersEvent;
 		string fileName { get; set; }
+		/// <summary>The per-user folder of the current module's own files (databases a module saves for its user).</summary>
+		string localModuleFilesPath { get; }
 		bool isOnlineMode { get; }
 		bool isUserInterfaceKernel { get; }
 		bool isDeviceConnectionOpen { get; }

@@ -107,19 +107,19 @@ namespace IXRIRIO.Trovis500x_TV4
 							// position.
 							case -1:
 								// Written to a_parameters[1], the slot that saveContainerData
-								// reads back as EContainerType.ballTank.
+								// reads back as EContainerType.BALL.
 								a_parameters[index++].intValue = 3;
 								break;
 
 							case 0:
 								// Written to a_parameters[1], the slot that saveContainerData
-								// reads back as EContainerType.horizontalTank.
+								// reads back as EContainerType.HORIZONTAL_CYLINDER.
 								a_parameters[index++].intValue = 1;
 								break;
 
 							case 90:
 								// Written to a_parameters[1], the slot that saveContainerData
-								// reads back as EContainerType.verticalTank.
+								// reads back as EContainerType.VERTICAL_CYLINDER.
 								a_parameters[index++].intValue = 0;
 								break;
 
@@ -270,7 +270,7 @@ namespace IXRIRIO.Trovis500x_TV4
 			mediumDataWindow.operatingPressureText = a_parameters[index + 11].name;
 			// Erzeuge neues Medium, früher aus dem aktuellen Füllstand,
 			// muss aber ungeprüft bleiben, weil die Datei ungültige Wert aufweisen kann
-			CMedium medium = CMediaFactory.createMediumFromData(a_parameters, ref index, EMediumFlags.noCheck);
+			CMedium medium = CMediaFactory.createMediumFromData(a_parameters, ref index, EMediumFlags.NO_CHECK);
 			// Setzen der Merkmale Bezeichner, Version aus den Parametern
 			mediumDataWindow.nameID = a_parameters[index].Value;
 			// Container initialisieren
@@ -325,7 +325,7 @@ namespace IXRIRIO.Trovis500x_TV4
 							// When there is no mixed density, this clears every flag, including
 							// the noCheck flag the medium was created with. It therefore has to
 							// run before medium.init.
-							medium.mediumFlags = EMediumFlags.none;
+							medium.mediumFlags = EMediumFlags.NONE;
 						}
 
 						// Initialisiere den Mediumdummy mit den Daten des Dialogs
@@ -405,19 +405,19 @@ namespace IXRIRIO.Trovis500x_TV4
 			switch ((EContainerType)a_parameters[index++].intValue)
 			{
 				// Erzeuge den Display-Input von der Höhe aus den Aktionsparametern
-				case EContainerType.ballTank:
+				case EContainerType.BALL:
 					// This is the inverse of the -1 angle mapping in loadContainerData.
 					tankDataWindow.angle = "-1";
 					tankDataWindow.TankTyp = CStaticLanguage.rm.getString("strBallTank");
 					break;
 
-				case EContainerType.horizontalTank:
+				case EContainerType.HORIZONTAL_CYLINDER:
 					// This is the inverse of the 0 angle mapping in loadContainerData.
 					tankDataWindow.angle = "0";
 					tankDataWindow.TankTyp = CStaticLanguage.rm.getString("strHorizontalTank");
 					break;
 
-				case EContainerType.verticalTank:
+				case EContainerType.VERTICAL_CYLINDER:
 					// This is the inverse of the 90 angle mapping in loadContainerData.
 					tankDataWindow.angle = "90";
 					tankDataWindow.TankTyp = CStaticLanguage.rm.getString("strVerticalTank");
@@ -597,7 +597,7 @@ namespace IXRIRIO.Trovis500x_TV4
 			mediumDataWindow.operatingPressureText = a_parameters[index + 11].name;
 			// Erzeuge neues Medium, früher aus dem aktuellen Füllstand,
 			// muss aber ungeprüft bleiben, weil die Datei ungültige Wert aufweisen kann
-			CMedium medium = CMediaFactory.createMediumFromData(a_parameters, ref index, EMediumFlags.none);
+			CMedium medium = CMediaFactory.createMediumFromData(a_parameters, ref index, EMediumFlags.NONE);
 			// Setzen der Merkmale Bezeichner, Version aus den Parametern
 			mediumDataWindow.nameID = a_parameters[index].Value;
 			// Every medium row saved through this action is stored under the manufacturer
@@ -722,7 +722,7 @@ namespace IXRIRIO.Trovis500x_TV4
 			CContainerSystem containerSystem = CMediaFactory.createContainerSystemFromData(a_parameters, ref index);
 			// The medium is created unchecked, so stored values outside the valid ranges still
 			// produce a table instead of failing.
-			CMedium medium = CMediaFactory.createMediumFromData(a_parameters, ref index, EMediumFlags.noCheck);
+			CMedium medium = CMediaFactory.createMediumFromData(a_parameters, ref index, EMediumFlags.NO_CHECK);
 
 			// Initialisierung der Medien
 			container.init(characteristic.gridPoints);

@@ -104,7 +104,7 @@ namespace IXRIRIO.Trovis500x_TV4
             
 
             creator.Hs = a_fMeasuringLineHeight  ;
-            creator.bMCN = a_nominalCapacity == ENominalCapacity.MCN;
+            creator.bMCN = a_nominalCapacity == ENominalCapacity.MAX;
 
 
             creator.gridPoints = a_characteristic.gridPoints.Count;

@@ -43,7 +43,7 @@ namespace IXRIRIO.Trovis500x_TV4
     {
       get
       {
-        if (bottom == EContainerBottomShape.Flat)
+        if (bottom == EContainerBottomShape.FLAT)
         {
           return 0;
         }
@@ -188,9 +188,9 @@ namespace IXRIRIO.Trovis500x_TV4
         // dimensions
         switch (type)
         {
-          case EContainerType.Vertical:
-          case EContainerType.Horizontal:
-          case EContainerType.Sphere:
+          case EContainerType.VERTICAL_CYLINDER:
+          case EContainerType.HORIZONTAL_CYLINDER:
+          case EContainerType.BALL:
             // The diameter arrow is rotated like the tank body, so it lies across the tank for any
             // tilt angle.
             DrawingGroup integralDrawingStandpipe = new DrawingGroup{ Transform = new RotateTransform(90 - angle) };
@@ -233,7 +233,7 @@ namespace IXRIRIO.Trovis500x_TV4
       // Largest relevant extent: L for horizontal tanks, D for the others, or H when it is larger.
       // A zero result makes every scale factor infinite.
       double size = H;
-      if (type == EContainerType.Horizontal)
+      if (type == EContainerType.HORIZONTAL_CYLINDER)
       {
         if (L > H)
         {
@@ -267,12 +267,12 @@ namespace IXRIRIO.Trovis500x_TV4
       Geometry tankGeometry;
       switch (type)
       {
-        case EContainerType.Sphere:
+        case EContainerType.BALL:
           // Spheres and unknown types are drawn as a circle of diameter D.
           tankGeometry = new EllipseGeometry(a_center, fWidthH, fWidthH);
           break;
 
-        case EContainerType.Stock:
+        case EContainerType.CHARACTERISTIC:
           tankGeometry = new PathGeometry();
           PathFigure lineFigure = new PathFigure();
           lineFigure.StartPoint = new Point(a_center.X, a_center.Y + fHeightH);
@@ -301,18 +301,18 @@ namespace IXRIRIO.Trovis500x_TV4
           ((PathGeometry) tankGeometry).Figures.Add(lineFigure);
           break;
 
-        case EContainerType.Vertical:
-        case EContainerType.Horizontal: 
+        case EContainerType.VERTICAL_CYLINDER:
+        case EContainerType.HORIZONTAL_CYLINDER: 
             // Drawn vertically, then rotated by 90 - angle. Angle 90 leaves it upright, and angle
             // 0 turns it a quarter turn.
             tankGeometry = new PathGeometry{Transform = new RotateTransform(90 - angle)};
             PathFigure figure = new PathFigure();
-            if (type == EContainerType.Horizontal)
+            if (type == EContainerType.HORIZONTAL_CYLINDER)
             {
               // Horizontal tanks use length L along the axis instead of height H.
               fHeightH = L * height / fHeight/2;
             }
-            if (bottom == EContainerBottomShape.Flat)
+            if (bottom == EContainerBottomShape.FLAT)
             {
               figure.StartPoint = new Point(a_center.X - fWidthH, a_center.Y - fHeightH);
               figure.Segments.Add(new LineSegment(new Point(a_center.X - fWidthH, a_center.Y + fHeightH), true));
@@ -350,7 +350,7 @@ namespace IXRIRIO.Trovis500x_TV4
         RectangleGeometry fillingrateGeometry;
         // Horizontal tanks and spheres read Hmark against D, since their vertical extent is the
         // diameter. The others read it against H.
-        if (type == EContainerType.Horizontal || type == EContainerType.Sphere)
+        if (type == EContainerType.HORIZONTAL_CYLINDER || type == EContainerType.BALL)
         {
           // The rectangle covers everything above the mark across the full drawing width, so
           // Exclude leaves only the filled part.

@@ -549,6 +549,14 @@ namespace IXRIRIO.TrovisView4Logic
         public event EventHandler<CParameterCommunicationEventArgs> writeParametersEvent;
 
         /// <summary>
+        /// Read from the wrapped interface on the calling thread, as the fileName getter is.
+        /// </summary>
+        public string localModuleFilesPath
+        {
+            get { return m_wrappedInterface.localModuleFilesPath; }
+        }
+
+        /// <summary>
         /// This method has the same signature as the IApplicationRemoteControl interface, but is invoking the methods in the target thread!
         /// </summary>
         public string fileName

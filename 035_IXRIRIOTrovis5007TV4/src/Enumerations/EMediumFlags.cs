@@ -31,6 +31,11 @@ namespace IXRIRIO.Trovis5007_TV4.Enumerations
         /// <summary>
         /// Nominal capacity has changed.
         /// </summary>
-        NOMINAL_CAPACITY_TYPE_CHANGED = 8
+        NOMINAL_CAPACITY_TYPE_CHANGED = 8,
+
+        /// <summary>
+        /// Medium read unchecked (500x module: stored values may lie outside the valid ranges).
+        /// </summary>
+        NO_CHECK = 16
     }
 }
