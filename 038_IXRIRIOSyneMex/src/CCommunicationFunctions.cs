@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using IXRIRIO.CoreObjects;
+using IXRIRIO.CommonWPFControls;
 using IXRIRIO.TV4Interfaces;
 using IXRIRIO.SyneMex;
 
@@ -53,12 +54,14 @@ namespace IXRIRIO.SyneMex
 
       try
       {
-        if (bVB0TTransferListSend && (((IOperatingMode)a_applicationInfo.getAdditionalValue("OperatingMode")).getAction() & TAllowedOperatingModeActions.NO_COMMUNICATION) == TAllowedOperatingModeActions.NO_COMMUNICATION)
+        if (bVB0TTransferListSend && (((IOperatingMode)a_applicationInfo.getAdditionalValue("OperatingMode")).getAllowedActions() & TAllowedOperatingModeActions.NO_COMMUNICATION) == TAllowedOperatingModeActions.NO_COMMUNICATION)
           return true;
 
 
         int nCommandCount = a_data[3].intValue;
         List<CCommunicationCommand> cmdList = new List<CCommunicationCommand>(nCommandCount);
+        // The data item of each command sent, so the answers go back to their own items.
+        List<int> dataIndexes = new List<int>(nCommandCount);
 
         int n = 4;
 
@@ -77,7 +80,10 @@ namespace IXRIRIO.SyneMex
           n++;
           // Groups with an empty command are skipped, but they still use up their four items.
           if (!String.IsNullOrEmpty(c.command))
+          {
             cmdList.Add(c);
+            dataIndexes.Add(n - 1);
+          }
         }
 
         if (cmdList.Count == 0)
@@ -133,8 +139,8 @@ namespace IXRIRIO.SyneMex
         if (dlg != null)
           dlg.Dispose();
 
-        for (int i = 0; i < nCommandCount; i++)
-          a_data[i * 4 + 7].Value = cmdList[i].data;
+        for (int i = 0; i < cmdList.Count; i++)
+          a_data[dataIndexes[i]].Value = cmdList[i].data;
 
         return !dlg.error;
 
@@ -155,7 +161,7 @@ namespace IXRIRIO.SyneMex
     {
       // This checks the action flags of the object returned by getDatabase, not the OperatingMode
       // value used in SendCommandList.
-      if ((((IOperatingMode)a_applicationInfo.getDatabase()).getAction() & TAllowedOperatingModeActions.NO_ONLINE_FUNCTION) == TAllowedOperatingModeActions.NO_ONLINE_FUNCTION)
+      if ((((IOperatingMode)a_applicationInfo.getDatabase()).getAllowedActions() & TAllowedOperatingModeActions.NO_ONLINE_FUNCTION) == TAllowedOperatingModeActions.NO_ONLINE_FUNCTION)
         return SendCommandList(a_data, a_applicationInfo);
       return true;
     }
@@ -205,7 +211,7 @@ namespace IXRIRIO.SyneMex
         switch (type)
         {
           case 0x01:
-            a_data[0].intValue = (int)data[1];
+            a_data[0].intValue = (int)data[0];
             break;
           case 0x02:
           case 0x06:
@@ -235,7 +241,7 @@ namespace IXRIRIO.SyneMex
             a_data[0].Value = ui32.ToString();
             break;
           case 0x0e:
-            a_data[0].intValue = (int)(sbyte)data[1];
+            a_data[0].intValue = (int)(sbyte)data[0];
             break;
           default:
             strErrorMessage = CStaticLanguage.rm.getString("strInvalidAnswerFromDevice");

@@ -548,13 +548,11 @@ namespace IXRIRIO.TrovisView4Logic
         /// </summary>
         public event EventHandler<CParameterCommunicationEventArgs> writeParametersEvent;
 
-        /// <summary>
-        /// Read from the wrapped interface on the calling thread, as the fileName getter is.
-        /// </summary>
-        public string localModuleFilesPath
-        {
-            get { return m_wrappedInterface.localModuleFilesPath; }
-        }
+        public string localFilesPath => m_wrappedInterface.localFilesPath;
+
+        public string localFamilyFilesPath => m_wrappedInterface.localFamilyFilesPath;
+
+        public string localModuleFilesPath => m_wrappedInterface.localModuleFilesPath;
 
         /// <summary>
         /// This method has the same signature as the IApplicationRemoteControl interface, but is invoking the methods in the target thread!

@@ -17,7 +17,7 @@ namespace IXRIRIO.CoreObjects
 		double doubleValue { get; set; }
 		string errorMessage { get; set; }
 		TParameterFlags parameterFlags { get; set; }
-		TTreeItemFlags treeItemFlags { get; }
+		TTreeItemFlags treeItemFlags { get; set; }
 		double minValue { get; }
 		double maxValue { get; }
 	}
@@ -54,11 +54,16 @@ namespace IXRIRIO.CoreObjects
 
 		event Action<IBaseParameter, EventArgs> parameterValueChangedEvent;
 		event Action<IBaseParameter, CancelEventArgs> beforeParameterValueChangedEvent;
+		event Action<IBaseParameter, EventArgs> parameterFlagsChangedEvent;
 	}
 
 	public interface IBaseComboParameter : IBaseParameter
 	{
 		bool isToggle { get; }
+		IBaseLinkedTable getLinkedTable();
+		string getValueColumn();
+		string getNameColumn();
+		string rangeString { get; }
 	}
 
 	public interface IBaseDirectory
@@ -107,6 +112,8 @@ namespace IXRIRIO.CoreObjects
 		bool isItemWriteable { get; }
 		bool isItemLocked { get; }
 		bool isItemVisible { get; }
+		bool isTreeNodeWriteable { get; }
+		bool isTreeNodeVisible { get; }
 		bool isInvalid { get; }
 		bool visibleFlag { get; }
 		string help { get; }
@@ -123,6 +130,7 @@ namespace IXRIRIO.CoreObjects
 		IBaseTreeNode rootNode { get; }
 		IDictionary<int, IBaseTreeNode> nodeDictionary { get; }
 		IList<IBaseTreeNode> nodeList { get; }
+		IList<IBaseTreeNode> getParameterTreeNodes(IBaseParameter a_parameter);
 	}
 
 	public interface IBaseParameterTable
@@ -141,6 +149,7 @@ namespace IXRIRIO.CoreObjects
 	{
 		IBaseSdcTable currentSdcProtocolTable { get; }
 		void globalValidate();
+		double precision { get; }
 	}
 
 	public interface IBaseVersionTable

@@ -186,6 +186,9 @@ namespace IXRIRIO.CoreDatabaseLogic
 
 		public List<CBaseSdcTable> sdcProtocolTables { get; } = new List<CBaseSdcTable>();
 
+		/// <summary>Values closer than this count as equal (trend logging of parameters without decimals of their own).</summary>
+		public double precision { get; set; } = 0.001;
+
 		public IEnumerable<IBaseSdcTable> sdcProtcolTables
 		{
 			get { return sdcProtocolTables; }

@@ -140,7 +140,14 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public virtual bool actionFlag { get { return flag('A'); } }
 		public virtual bool communicationFlag { get { return (parameterFlags & TParameterFlags.hasCommunication) != 0; } }
 		public bool keepUnchangedByLoadingDefaultFlag { get { return flag('K'); } }
-		public virtual TTreeItemFlags treeItemFlags { get { return hasCommunicationEntries ? TTreeItemFlags.has_communicationItem : TTreeItemFlags.none; } }
+		private TTreeItemFlags? m_treeItemFlags;
+
+		/// <summary>The flags a routine set, else those of the parameter's communication entries.</summary>
+		public virtual TTreeItemFlags treeItemFlags
+		{
+			get { return m_treeItemFlags ?? (hasCommunicationEntries ? TTreeItemFlags.has_communicationItem : TTreeItemFlags.none); }
+			set { m_treeItemFlags = value; }
+		}
 
 		/// <summary>True while the value is not a valid value of this parameter.</summary>
 		public virtual bool invalidFlag
@@ -159,6 +166,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 
 		public event Action<IBaseParameter, EventArgs> parameterValueChangedEvent;
 		public event Action<IBaseParameter, CancelEventArgs> beforeParameterValueChangedEvent;
+		public event Action<IBaseParameter, EventArgs> parameterFlagsChangedEvent;
 
 		/// <summary>The raw value. A change marks the parameter modified and tells the listeners; a listener may veto it.</summary>
 		public virtual string Value
@@ -223,6 +231,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 					TParameterFlags old = m_flags;
 					m_flags = value;
 					onParameterFlagsChanged(old);
+					parameterFlagsChangedEvent?.Invoke(this, EventArgs.Empty);
 				}
 			}
 		}
@@ -323,23 +332,62 @@ namespace IXRIRIO.CoreDatabaseLogic
 	}
 
 	/// <summary>A text parameter; a concrete module class derives from it.</summary>
-	public abstract class CStringParameter : CBaseParameter
+	public abstract class CStringParameter : CBaseParameter, IBaseStringParameter
 	{
 		protected CStringParameter(CBaseParameterTable a_table) : base(a_table)
 		{
+		}
+
+		/// <summary>The MAX cell; without one, the length of the default text.</summary>
+		public virtual int maxStringByteLength
+		{
+			get { int n; return CMathHelper.tryParseInt(cell("MAX"), out n) ? n : (defaultValue ?? "").Length; }
+		}
+
+		/// <summary>Any text is valid (isValid); only control characters are not typed into one.</summary>
+		public virtual bool isCharInRange(char a_c)
+		{
+			return !char.IsControl(a_c);
 		}
 
 		protected override bool isValid(string a_strValue)
 		{
 			return true;
 		}
+
+		/// <summary>The encoding the device keeps the text in: EDIT "UTF8" or "UNICODE", else ASCII.</summary>
+		public StringType stringType
+		{
+			get
+			{
+				switch (cell("EDIT").ToUpperInvariant())
+				{
+					case "UTF8": return StringType.STRING_TYPE_UTF8;
+					case "UNICODE": return StringType.STRING_TYPE_UNICODE;
+					default: return StringType.STRING_TYPE_ASCII;
+				}
+			}
+		}
 	}
 
 	/// <summary>A number between minValue and maxValue, shown in the EDIT format (e.g. "0.0").</summary>
-	public class CValueParameter : CBaseParameter
+	public class CValueParameter : CBaseParameter, IBaseValueParameter
 	{
 		public CValueParameter(CBaseParameterTable a_table) : base(a_table)
 		{
+		}
+
+		string IBaseValueParameter.formatConversion
+		{
+			get { return formatEditValue; }
+		}
+
+		/// <summary>The decimals of the edit format ("0.0" gives 1).</summary>
+		public int getDecimalPlaces()
+		{
+			string strFormat = CAnsiCFormatter.getNETFormatString(formatEditValue);
+			int nPoint = strFormat.IndexOf('.');
+			return nPoint < 0 ? 0 : strFormat.Length - nPoint - 1;
 		}
 
 		protected virtual string formatEditValue
@@ -356,6 +404,16 @@ namespace IXRIRIO.CoreDatabaseLogic
 		{
 			double d;
 			return CMathHelper.tryParseDouble(a_strValue, out d) && d >= minValue && d <= maxValue;
+		}
+
+		/// <summary>"min .. max" in the shown format; empty for a parameter without range.</summary>
+		public string getProcessedRangeString()
+		{
+			if (cell("MIN") == "" && cell("MAX") == "")
+			{
+				return "";
+			}
+			return getProcessedFromRaw(minValue.ToString("r", CultureInfo.InvariantCulture)) + " .. " + getProcessedFromRaw(maxValue.ToString("r", CultureInfo.InvariantCulture));
 		}
 
 		public override string getProcessedFromRaw(string a_strRaw)
@@ -385,6 +443,22 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public bool isToggle
 		{
 			get { return cell("FLAGS").IndexOf('T') >= 0; }
+		}
+
+		/// <summary>The entries as a table of the columns VALUE and NAME.</summary>
+		public IBaseLinkedTable getLinkedTable()
+		{
+			return new CComboLinkedTable(entries);
+		}
+
+		public string getValueColumn()
+		{
+			return CComboLinkedTable.VALUE_COLUMN;
+		}
+
+		public string getNameColumn()
+		{
+			return CComboLinkedTable.NAME_COLUMN;
 		}
 
 		/// <summary>The entries as value and text, in table order.</summary>
