@@ -80,4 +80,22 @@ namespace IXRIRIO.TV4ModuleDatabase
 			return CModuleAction.run(this, cell("POSTEDIT"), a_delayedOperations);
 		}
 	}
+
+	/// <summary>The module's menu entries (MENU rows of _MAIN); an entry runs the action its row names.</summary>
+	public class CModuleMenuTable : CBaseMenuTable
+	{
+		private readonly CModuleDatabase m_database;
+
+		public CModuleMenuTable(CModuleDatabase a_database)
+		{
+			m_database = a_database;
+		}
+
+		public string[] actionIDs { get; set; } = new string[0];
+
+		public override IActionResult executeEntry(int a_nIndex, IList<IDelayedOperation> a_delayedOperations)
+		{
+			return string.IsNullOrEmpty(actionIDs[a_nIndex]) ? (CSimpleActionResult)true : m_database.actions[int.Parse(actionIDs[a_nIndex])].invoke(a_delayedOperations);
+		}
+	}
 }

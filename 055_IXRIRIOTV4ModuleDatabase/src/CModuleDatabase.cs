@@ -17,7 +17,7 @@ namespace IXRIRIO.TV4ModuleDatabase
 	/// _VERSION (VER, NAME, MIN, MAX, COMPAT, GROUP), _MAIN (TYPE, VALUE, VERSIONS), _PARAMETER (see
 	/// CBaseParameterTable, plus TYPE VALUE/COMBO/STRING and VERSIONS), _DIRECTORY (ID, NAME, SIF,
 	/// SIFASSEMBLY, CYCLIC, INDIVIDUAL), _SEPARATOR (ID, NAME), _ACTION (see CModuleAction; a parameter's POSTEDIT
-	/// cell names one) and _TREE (ID, PARENT, TYPE D/P/S, ITEM,
+	/// cell and a MENU row "name;needs communication;action" name one) and _TREE (ID, PARENT, TYPE D/P/S, ITEM,
 	/// READ, WRITE, LOCKED, VISIBLE, HELP, VERSIONS). A row whose VERSIONS cell is empty belongs to every
 	/// version, else to the listed version numbers ("1,2"). A text cell "$12" is text 12 of the language file.
 	/// </summary>
@@ -141,7 +141,7 @@ namespace IXRIRIO.TV4ModuleDatabase
 			{
 				parameterTable = parameters,
 				mainTable = new CBaseMainTable(database),
-				menuTable = new CBaseMenuTable()
+				menuTable = new CModuleMenuTable(database)
 			};
 			CTurboDataTable main = database.rowsOfVersion("_MAIN", nVersionNr);
 			List<string[]> help = new List<string[]>();
@@ -176,6 +176,7 @@ namespace IXRIRIO.TV4ModuleDatabase
 			tables.mainTable.helpFiles = help.Select(h => h[2]).ToArray();
 			tables.menuTable.names = menu.Select(m => m[0]).ToArray();
 			tables.menuTable.needsCommunication = menu.Select(m => m.Length > 1 && bool.Parse(m[1])).ToArray();
+			((CModuleMenuTable)tables.menuTable).actionIDs = menu.Select(m => m.Length > 2 ? m[2] : "").ToArray();
 
 			tables.treeTable = new CModuleTreeTable(database, parameters, database.rowsOfVersion("_TREE", nVersionNr));
 			return tables;
