@@ -552,6 +552,8 @@ namespace IXRIRIO.TrovisView4Logic
 
         public string localFamilyFilesPath => m_wrappedInterface.localFamilyFilesPath;
 
+        public string localModuleFilesPath => m_wrappedInterface.localModuleFilesPath;
+
         /// <summary>
         /// This method has the same signature as the IApplicationRemoteControl interface, but is invoking the methods in the target thread!
         /// </summary>

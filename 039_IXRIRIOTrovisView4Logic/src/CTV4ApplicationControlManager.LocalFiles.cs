@@ -16,5 +16,11 @@ namespace IXRIRIO.TrovisView4Logic
 		{
 			get { return Path.Combine(localFilesPath, m_Database.moduleFullKey.Split('\\')[0]); }
 		}
+
+		/// <summary>The local files folder of the loaded module ("Family\Module"), where a module keeps its user's copies.</summary>
+		public string localModuleFilesPath
+		{
+			get { return Path.Combine(localFilesPath, m_Database.moduleFullKey); }
+		}
 	}
 }
