@@ -10,6 +10,7 @@ using System.Windows.Input;
 using IXRIRIO.CommonWPFControls;
 using IXRIRIO.CoreObjects;
 using IXRIRIO.TrovisView4Logic;
+using IXRIRIO.TV4DatabasePrinter;
 using IXRIRIO.TV4Interfaces;
 
 namespace IXRIRIO.View4
@@ -90,6 +91,15 @@ namespace IXRIRIO.View4
 			m_manager.isOnlineModeChangedEvent += (s, e) => m_ctrlOnlineModeToolbarButton.IsChecked = m_ctrlOnlineMenuItem.IsChecked = m_manager.isOnlineMode;
 			m_manager.ensureVisibilityOfTreeNodeCallback = a_node => m_ctrlListView.ScrollIntoView(m_ctrlListView.Items.Cast<CListViewEntry>().FirstOrDefault(l => l.treeNode == a_node));
 			m_manager.focusTreeNodeCallback = a_node => m_ctrlListView.SelectedItem = m_ctrlListView.Items.Cast<CListViewEntry>().FirstOrDefault(l => l.treeNode == a_node);
+			m_manager.printViewContentCallback = a_node =>
+			{
+				// a directory's view: its SIF, else the list that shows it
+				CTV4Directory directory = (CTV4Directory)a_node.treeItemDirectory;
+				if (directory.hasSIF)
+					new CTV4DatabasePrinter().print(directory, CProgramm.database, TPrintOptions.DEFAULT);
+				else if (m_manager.openDirectory(a_node))
+					new CTV4DatabasePrinter().print(m_ctrlListView, CProgramm.database, TPrintOptions.DEFAULT);
+			};
 			fillTree();
 			((TreeViewItem)m_ctrlTree.Items[0]).IsSelected = true;
 			CGUIResourceManager.resourceManager.translateControl(this);

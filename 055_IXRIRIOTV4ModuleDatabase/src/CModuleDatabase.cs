@@ -16,7 +16,7 @@ namespace IXRIRIO.TV4ModuleDatabase
 	/// module directory, beside its &lt;name&gt;_version.xml and language files &lt;name&gt;_&lt;lang&gt;.xml. Tables:
 	/// _VERSION (VER, NAME, MIN, MAX, COMPAT, GROUP), _MAIN (TYPE, VALUE, VERSIONS), _PARAMETER (see
 	/// CBaseParameterTable, plus TYPE VALUE/COMBO/STRING and VERSIONS), _DIRECTORY (ID, NAME, SIF,
-	/// SIFASSEMBLY, CYCLIC, INDIVIDUAL), _SEPARATOR (ID, NAME) and _TREE (ID, PARENT, TYPE D/P/S, ITEM,
+	/// SIFASSEMBLY, CYCLIC, INDIVIDUAL), _SEPARATOR (ID, NAME), _LEVEL (ID, NAME: the user levels) and _TREE (ID, PARENT, TYPE D/P/S, ITEM,
 	/// READ, WRITE, LOCKED, VISIBLE, HELP, VERSIONS). A row whose VERSIONS cell is empty belongs to every
 	/// version, else to the listed version numbers ("1,2"). A text cell "$12" is text 12 of the language file.
 	/// </summary>
@@ -55,6 +55,9 @@ namespace IXRIRIO.TV4ModuleDatabase
 				CModuleSeparator separator = new CModuleSeparator(this, separators, i);
 				separatorTable.separators.Add(separator.id, separator);
 			}
+			CTurboDataTable levels = moduleFile.getTable("_LEVEL");
+			currentLevelTable.ids = Enumerable.Range(0, levels.rowCount).Select(i => int.Parse(levels.getItem("ID", i))).ToArray();
+			currentLevelTable.names = Enumerable.Range(0, levels.rowCount).Select(i => text(levels.getItem("NAME", i))).ToArray();
 			versionTable = new CModuleVersionTable(this);
 			versionTable.setCurrentVersionIndex(0);
 		}
@@ -218,6 +221,14 @@ namespace IXRIRIO.TV4ModuleDatabase
 		public override string name
 		{
 			get { return ((CModuleDatabase)m_database).text(m_strName); }
+		}
+
+		/// <summary>
+		/// The directory's own view, which the printer (034) calls by name: a module directory has none
+		/// beside its list, so the database's wpfFrameworkElement stays empty.
+		/// </summary>
+		public void view()
+		{
 		}
 	}
 

@@ -1,4 +1,6 @@
+using IXRIRIO.CoreObjects;
 using IXRIRIO.PrUtils;
+using IXRIRIO.TV4ModuleDatabase;
 using Xunit;
 
 namespace IXRIRIO.Tests.Tools
@@ -21,6 +23,17 @@ namespace IXRIRIO.Tests.Tools
 
             contents.AddPageOffset(2);
             Assert.Equal(new[] { 3, 4, 4, 5, 6, 6 }, contents.List.ConvertAll(i => i.PageNo).ToArray());
+        }
+
+        // Job 055 for 034: the module's _LEVEL table fills the database's level table in its language; the
+        // printer's footer shows the name of the database's user level from it (GetCurrentLevel, which
+        // stops on a level the table lacks; CTV4DatabasePrinter itself does not load under Mono).
+        [Fact]
+        public void moduleLevelTableNamesTheUserLevelsTheModuleUses()
+        {
+            IBaseLevelTable levels = ((IBaseDatabase)new CModuleDatabase("Trovis5000\\Trovis5007", "deu")).currentLevelTable;
+            Assert.Equal(new[] { 0, 1 }, levels.ids);
+            Assert.Equal(new[] { "Bediener", "Service" }, levels.names);
         }
     }
 }

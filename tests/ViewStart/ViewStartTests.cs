@@ -12,7 +12,7 @@ namespace IXRIRIO.Tests.ViewStart
 	{
 		/// <summary>
 		/// View4's start as App runs it, up to the main window: the command line names module and version,
-		/// the installed module's database is set up, the kernel started with its add-ons.
+		/// the installed module's database is set up (with the printer), the kernel started with its add-ons.
 		/// It runs in an AppDomain of its own, as the kernel is a singleton that the host model tests start too.
 		/// </summary>
 		[Fact]
@@ -20,7 +20,7 @@ namespace IXRIRIO.Tests.ViewStart
 		{
 			AppDomain domain = AppDomain.CreateDomain("View4", null, AppDomain.CurrentDomain.SetupInformation);
 			domain.DoCallBack(start);
-			Assert.Equal("Trovis5000\\Trovis5007 v2, 95, add-ons 0, edit, started", domain.GetData("result"));
+			Assert.Equal("Trovis5000\\Trovis5007 v2, 95, add-ons 0, edit, print, started", domain.GetData("result"));
 			AppDomain.Unload(domain);
 		}
 
@@ -36,7 +36,8 @@ namespace IXRIRIO.Tests.ViewStart
 			CProgramm.applicationControlManager.appStarted();
 			AppDomain.CurrentDomain.SetData("result", CProgramm.database.moduleFullKey + " v" + CProgramm.database.versionTable.currentVersionNr + ", "
 				+ CProgramm.database.currentParameterTable.parameters[10].Value + ", add-ons " + CProgramm.applicationControlManager.addOns.Count
-				+ (CTV4ValueParameter.editDelegate != null && CProgramm.database.getAdditionalValue("MessageBoxProvider") is CView4MessageBoxProvider ? ", edit, " : ", ") + strStarted);
+				+ (CTV4ValueParameter.editDelegate != null && CProgramm.database.getAdditionalValue("MessageBoxProvider") is CView4MessageBoxProvider ? ", edit, " : ", ")
+				+ (CProgramm.applicationControlManager.printDirectoryCallback != null ? "print, " : "") + strStarted);
 		}
 	}
 }
