@@ -62,7 +62,7 @@ namespace IXRIRIO.TV4Interfaces
 
 	public enum TContextMenuPopupSource
 	{
-		cmpsTreeView,
+		cmpsTreeView, TreeView = cmpsTreeView,
 		cmpsListView
 	}
 

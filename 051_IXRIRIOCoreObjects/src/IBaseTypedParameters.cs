@@ -20,5 +20,7 @@ namespace IXRIRIO.CoreObjects
 	{
 		string[] getCurrentNameColumn(int a_nParameterID, string a_strValueColumn, string a_strNameColumn, string a_strRange);
 		double getValueForIndex(int a_nParameterID, string a_strValueColumn, int a_nIndex);
+		/// <summary>The icon index of each entry in table order (-1: none), or null if the table has no icons.</summary>
+		int[] getAllIcons(int a_nParameterID);
 	}
 }

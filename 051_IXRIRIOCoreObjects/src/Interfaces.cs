@@ -151,6 +151,8 @@ namespace IXRIRIO.CoreObjects
 		IBaseSdcTable currentSdcProtocolTable { get; }
 		void globalValidate();
 		double precision { get; }
+		/// <summary>The file name of an icon of the module (its ICON rows in order), or null for an unknown index.</summary>
+		string getIconFilename(int a_nIconIndex);
 	}
 
 	public interface IBaseVersionTable

@@ -236,6 +236,14 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public bool autoTreeDep { get; set; }
 		public IBaseParameter[] fileNameParameters { get; set; } = new IBaseParameter[0];
 
+		/// <summary>The module's icon files; an icon index is a position in this list.</summary>
+		public string[] iconFilenames { get; set; } = new string[0];
+
+		public string getIconFilename(int a_nIconIndex)
+		{
+			return a_nIconIndex >= 0 && a_nIconIndex < iconFilenames.Length ? iconFilenames[a_nIconIndex] : null;
+		}
+
 		/// <summary>Re-checks every parameter's validity and every tree node's rights after values changed.</summary>
 		public void globalValidate()
 		{

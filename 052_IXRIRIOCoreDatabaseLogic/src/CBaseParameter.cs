@@ -463,7 +463,22 @@ namespace IXRIRIO.CoreDatabaseLogic
 		/// <summary>The entries as a table of the columns VALUE and NAME.</summary>
 		public IBaseUserTable getLinkedTable()
 		{
-			return new CComboLinkedTable(entries);
+			return new CComboLinkedTable(entries, entryIcons);
+		}
+
+		/// <summary>The ICONS cell ("-1;0;1"): each entry's icon index in the module's icon list, or null if empty.</summary>
+		public int[] entryIcons
+		{
+			get
+			{
+				string strIcons = cell("ICONS");
+				if (strIcons == "")
+				{
+					return null;
+				}
+				int nIcon;
+				return strIcons.Split(';').Select(s => CMathHelper.tryParseInt(s.Trim(), out nIcon) ? nIcon : -1).ToArray();
+			}
 		}
 
 		public string getValueColumn()

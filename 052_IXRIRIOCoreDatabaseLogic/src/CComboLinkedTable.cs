@@ -12,10 +12,17 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public const string NAME_COLUMN = "NAME";
 
 		private readonly IList<KeyValuePair<string, string>> m_entries;
+		private readonly int[] m_icons;
 
-		public CComboLinkedTable(IList<KeyValuePair<string, string>> a_entries)
+		public CComboLinkedTable(IList<KeyValuePair<string, string>> a_entries, int[] a_icons = null)
 		{
 			m_entries = a_entries;
+			m_icons = a_icons;
+		}
+
+		public int[] getAllIcons(int a_nParameterId)
+		{
+			return m_icons;
 		}
 
 		public string[] getCurrentNameColumn(int a_nParameterId, string a_strValueColumn, string a_strNameColumn, string a_strRange)

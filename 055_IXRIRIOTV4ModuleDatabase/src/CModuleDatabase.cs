@@ -14,8 +14,8 @@ namespace IXRIRIO.TV4ModuleDatabase
 	/// <summary>
 	/// The database of a device module, read from its module file &lt;name&gt;.xml (a TurboDataSet) in the
 	/// module directory, beside its &lt;name&gt;_version.xml and language files &lt;name&gt;_&lt;lang&gt;.xml. Tables:
-	/// _VERSION (VER, NAME, MIN, MAX, COMPAT, GROUP), _MAIN (TYPE, VALUE, VERSIONS), _PARAMETER (see
-	/// CBaseParameterTable, plus TYPE VALUE/COMBO/STRING and VERSIONS), _DIRECTORY (ID, NAME, SIF,
+	/// _VERSION (VER, NAME, MIN, MAX, COMPAT, GROUP), _MAIN (TYPE, VALUE, VERSIONS; ICON rows list the icon files), _PARAMETER (see
+	/// CBaseParameterTable, plus TYPE VALUE/COMBO/STRING, VERSIONS and ICONS, a combo's icon index per entry), _DIRECTORY (ID, NAME, SIF,
 	/// SIFASSEMBLY, CYCLIC, INDIVIDUAL), _SEPARATOR (ID, NAME) and _TREE (ID, PARENT, TYPE D/P/S, ITEM,
 	/// READ, WRITE, LOCKED, VISIBLE, HELP, VERSIONS). A row whose VERSIONS cell is empty belongs to every
 	/// version, else to the listed version numbers ("1,2"). A text cell "$12" is text 12 of the language file.
@@ -137,6 +137,7 @@ namespace IXRIRIO.TV4ModuleDatabase
 			CTurboDataTable main = database.rowsOfVersion("_MAIN", nVersionNr);
 			List<string[]> help = new List<string[]>();
 			List<string[]> menu = new List<string[]>();
+			List<string> icons = new List<string>();
 			for (int i = 0; i < main.rowCount; i++)
 			{
 				string strValue = main.getItem("VALUE", i);
@@ -159,12 +160,14 @@ namespace IXRIRIO.TV4ModuleDatabase
 					case "FILENAME_PARAMETERS": tables.mainTable.fileNameParameters = parts.Select(s => parameters.parameters[int.Parse(s)]).ToArray(); break;
 					case "HELP": help.Add(parts); break;
 					case "MENU": menu.Add(parts); break;
+					case "ICON": icons.Add(strValue); break;
 					default: throw new InvalidDataException("_MAIN row " + i + " has the unknown type '" + main.getItem("TYPE", i) + "'");
 				}
 			}
 			tables.mainTable.helpGroups = help.Select(h => h[0]).ToArray();
 			tables.mainTable.helpNames = help.Select(h => database.text(h[1])).ToArray();
 			tables.mainTable.helpFiles = help.Select(h => h[2]).ToArray();
+			tables.mainTable.iconFilenames = icons.ToArray();
 			tables.menuTable.names = menu.Select(m => m[0]).ToArray();
 			tables.menuTable.needsCommunication = menu.Select(m => m.Length > 1 && bool.Parse(m[1])).ToArray();
 

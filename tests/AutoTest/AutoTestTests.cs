@@ -1,0 +1,135 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using IXRIRIO.CoreObjects;
+using IXRIRIO.Tests.HostModel;
+using IXRIRIO.TurboDataSet;
+using IXRIRIO.TV4Interfaces;
+using IXRIRIO.View4.AutoTestAddOn;
+using IXRIRIO.View4.AutoTestAddOn.Funktionstest;
+using IXRIRIO.View4.AutoTestAddOn.TestControlCreation.Model;
+using IXRIRIO.View4.AutoTestAddOn.TestCreation.DataModel;
+using Xunit;
+
+namespace IXRIRIO.Tests.AutoTest
+{
+	/// <summary>The jobs of the AutoTest add-on (002) that run under Mono (numbers of shared/gaps/002-autotest.md B), on the shipped Trovis5007 module.</summary>
+	[Collection("HostModel")]
+	public class AutoTestTests
+	{
+		/// <summary>What the run window hands the engine: the open module and the host's remote control.</summary>
+		private class CKernelEnvironment : ITestEnvironmentProvider
+		{
+			public IApplicationRemoteControl appRemoteControl => (IApplicationRemoteControl)CKernel.database.getAdditionalValue("ApplicationRemoteControl");
+			public IBaseDatabase database => CKernel.database;
+		}
+
+		private static readonly string s_strDir = Path.Combine(Path.GetTempPath(), "AutoTestTests");
+
+		private static CTurboDataTable table(string a_strName, string[] a_columns, params string[][] a_rows)
+		{
+			CTurboDataTable table = new CTurboDataTable(a_strName);
+			foreach (string strColumn in a_columns) table.addColumn(strColumn);
+			foreach (string[] row in a_rows) table.addRow(row);
+			return table;
+		}
+
+		/// <summary>A test sheet: configure the height (parameter 3), watch the diameter (2), start with the tank type (1).</summary>
+		private static string writeSheet(string a_strName)
+		{
+			Directory.CreateDirectory(s_strDir);
+			CTurboDataSet sheet = new CTurboDataSet();
+			sheet.addTable(table("TestConfiguration", new[] { "Email testbericht", "Testbeschreibung" }, new[] { "qa@example.com", "tank height" }));
+			sheet.addTable(table("Configure_Param", new[] { "ID", "ItemID", "Name", "Value", "verifyRead", "MessageBoxData", "PostWriteDelay [ms]" }, new[] { "1", "3", "HGT", "7000", "True", "", "0" }));
+			sheet.addTable(table("Watch_Param", new[] { "ID", "ItemID", "Name", "Pre_Values", "Active_Values", "Expected_Values", "TimeOut" }, new[] { "1", "2", "DIA", "2000", "", "2000", "1" }));
+			sheet.addTable(table("Start_Param", new[] { "ItemID", "ID", "Name", "StartValue", "PostActionDelay [ms]", "MessageBoxData" }, new[] { "1", "1", "TYP", "1", "0", "" }));
+			string strPath = Path.Combine(s_strDir, a_strName + ".xml");
+			sheet.saveXml(strPath);
+			return strPath;
+		}
+
+		/// <summary>J6, J7: a sheet is read against the module's tree (item ids become tree ids) and saved back.</summary>
+		[Fact]
+		public void testSheetLoadsAgainstTheTreeAndSavesBack()
+		{
+			string strSheet = writeSheet("sheet");
+			CKernel.run(() =>
+			{
+				CTestConfiguration configuration = new CTestConfiguration(CKernel.database);
+				configuration.loadTestConfiguration(strSheet);
+				Assert.True(configuration.generateSuccesfull, configuration.FailText);
+				Assert.Equal(4, configuration.configurationList.Single().treeId);
+				Assert.Equal("7000", ((CConfigurationParameterItem)configuration.configurationList[0]).rawValue);
+				Assert.Equal(3, configuration.monitoringParameterList.Single().treeId);
+				Assert.Equal(2, configuration.startParameterList.Single().treeId);
+
+				string strCopy = s_strDir + "\\copy.xml";	// the designer hands Windows paths; saveAsXml checks the folder before the last backslash
+				Assert.True(configuration.saveAsXml(strCopy));
+				CTestConfiguration copy = new CTestConfiguration(CKernel.database);
+				copy.loadTestConfiguration(strCopy);
+				Assert.True(copy.generateSuccesfull, copy.FailText);
+				Assert.Equal("tank height", copy.description);
+				Assert.Equal("7000", ((CConfigurationParameterItem)copy.configurationList[0]).rawValue);
+			});
+		}
+
+		/// <summary>J11: the designer's combo box takes each entry's icon from the module (ICONS cell, ICON rows).</summary>
+		[Fact]
+		public void comboEntriesHaveTheModulesIcons()
+		{
+			CKernel.run(() =>
+			{
+				IBaseUserTable tankType = ((IBaseComboParameter)CKernel.database.currentParameterTable.parameters[1]).getLinkedTable();
+				Assert.Equal(new[] { 0, 1, 2, 3, -1 }, tankType.getAllIcons(1));
+				Assert.Equal("Trovis5007_tank_sphere.png", ((IBaseDatabase)CKernel.database).currentMainTable.getIconFilename(3));
+				Assert.Null(((IBaseDatabase)CKernel.database).currentMainTable.getIconFilename(-1));
+				Assert.Null(((IBaseComboParameter)CKernel.database.currentParameterTable.parameters[5]).getLinkedTable().getAllIcons(5));
+			});
+		}
+
+		/// <summary>J12, J8: a control file made in the editor's model lists its tests with counts; the run expands it to one path a run.</summary>
+		[Fact]
+		public void controlFileListsItsTestsAndExpands()
+		{
+			string strSheet = writeSheet("sheetA");
+			string strControl = Path.Combine(s_strDir, "control.xml");
+			CTestControlModel model = new CTestControlModel();
+			model.insertChildren(0, new[] { strSheet, Path.Combine(s_strDir, "missing.xml") });
+			((CTestModel)model.children[0]).executionCount = 2;
+			model.saveTestControl(strControl);
+
+			Assert.True(CTestControlFile.isControlFile(strControl));
+			CTestControlModel loaded = new CTestControlModel(CTestControlFile.loadFromXml(strControl));
+			Assert.Equal(new[] { "sheetA", "missing" }, loaded.children.Select(c => c.name));
+			Assert.True(loaded.children[0].isValid);
+			Assert.False(loaded.children[1].isValid);
+
+			CLoadDatafromTestControlXML expand = new CLoadDatafromTestControlXML(strControl, s_strDir);
+			string[] paths = expand.deliverTestXMLPaths();
+			Assert.Equal(2, paths.Length);
+			Assert.True(File.Exists(paths[0]));
+			Assert.Single(expand.ListOfFailedXMLPaths);
+		}
+
+		/// <summary>J4: a configuration step on a hidden parameter finds no other writeable node and records a failure; on a visible one it writes through the host.</summary>
+		[Fact]
+		public void configurationStepChecksTheNodeAndWritesThroughTheHost()
+		{
+			CKernel.run(() =>
+			{
+				CFunctionTestControlUnit controlUnit = new CFunctionTestControlUnit(new CKernelEnvironment());
+				controlUnit.TestConfiguration = new CTestConfiguration(CKernel.database);
+				CFunctionTest functionTest = new CFunctionTest(controlUnit);
+				IBaseTreeNode lengthNode = CKernel.database.currentTreeTable.nodeDictionary[6];	// visible only while P1 == 1
+				Assert.False(lengthNode.isItemVisible);
+
+				bool bDone = false;
+				CConfigurationParameterItem length = new CConfigurationParameterItem(1, 4, 6, 0, 0, "LEN", "7000", false, "");
+				new CConfigureValueTestStep(functionTest, lengthNode, length).run(() => bDone = true);
+				Assert.True(bDone);
+				Assert.Equal(6, functionTest.failedObjects.Single().ID);
+				Assert.Equal("6000", lengthNode.treeItemParameter.Value);
+			});
+		}
+	}
+}
