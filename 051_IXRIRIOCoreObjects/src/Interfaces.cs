@@ -52,10 +52,14 @@ namespace IXRIRIO.CoreObjects
 		IEditActionResult doEdit(IBaseTreeNode a_treeNode, IList<IDelayedOperation> a_delayedOperations);
 
 		IList<IBaseParameter> getDirectCommunicationDependetParameters();
+		string rangeString { get; }
+		int iconIndex { get; }
+		bool isDefaultValueConst { get; }
+		IEnumerable<IBaseParameter> getDependentParameters(string a_strSource, TDependencyResolveFlags a_resolveFlags);
 
-		event Action<IBaseParameter, EventArgs> parameterValueChangedEvent;
+		event TParameterValueChangedDelegate parameterValueChangedEvent;
 		event Action<IBaseParameter, CancelEventArgs> beforeParameterValueChangedEvent;
-		event Action<IBaseParameter, EventArgs> parameterFlagsChangedEvent;
+		event TParameterFlagsChangedDelegate parameterFlagsChangedEvent;
 	}
 
 	public interface IBaseComboParameter : IBaseParameter
@@ -119,6 +123,7 @@ namespace IXRIRIO.CoreObjects
 		bool visibleFlag { get; }
 		string help { get; }
 		bool isChildOf(IBaseTreeNode a_node);
+		event TTreeFlagsChangedDelegate treeFlagsChangedEvent;
 	}
 
 	public interface IBaseDirectoryTreeNode : IBaseTreeNode
@@ -132,6 +137,8 @@ namespace IXRIRIO.CoreObjects
 		IDictionary<int, IBaseTreeNode> nodeDictionary { get; }
 		IList<IBaseTreeNode> nodeList { get; }
 		IList<IBaseTreeNode> getParameterTreeNodes(IBaseParameter a_parameter);
+		int getNextIDOfNode(IBaseTreeNode a_node);
+		IEnumerable<IBaseParameter> getDependentParameters(string a_strSourceCol, int a_nTID, TDependencyResolveFlags a_resolveFlags);
 	}
 
 	public interface IBaseParameterTable
@@ -177,6 +184,7 @@ namespace IXRIRIO.CoreObjects
 		event EventHandler languageChangedEvent;
 		IBaseVersionTable versionTable { get; }
 		IBaseLevelTable currentLevelTable { get; }
+		Version databaseVersion { get; }
 	}
 
 	/// <summary>What the database tells a device module about the running application.</summary>

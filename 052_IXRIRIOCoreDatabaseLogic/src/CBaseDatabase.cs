@@ -75,6 +75,12 @@ namespace IXRIRIO.CoreDatabaseLogic
 
 		public bool isVersion42OrNewer { get; set; }
 
+		/// <summary>The database format: 4.2 for a database of version 4.2 or newer, else 4.0.</summary>
+		public Version databaseVersion
+		{
+			get { return isVersion42OrNewer ? new Version(4, 2) : new Version(4, 0); }
+		}
+
 		public IDelayMethodInvoker delayMethodInvoker { get; set; }
 
 		public CBaseVersionTable versionTable { get; protected set; }

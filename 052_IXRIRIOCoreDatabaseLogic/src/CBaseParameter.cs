@@ -12,8 +12,8 @@ namespace IXRIRIO.CoreDatabaseLogic
 	/// The parameters of one version. Each parameter reads its description from its row of
 	/// rows (the module's _PARAMETER table): ID, NAME, SHORTNAME, COMMENT, UNIT, EDIT, MIN, MAX,
 	/// DEFAULT, ITEM (communication item), COMBO ("value=text;..."), FLAGS, DEPENDENT (ids of
-	/// parameters that follow this one in communication). A text cell "$12" is text 12 of the
-	/// module's language file.
+	/// parameters that follow this one in communication), optionally ICONS (a combo's icon per entry),
+	/// DIMENSION and DIMENSIONIDINC (an array). A text cell "$12" is text 12 of the module's language file.
 	/// </summary>
 	public class CBaseParameterTable : IBaseParameterTable
 	{
@@ -47,7 +47,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 	}
 
 	/// <summary>What string, value and combo parameters share: identity, flags, value and its change events.</summary>
-	public abstract class CBaseParameter : IBaseParameter
+	public abstract partial class CBaseParameter : IBaseParameter
 	{
 		protected CBaseParameterTable m_table;
 		protected CBaseDatabase m_database;
@@ -164,9 +164,9 @@ namespace IXRIRIO.CoreDatabaseLogic
 			get { return m_database; }
 		}
 
-		public event Action<IBaseParameter, EventArgs> parameterValueChangedEvent;
+		public event TParameterValueChangedDelegate parameterValueChangedEvent;
 		public event Action<IBaseParameter, CancelEventArgs> beforeParameterValueChangedEvent;
-		public event Action<IBaseParameter, EventArgs> parameterFlagsChangedEvent;
+		public event TParameterFlagsChangedDelegate parameterFlagsChangedEvent;
 
 		/// <summary>The raw value. A change marks the parameter modified and tells the listeners; a listener may veto it.</summary>
 		public virtual string Value

@@ -209,8 +209,11 @@ namespace IXRIRIO.CoreDatabaseLogic
 			}
 		}
 
+		public event TTreeFlagsChangedDelegate treeFlagsChangedEvent;
+
 		protected virtual void onTreeFlagsChanged()
 		{
+			treeFlagsChangedEvent?.Invoke(this, EventArgs.Empty);
 		}
 	}
 

@@ -143,7 +143,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 		}
 
 		/// <summary>
-		/// The parameters a node's READ, WRITE, VISIBLE or LOCKED term reads. With
+		/// The parameters a node's READ, WRITE, VISIBLE or LOCKED term ("Default": all four) reads. With
 		/// resolveAutoDependencies the terms of the node's parents count too.
 		/// </summary>
 		public virtual IEnumerable<IBaseParameter> getDependentParameters(string a_strSourceCol, int a_nTID, TDependencyResolveFlags a_resolveFlags)
@@ -159,7 +159,8 @@ namespace IXRIRIO.CoreDatabaseLogic
 					continue;
 				}
 				string strTerm = a_strSourceCol == "READ" ? baseNode.readTerm : a_strSourceCol == "WRITE" ? baseNode.writeTerm
-				               : a_strSourceCol == "VISIBLE" ? baseNode.visibleTerm : a_strSourceCol == "LOCKED" ? baseNode.lockedTerm : "";
+				               : a_strSourceCol == "VISIBLE" ? baseNode.visibleTerm : a_strSourceCol == "LOCKED" ? baseNode.lockedTerm
+				               : a_strSourceCol == "Default" ? string.Join(" && ", new[] { baseNode.readTerm, baseNode.writeTerm, baseNode.visibleTerm, baseNode.lockedTerm }.Where(t => !string.IsNullOrWhiteSpace(t))) : "";
 				if (string.IsNullOrWhiteSpace(strTerm))
 				{
 					continue;
@@ -174,6 +175,13 @@ namespace IXRIRIO.CoreDatabaseLogic
 				}
 			}
 			return result;
+		}
+
+		/// <summary>The id of the node after a_node in the tree's order, -1 after the last.</summary>
+		public int getNextIDOfNode(IBaseTreeNode a_node)
+		{
+			int nIndex = m_treeNodeList.IndexOf(a_node);
+			return nIndex >= 0 && nIndex + 1 < m_treeNodeList.Count ? m_treeNodeList[nIndex + 1].id : -1;
 		}
 
 		/// <summary>Sets every parameter to its default (a_bForce also those kept on default loads) and its default flags.</summary>
