@@ -111,9 +111,9 @@ namespace IXRIRIO.Tests.AutoTest
 			Assert.Single(expand.ListOfFailedXMLPaths);
 		}
 
-		/// <summary>J4: a configuration step on a hidden parameter finds no other writeable node and records a failure; on a visible one it writes through the host.</summary>
+		/// <summary>J4: a configuration step on a hidden parameter finds no other writeable node of it, records a failure and writes nothing (a write needs a connected device).</summary>
 		[Fact]
-		public void configurationStepChecksTheNodeAndWritesThroughTheHost()
+		public void configurationStepRefusesAHiddenParameter()
 		{
 			CKernel.run(() =>
 			{
