@@ -75,6 +75,12 @@ namespace IXRIRIO.CoreDatabaseLogic
 
 		public bool isVersion42OrNewer { get; set; }
 
+		/// <summary>The database format: 4.2 for a database of version 4.2 or newer, else 4.0.</summary>
+		public Version databaseVersion
+		{
+			get { return isVersion42OrNewer ? new Version(4, 2) : new Version(4, 0); }
+		}
+
 		public IDelayMethodInvoker delayMethodInvoker { get; set; }
 
 		public CBaseVersionTable versionTable { get; protected set; }
@@ -235,6 +241,14 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public string[] helpNames { get; set; } = new string[0];
 		public bool autoTreeDep { get; set; }
 		public IBaseParameter[] fileNameParameters { get; set; } = new IBaseParameter[0];
+
+		/// <summary>The module's icon files; an icon index is a position in this list.</summary>
+		public string[] iconFilenames { get; set; } = new string[0];
+
+		public string getIconFilename(int a_nIconIndex)
+		{
+			return a_nIconIndex >= 0 && a_nIconIndex < iconFilenames.Length ? iconFilenames[a_nIconIndex] : null;
+		}
 
 		/// <summary>Re-checks every parameter's validity and every tree node's rights after values changed.</summary>
 		public void globalValidate()
