@@ -7,7 +7,7 @@ namespace IXRIRIO.TV4Interfaces
 	{
 		SUCCESSFUL, Success = SUCCESSFUL, SUCCEEDED = SUCCESSFUL,
 		/// the user aborted it
-		CANCELLED, ABORT_BY_USER = CANCELLED,
+		CANCELLED, ABORT_BY_USER = CANCELLED, DISAPPROVED = CANCELLED,
 		/// another command of the host aborted it
 		CANCELLED_FROM_TOOL,
 		BREAK,

@@ -162,7 +162,7 @@ namespace IXRIRIO.FirmwareUpdateAddOn
 
             m_finishPage                = new CFinishPage(m_rm, a_database);
             nextPage                    = m_finishPage;
-            m_invoker                   = (CWPFInvokeWrapper)this;
+            m_invoker                   = new CWPFInvokeWrapper(this);
 
             needsDataBackup             = false;
             resetParameter              = null;
@@ -408,7 +408,7 @@ namespace IXRIRIO.FirmwareUpdateAddOn
                 if (treeNode == null)
                     throw new Exception(@"Unable to read Parameter:" + preUpdateCheckParameter.id);
 
-                m_applicationRemoteControl.beginReadTreeNodes(new IBaseTreeNode[] { treeNode }, false, false, true, false, new asyncCommunicationDelegate(preUpdateCheckParameterCallback), null);
+                m_applicationRemoteControl.beginReadTreeNodes(new IBaseTreeNode[] { treeNode }, false, false, true, false, CAsyncCommResult.wrap(preUpdateCheckParameterCallback), null);
             }
             else
                 processNextStep();
@@ -441,7 +441,7 @@ namespace IXRIRIO.FirmwareUpdateAddOn
             if (needsDataBackup)
             {
                 m_ctrlSubFunctionNameTextBlock.Text = m_rm.getString(@"strStartReadAllParametersForBackup");
-                m_applicationRemoteControl.beginReadCompleteDevice(new asyncCommunicationDelegate(readAllParametersForBackupCallback), null);
+                m_applicationRemoteControl.beginReadCompleteDevice(CAsyncCommResult.wrap(readAllParametersForBackupCallback), null);
             }
             else
                 processNextStep();
@@ -474,7 +474,7 @@ namespace IXRIRIO.FirmwareUpdateAddOn
                 // back. Otherwise the next backup name and the user's document would point at the
                 // backup file.
                 string strOldName   = m_applicationRemoteControl.fileName;
-                m_applicationRemoteControl.saveFileAs(strFileName, m_database.currentTreeTable.rootNode);
+                m_applicationRemoteControl.saveFileAs(strFileName, (IBaseDirectoryTreeNode)m_database.currentTreeTable.rootNode);
                 m_applicationRemoteControl.fileName = strOldName;
                 processNextStep();
             }
@@ -867,7 +867,7 @@ namespace IXRIRIO.FirmwareUpdateAddOn
                 if (treeNode == null)
                     throw new Exception(@"Unable to write Parameter:" + resetParameter[m_nResetParameterIndex].id);
                 writeLogLine(@"Writing:" + resetParameter[m_nResetParameterIndex].ToString() + @":" + resetParameter[m_nResetParameterIndex].Value);
-                m_applicationRemoteControl.beginWriteTreeNodes(new IBaseTreeNode[] { treeNode }, false, false, false, false, new asyncCommunicationDelegate(writeResetParameterCallback), true, null);
+                m_applicationRemoteControl.beginWriteTreeNodes(new IBaseTreeNode[] { treeNode }, false, false, false, false, CAsyncCommResult.wrap(writeResetParameterCallback), true, null);
             }
             else
                 processNextStep();
@@ -960,7 +960,7 @@ namespace IXRIRIO.FirmwareUpdateAddOn
             if (m_nNonVersionWriteTreeNodeIndex <= m_NonVersionWriteTreeNodes.Count)
             {
                 writeLogLine(@"Writing:" + m_NonVersionWriteTreeNodes[m_nNonVersionWriteTreeNodeIndex - 1].treeItemParameter.ToString() + @":" + m_NonVersionWriteTreeNodes[m_nNonVersionWriteTreeNodeIndex - 1].treeItemParameter.Value);
-                m_applicationRemoteControl.beginWriteTreeNodes(new IBaseTreeNode[] { m_NonVersionWriteTreeNodes[m_nNonVersionWriteTreeNodeIndex-1] }, false, false, false, false, new asyncCommunicationDelegate(nonVersionCheckedWriteCallback), false, null);
+                m_applicationRemoteControl.beginWriteTreeNodes(new IBaseTreeNode[] { m_NonVersionWriteTreeNodes[m_nNonVersionWriteTreeNodeIndex-1] }, false, false, false, false, CAsyncCommResult.wrap(nonVersionCheckedWriteCallback), false, null);
             }
             else
                 processNextStep();
@@ -1003,7 +1003,7 @@ namespace IXRIRIO.FirmwareUpdateAddOn
                 // backup values loaded by the earlier read. The earlier save, which uses Save As,
                 // does not affect this.
                 m_applicationRemoteControl.clearModified();
-                m_applicationRemoteControl.beginConnectToDevice(m_connectGuid, new asyncCommunicationDelegate(startWriteAllParametersForRestoreCallback), versionCheckOnBackupRestore, null);
+                m_applicationRemoteControl.beginConnectToDevice(m_connectGuid, CAsyncCommResult.wrap(startWriteAllParametersForRestoreCallback), versionCheckOnBackupRestore, null);
             }
             else
                 processNextStep();
@@ -1031,7 +1031,7 @@ namespace IXRIRIO.FirmwareUpdateAddOn
                 m_defaultProvider   = (IMessageBoxProvider)m_database.getAdditionalValue(@"MessageBoxProvider");
                 COKMessageBoxProvider mbp = new COKMessageBoxProvider();
                 m_database.setAdditionalValue(@"MessageBoxProvider", mbp);
-                m_applicationRemoteControl.beginWriteCompleteDevice(new asyncCommunicationDelegate(writeParametersForRestoreCallback), null, false);
+                m_applicationRemoteControl.beginWriteCompleteDevice(CAsyncCommResult.wrap(writeParametersForRestoreCallback), null, false);
             }
             else
             {
@@ -1066,7 +1066,7 @@ namespace IXRIRIO.FirmwareUpdateAddOn
                 return;
             }
             if (a_result == AsyncCommResult.SUCCEEDED)
-                m_applicationRemoteControl.beginDisconnectFromDevice(m_connectGuid, new asyncCommunicationDelegate(writeParametersForRestoreDisconnectCallback), null);
+                m_applicationRemoteControl.beginDisconnectFromDevice(m_connectGuid, CAsyncCommResult.wrap(writeParametersForRestoreDisconnectCallback), null);
             else
             {
                 writeLogLine(@"writeParametersForRestore a_result=="+a_result);
@@ -1182,7 +1182,7 @@ namespace IXRIRIO.FirmwareUpdateAddOn
             if (restartCheckParameter != null)
             {
                 m_ctrlSubFunctionNameTextBlock.Text = m_rm.getString(@"strStartRestartDevice");
-                m_applicationRemoteControl.beginConnectToDevice(m_connectGuid, new asyncCommunicationDelegate(restartFinishConnectCallback), false, null);
+                m_applicationRemoteControl.beginConnectToDevice(m_connectGuid, CAsyncCommResult.wrap(restartFinishConnectCallback), false, null);
             }
             else
                 processNextStep();
@@ -1215,7 +1215,7 @@ namespace IXRIRIO.FirmwareUpdateAddOn
                 throw new Exception(@"Unable to read Parameter:" + restartCheckParameter.id);
 
             m_applicationRemoteControl.beginReadTreeNodes(
-                new IBaseTreeNode[] { treeNode }, false, false, false, false, new asyncCommunicationDelegate(restartFinishCallback), null);
+                new IBaseTreeNode[] { treeNode }, false, false, false, false, CAsyncCommResult.wrap(restartFinishCallback), null);
         }
         
         private void restartFinishCallback(AsyncCommResult a_result, bool a_bVersionConverted, object a_tag)
@@ -1232,7 +1232,7 @@ namespace IXRIRIO.FirmwareUpdateAddOn
                 // delay and no retry limit, until the device reports the finish value.
                 if (restartCheckParameter.Value == restartCheckFinishValue)
                 {
-                    m_applicationRemoteControl.beginDisconnectFromDevice(m_connectGuid, new asyncCommunicationDelegate(restartFinishDisconnectCallback), null);
+                    m_applicationRemoteControl.beginDisconnectFromDevice(m_connectGuid, CAsyncCommResult.wrap(restartFinishDisconnectCallback), null);
                 }
                 else
                     readRestartCheckParameter();
