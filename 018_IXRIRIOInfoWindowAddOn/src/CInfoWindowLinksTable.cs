@@ -5,7 +5,7 @@ using IXRIRIO.TurboDataSet;
 
 namespace IXRIRIO.InfoWindowAddOn
 {
-    public class CInfoWindowLinksTable
+    public class CInfoWindowLinksTable : IXRIRIO.CommonAddOn.LinksTable.ILinksTable
     {
         private List<CLinksTableEntry> m_links = new List<CLinksTableEntry>();
         private Dictionary<string, CLinksTableEntry> m_linksDict = new Dictionary<string, CLinksTableEntry>();
@@ -67,6 +67,12 @@ namespace IXRIRIO.InfoWindowAddOn
             {
                 return m_links;
             }
+        }
+
+        public string getRawLink(string a_strSymbolicName)
+        {
+            CLinksTableEntry entry;
+            return m_linksDict.TryGetValue(a_strSymbolicName, out entry) ? entry.link.rawLink : null;
         }
 
         public Dictionary<string, CLinksTableEntry> linksDict

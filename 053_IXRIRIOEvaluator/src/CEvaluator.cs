@@ -108,9 +108,11 @@ namespace IXRIRIO.Evaluator
 					i = end + 1;
 					bExpectOperand = false;
 				}
-				else if (char.IsLetter(c) || c == '_' || c == '$')
+				// a link to the database ("&T12", "&12", "&name") is a variable too; "&&" stays the operator
+				else if (char.IsLetter(c) || c == '_' || c == '$' || (c == '&' && i + 1 < s.Length && char.IsLetterOrDigit(s[i + 1])))
 				{
 					int start = i;
+					if (c == '&') i++;
 					while (i < s.Length && (char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '.' || s[i] == '$')) i++;
 					string name = s.Substring(start, i - start);
 					int j = i;
