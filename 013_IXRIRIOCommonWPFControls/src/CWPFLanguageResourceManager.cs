@@ -54,6 +54,15 @@ namespace IXRIRIO.CommonWPFControls
             return a_strKey;
         }
 
+        /// <summary>The keys of a texts table (its ID column); a manager read from a file lists none.</summary>
+        public System.Collections.Generic.IList<string> getAllDescs()
+        {
+            System.Collections.Generic.List<string> result = new System.Collections.Generic.List<string>();
+            for (int nRow = 0; m_table != null && nRow < m_table.rowCount; nRow++)
+                result.Add(m_table.getItem("ID", nRow));
+            return result;
+        }
+
         /// <summary>Sets every text of the window's named controls that the file has a key for.</summary>
         public void translateControl(DependencyObject a_control)
         {

@@ -21,6 +21,8 @@ namespace IXRIRIO.TWizard
     /// </summary>
     public class CDirPage : CTWizardPage
     {
+        /// <summary>The caller id under which the dir pages flash the host's tree nodes.</summary>
+        private static readonly Guid FLASH_CALLER = new Guid("6f1c2a8e-3b9d-4c57-9e0a-2d4b7f1e5a63");
         private IBaseTreeNode m_targetTreeNode;
         private IApplicationRemoteControl m_applicationRemoteControl;
         private bool m_bWatchingDirChangedEvent = false;
@@ -93,7 +95,7 @@ namespace IXRIRIO.TWizard
             this.m_applicationRemoteControl.currentDirectoryChangedEvent += new EventHandler(m_applicationRemoteControl_currentDirectoryChangedEvent);
             this.m_bWatchingDirChangedEvent = true;
 
-            this.m_applicationRemoteControl.flashTreeNodes(new IBaseTreeNode[] { this.m_targetTreeNode });
+            this.m_applicationRemoteControl.flashTreeNodes(new CFlashInfo[] { new CFlashInfo(this.m_targetTreeNode) }, FLASH_CALLER);
 
             // Moves the wizard window away from the target node's rectangle in the tree.
             this.m_wizardWindow.moveOutOfRect(this.m_applicationRemoteControl.getTreeNodeRect(this.m_targetTreeNode), false);
@@ -108,7 +110,7 @@ namespace IXRIRIO.TWizard
             this.m_bWatchingDirChangedEvent = false;
 
             // An empty array ends the flashing started in onEnterPage.
-            this.m_applicationRemoteControl.flashTreeNodes(new IBaseTreeNode[0]);
+            this.m_applicationRemoteControl.flashTreeNodes(new CFlashInfo[0], FLASH_CALLER);
         }
 
         private void m_applicationRemoteControl_currentDirectoryChangedEvent(object sender, EventArgs e)

@@ -108,7 +108,7 @@ namespace IXRIRIO.BaseLayoutEngine.DataModel
             get { return typeof(CLayoutTableEntry); }
         }
 
-        /// <summary>The first entry of that type; throws if there is none.</summary>
+        /// <summary>The first entry of that type, null if there is none.</summary>
         public CLayoutTableEntry getLayoutEntryByType(CLayoutEntryType a_type)
         {
             foreach (CLayoutTableEntry entry in layoutEntries)
@@ -116,7 +116,7 @@ namespace IXRIRIO.BaseLayoutEngine.DataModel
                 if (entry.layoutEntryType == a_type)
                     return entry;
             }
-            throw new KeyNotFoundException("Table " + name + " has no entry of type " + a_type);
+            return null;
         }
 
         public bool containsLayoutEntry(CLayoutEntryType a_type)

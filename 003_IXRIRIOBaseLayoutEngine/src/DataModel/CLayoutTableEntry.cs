@@ -20,6 +20,14 @@ namespace IXRIRIO.BaseLayoutEngine.DataModel
             properties = new ObservableCollection<CProperty>();
         }
 
+        /// <summary>A new entry of that type in a_table (not yet added to it), with an empty value.</summary>
+        public CLayoutTableEntry(CLayoutEntryType a_type, CLayoutTable a_table)
+            : this()
+        {
+            layoutEntryType = a_type;
+            Value.parse("", a_table);
+        }
+
         public int id
         {
             get { return m_nId; }

@@ -135,6 +135,20 @@ namespace IXRIRIO.BaseLayoutEngine.DataModel
             }
         }
 
+        /// <summary>Makes the value a child count (1 unless it is one already).</summary>
+        public void convertToNumberValue()
+        {
+            if (childCount == 0)
+                entryValue = "1";
+        }
+
+        /// <summary>Makes the value a panel table name (empty until one is chosen).</summary>
+        public void convertToPanelValue()
+        {
+            if (childCount > 0)
+                entryValue = "";
+        }
+
         /// <summary>The named panel table, null if the value is a count or names no table.</summary>
         public CLayoutTable getPanelTable(CBaseLayoutEngineDataModel a_dataModel)
         {

@@ -10,7 +10,7 @@ namespace IXRIRIO.TWizard.DataModel
     /// Holds the wizard's link rows and a lookup by symbolic name that is rebuilt whenever the list
     /// or any entry changes.
     /// </summary>
-    public class CLinksTable
+    public class CLinksTable : IXRIRIO.CommonAddOn.LinksTable.ILinksTable
     {
         public event EventHandler linksTableChangedEvent;
         private void onLinksTableChangedEvent()
@@ -108,6 +108,12 @@ namespace IXRIRIO.TWizard.DataModel
             {
                 return m_links;
             }
+        }
+
+        public string getRawLink(string a_strSymbolicName)
+        {
+            CLinksTableEntry entry;
+            return m_linksDict.TryGetValue(a_strSymbolicName, out entry) ? entry.link.rawLink : null;
         }
 
         /// <summary>

@@ -121,7 +121,7 @@ namespace IXRIRIO.TWizard.Editor
 
 				// The save prompt appears only on a real close, and only if something changed
 				// since the last save.
-				if (CMessageBox.Show("Änderungen Speichern ?", "Möchten Sie die Änderungen in die Datenbank-Datei speichern ?", "Speichern?", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == MessageBoxResultEx.Yes)
+				if (CMessageBox.Show("Änderungen Speichern ?", "Möchten Sie die Änderungen in die Datenbank-Datei speichern ?", "Speichern?", new[] { "Ja", "Nein" }, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, this) == MessageBoxResultEx.First)
 				{
 					saveToFile();
 				}
@@ -436,7 +436,7 @@ namespace IXRIRIO.TWizard.Editor
 
 			CPageTable v_pageTable = m_ctrlPageLayoutEntriesUserControl.currentLayoutTable as CPageTable;
 
-			if (CMessageBox.Show("Seite löschen ?", "Sind Sie sicher, dass Sie die Seite " + v_pageTable.name + " löschen möchten ?", "Warnung", new[] { "Löschen", "Nicht löschen" }, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == MessageBoxResultEx.Button1)
+			if (CMessageBox.Show("Seite löschen ?", "Sind Sie sicher, dass Sie die Seite " + v_pageTable.name + " löschen möchten ?", "Warnung", new[] { "Löschen", "Nicht löschen" }, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2, this) == MessageBoxResultEx.First)
 			{
 				// The selection is cleared before the table is removed, so the editor control no
 				// longer shows the table being deleted.
@@ -454,7 +454,7 @@ namespace IXRIRIO.TWizard.Editor
 
 			CChoiceTable v_choiceTable = m_ctrlChoiceLayoutEntriesUserControl.currentLayoutTable as CChoiceTable;
 
-			if (CMessageBox.Show("Choice löschen ?", "Sind Sie sicher, dass Sie die Choice " + v_choiceTable.name + " löschen möchten ?", "Warnung", new[] { "Löschen", "Nicht löschen" }, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == MessageBoxResultEx.Button1)
+			if (CMessageBox.Show("Choice löschen ?", "Sind Sie sicher, dass Sie die Choice " + v_choiceTable.name + " löschen möchten ?", "Warnung", new[] { "Löschen", "Nicht löschen" }, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2, this) == MessageBoxResultEx.First)
 			{
 				m_ctrlChoiceLayoutEntriesUserControl.currentLayoutTable = null;
 				m_dataModel.layoutTables.Remove(v_choiceTable);
@@ -470,7 +470,7 @@ namespace IXRIRIO.TWizard.Editor
 
 			CPanelTable v_panelTable = m_ctrlPanelLayoutEntriesUserControl.currentLayoutTable as CPanelTable;
 
-			if (CMessageBox.Show("Panel löschen ?", "Sind Sie sicher, dass Sie die Auswahl " + v_panelTable.name + " löschen möchten ?", "Warnung", new[] { "Löschen", "Nicht löschen" }, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == MessageBoxResultEx.Button1)
+			if (CMessageBox.Show("Panel löschen ?", "Sind Sie sicher, dass Sie die Auswahl " + v_panelTable.name + " löschen möchten ?", "Warnung", new[] { "Löschen", "Nicht löschen" }, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2, this) == MessageBoxResultEx.First)
 			{
 				m_ctrlPanelLayoutEntriesUserControl.currentLayoutTable = null;
 				m_dataModel.layoutTables.Remove(v_panelTable);

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 using IXRIRIO.TWizard.DataModel;
 
-using BaseResourceManager;
+using IXRIRIO.BaseResourceManager;
 
 
 
