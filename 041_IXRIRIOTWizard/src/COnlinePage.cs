@@ -107,9 +107,12 @@ namespace IXRIRIO.TWizard
                 if (m_bAutoOnlineModeChange && m_AutoOnlineModeCondition.currentValue == true)
                 {
                     if (m_bTargetOnlineMode != m_applicationRemoteControl.isOnlineMode)
-                        m_applicationRemoteControl.goOnline();
-                    else
-                        m_applicationRemoteControl.goOffline();
+                    {
+                        if (m_bTargetOnlineMode)
+                            m_applicationRemoteControl.goOnline();
+                        else
+                            m_applicationRemoteControl.goOffline();
+                    }
                     wizardPage.allowMoveNext = true;
                 }
                 else

@@ -18,6 +18,7 @@ namespace IXRIRIO.TWizard.DataModel
     {
       this.typeName = a_strTypeName;
       this.entryValue = new CLString (a_strEntryValue, a_rm);
+      a_rm.languageChangedEvent += m_rm_languageChangedEvent;
     }
 
     /// <summary>

@@ -474,7 +474,7 @@ namespace IXRIRIO.TWizard.Editor
         return;
       }
 
-      CLayoutTableEntry vLayoutEntry = e.Data.GetData(typeof(CTWizardLayoutTableEntry)) as CLayoutTableEntry;
+      CLayoutTableEntry vLayoutEntry = e.Data.GetData(e.Data.GetFormats()[0]) as CLayoutTableEntry;
       int vCurrentIndex = currentLayoutTable.layoutEntries.IndexOf(vLayoutEntry);
       int vTargetIndex = getTargetIndex(e);
       // After the dragged entry is removed, every later index shifts down by one. Moving index 1
