@@ -9,7 +9,7 @@ using IXRIRIO.TV4Interfaces;
 namespace IXRIRIO.TWizard
 {
     /// <summary>
-    /// The wizard's toolbar button: in the toolbar _MAIN ToolBarName names (its title ToolBarTitle),
+    /// The wizard's toolbar button: in the toolbar _MAIN ToolBarName names (else the wizards' common toolbar; title ToolBarTitle),
     /// with the image Icon (ToolBarIcon for the toolbar) from the wizard's directory and the tooltip ToolTip.
     /// </summary>
     public class CTWizardAddOnToolbarButton : IAddOnToolBarItem, INotifyPropertyChanged
@@ -32,7 +32,7 @@ namespace IXRIRIO.TWizard
             };
         }
 
-        public string toolBarName { get { return m_manager.newToolBar ? m_manager.mainTable.toolBarName : "m_ctrlStandardToolBar"; } }
+        public string toolBarName { get { return m_manager.newToolBar ? m_manager.mainTable.toolBarName : "m_ctrlTWizardToolBar"; } }
         public string toolBarTitle { get { return m_manager.mainTable.toolBarTitle.value; } }
         public string nextName { get { return null; } }
         public int nextOffset { get { return 0; } }

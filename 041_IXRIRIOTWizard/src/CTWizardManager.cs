@@ -18,6 +18,7 @@ namespace IXRIRIO.TWizard
         private string m_strFamily;
         private bool m_bEditor;
         private CTWizardWindow m_window;
+        private Editor.CTWizardEditorDlg m_editor;
 
         internal CMainTable mainTable { get; private set; }
         internal string directory { get { return Path.GetDirectoryName(m_strFile); } }
@@ -68,11 +69,13 @@ namespace IXRIRIO.TWizard
             m_window = new CTWizardWindow(m_database, m_strFile, m_strFamily) { Owner = Application.Current.MainWindow };
             m_window.Closed += (s, e) => m_window = null;
             m_window.Show();
+            // The editor closes only with the main window, so one editor serves each new wizard window.
             if (m_bEditor)
             {
-                Editor.CTWizardEditorDlg editor = new Editor.CTWizardEditorDlg();
-                editor.setTWizard(m_window, m_strFamily);
-                editor.Show();
+                if (m_editor == null)
+                    m_editor = new Editor.CTWizardEditorDlg();
+                m_editor.setTWizard(m_window, m_strFamily);
+                m_editor.Show();
             }
         }
     }
