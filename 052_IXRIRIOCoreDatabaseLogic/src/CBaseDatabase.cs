@@ -193,11 +193,10 @@ namespace IXRIRIO.CoreDatabaseLogic
 			get { return m_nSdcCurrentProtocolIndex; }
 			set
 			{
-				if (m_nSdcCurrentProtocolIndex != value)
-				{
-					m_nSdcCurrentProtocolIndex = value;
-					sdcCurrentProtocolIndexChanged?.Invoke(this, EventArgs.Empty);
-				}
+				// Every set raises the event, the same index too: the host sets it to load the SDC
+				// library of the protocol after a version switch or at its start.
+				m_nSdcCurrentProtocolIndex = value;
+				sdcCurrentProtocolIndexChanged?.Invoke(this, EventArgs.Empty);
 			}
 		}
 
