@@ -62,6 +62,25 @@ namespace IXRIRIO.TrovisView4Logic {
           }
         }
 
+        // As the read does, auto dependencies are read first; the parameters about to be written
+        // are left out, so their edited values are not overwritten by the device's.
+        if (databaseFunctions.database.currentMainTable.autoTreeDep) {
+          HashSet<IBaseTreeNode> autoDependencies = new HashSet<IBaseTreeNode>();
+          foreach (IBaseTreeNode node in m_NodeList) {
+            addAutoDepParametersForTreeNode(node, autoDependencies, true, m_bRekursivOnSubdirectories);
+          }
+          CommunicationResultType autoDepResult = readParametersInternal(autoDependencies, CTV4LanguageManager.languageManager.getString("text_AutoDep"), false,
+            CTV4DatabaseFunctions.generateCommParametersDict(m_NodeList, CTV4DatabaseFunctions.TCommunicationType.write, m_bRekursivOnSubdirectories,
+              databaseFunctions.getCommunicationDataSource(), !m_bCheckInvalidValues).Keys);
+          if (autoDepResult == CommunicationResultType.DATABASE_LOCKED) {
+            a_bRequeue = true;
+            return true;
+          }
+          if (autoDepResult != CommunicationResultType.OK) {
+            return true;
+          }
+        }
+
         // The host may stop a write of invalid values, and must confirm a write of the whole device.
         if (m_bCheckInvalidValues) {
           foreach (IBaseTreeNode node in m_NodeList) {

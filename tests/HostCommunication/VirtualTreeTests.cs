@@ -1,0 +1,69 @@
+using System;
+using System.Linq;
+using System.Windows.Media;
+using IXRIRIO.CoreObjects;
+using IXRIRIO.Tests.HostModel;
+using IXRIRIO.TurboDataSet;
+using IXRIRIO.TV4Interfaces;
+using Xunit;
+using static IXRIRIO.Tests.HostCommunication.CHost;
+
+namespace IXRIRIO.Tests.HostCommunication
+{
+	/// <summary>Job 15: the user's folders in the tree, as the user tree add-on (042) builds them.</summary>
+	[Collection("HostModel")]
+	public class VirtualTreeTests
+	{
+		private class CUserTreeType : IDirectoryType
+		{
+			public bool isPrintable { get { return false; } }
+			public bool isVisibleInNormalTree { get { return false; } }
+			public bool isSearchable { get { return true; } }
+			public ImageSource closedFolderImage { get { return null; } }
+			public ImageSource openFolderImage { get { return null; } }
+			public bool isInNavigation { get { return false; } }
+			public bool isDragAndDropMoveAllowed { get { return true; } }
+			public bool isCutable { get { return true; } }
+			public bool isPasteable { get { return true; } }
+			public bool isDeleteable { get { return true; } }
+		}
+
+		private static string[] names(IBaseTreeNode a_folder)
+		{
+			return a_folder.childNodes.Select(n => n.treeItemParameter?.name ?? n.treeItemSeparator?.name ?? n.treeItemDirectory.name).ToArray();
+		}
+
+		[Fact]
+		public void job15_userFoldersAreBuiltReorderedSavedAndLoadedBack()
+		{
+			CKernel.run(() =>
+			{
+				CUserTreeType type = new CUserTreeType();
+				IBaseDirectoryTreeNode root = (IBaseDirectoryTreeNode)node(0);
+				ITV4DirectoryTreeNode folder = manager.createVirtualDirectory(root, type);
+				ITV4TreeNode separator = manager.createVirtualSeparator(folder);
+				ITV4TreeNode level = manager.createVirtualValueParameter("Level", folder, TTreeItemFlags.none, "LVL", "", "0", "%", 0, 100, 40, "");
+				ITV4TreeNode diameter = manager.addVirtualTreeNode(folder, node(3), type, true);
+				ITV4DirectoryTreeNode medium = (ITV4DirectoryTreeNode)manager.addVirtualTreeNodesWithSubParameters(folder, new[] { node(8) }, type)[0];
+				manager.reorderVirtualTreeNodes(new IBaseTreeNode[] { diameter, level }, separator);
+				Assert.Equal(new[] { "Diameter", "Level", "New separator", "Medium" }, names(folder));
+				Assert.Same(parameter(2), diameter.treeItemParameter);
+				Assert.Equal(3, medium.childNodes.Count);
+				manager.deleteVirtualTreeNode(separator);
+
+				CTurboDataSet dataset = new CTurboDataSet();
+				manager.saveVirtualTreeToDataset(dataset, type);
+				manager.deleteVirtualTreeNode(folder);
+				Assert.DoesNotContain(folder, root.childNodes);
+				manager.loadVirtualTreeFromDataset(dataset, type);
+				IBaseTreeNode loaded = root.childNodes.Last();
+				Assert.Equal(new[] { "Diameter", "Level", "Medium" }, names(loaded));
+				Assert.Equal("40", loaded.childNodes[1].treeItemParameter.Value);
+
+				// a tree saved with a version the module does not know is refused
+				dataset.getTable("_TREE_INFOTABLE").setItem("ModuleVersion", 0, "9");
+				Assert.ThrowsAny<Exception>(() => manager.loadVirtualTreeFromDataset(dataset, type));
+			});
+		}
+	}
+}
