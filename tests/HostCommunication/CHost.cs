@@ -124,6 +124,15 @@ namespace IXRIRIO.Tests.HostCommunication
 			Assert.True(a_condition());
 		}
 
+		/// <summary>Starts a command without a callback and waits for its done event; true if it succeeded.</summary>
+		public static bool done(Action a_start)
+		{
+			int nDone = s_nDone;
+			a_start();
+			waitFor(() => s_nDone > nDone);
+			return lastError == null;
+		}
+
 		/// <summary>Starts a communication with a callback and waits for it and its done event; true if it succeeded.</summary>
 		public static bool call(Action<asyncCommunicationDelegate> a_start)
 		{
