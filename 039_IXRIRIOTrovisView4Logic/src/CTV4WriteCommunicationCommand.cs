@@ -104,7 +104,7 @@ namespace IXRIRIO.TrovisView4Logic {
 
         TTV4Action communicationTV4Action = databaseFunctions.getCommunicationWriteTV4Action();
         try {
-          if (!communicationThread.beginDatabaseProcessing()) {
+          if (!beginDatabaseProcessing()) {
             a_bRequeue = true;
             return true;
           }
@@ -153,7 +153,7 @@ namespace IXRIRIO.TrovisView4Logic {
           if (m_bTerminatedByUser) {
             communicationTV4Action = communicationTV4Action | TTV4Action.terminatedByUser;
           }
-          if (!communicationThread.beginDatabaseProcessing()) {
+          if (!beginDatabaseProcessing()) {
             a_bRequeue = true;
             return true;
           }
@@ -228,6 +228,14 @@ namespace IXRIRIO.TrovisView4Logic {
         communicationThread.endDatabaseProcessing();
         disconnectFromDevice();
       }
+    }
+
+    /// <summary>
+    /// The online write runs under the pause its caller holds: the edit pauses database
+    /// processing so no online cycle overwrites the value, and onlineWrite resumes it once written.
+    /// </summary>
+    private bool beginDatabaseProcessing() {
+      return communicationThread.beginDatabaseProcessing() || command == TCommunicationCommand.onlineWrite;
     }
 
     private readonly List<IBaseTreeNode> m_NodeList;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using IXRIRIO.CoreDatabaseLogic;
 using IXRIRIO.CoreObjects;
@@ -69,14 +70,32 @@ namespace IXRIRIO.Tests.HostCommunication
 		public static CSSPDevice device = new CSSPDevice();
 		private static CTCPServer s_server;
 		private static int s_nPort;
+
+		/// <summary>Stops the SCS2 server, so its clients lose their connection, and starts it again on its port.</summary>
+		public static void restartServer()
+		{
+			s_server.stopServer();
+			s_server.close();
+			s_server = new CTCPServer();
+			s_server.startServer(s_nPort, true);
+		}
 		private static bool s_bStarted;
-		private static int s_nDone;
+		private static CInvoker s_invoker;
+		/// <summary>How many commands have finished.</summary>
+		public static int s_nDone;
 		/// <summary>The error text of the last finished command (null on success).</summary>
 		public static string lastError;
 
 		public static IBaseTreeNode node(int a_nTreeID) { return CKernel.database.currentTreeTable.nodeDictionary[a_nTreeID]; }
 		public static IBaseParameter parameter(int a_nID) { return CKernel.database.currentParameterTable.parameters[a_nID]; }
 		public static CBaseSdcTable protocol(int a_nIndex) { return CKernel.database.currentMainTable.sdcProtocolTables[a_nIndex]; }
+
+		public static void edit(int a_nID, string a_strValue)
+		{
+			CKernel.database.pushTV4Action(TTV4Action.enter);	// as the edit dialogs do
+			parameter(a_nID).Value = a_strValue;
+			CKernel.database.popTV4Action();
+		}
 
 		/// <summary>Runs a test body on the kernel thread with the device (version 1.50, all values set) reached through the SCS2 server.</summary>
 		public static void run(Action a_action)
@@ -94,34 +113,37 @@ namespace IXRIRIO.Tests.HostCommunication
 					device.values[values[i]] = values[i + 1];
 			CKernel.run(() =>
 			{
-				manager.invokeObject = new CInvoker();
+				// one invoker for the kernel thread, so what a test left queued is run by the next
+				s_invoker = s_invoker ?? new CInvoker();
+				manager.invokeObject = s_invoker;
+				if (!s_bStarted)
+				{
+					manager.communicationManager.startupCommunication();
+					manager.communicationManager.communicationCommandDoneEvent += (sender, e) => { lastError = e.error; s_nDone++; };
+					s_bStarted = true;
+				}
+				protocol(0).communicationParameters["Server"] = "127.0.0.1:" + s_nPort;
+				protocol(0).communicationParameters["Connection"] = "COM77";
+				// the protocol index change loads the SDC library the protocol names
+				CKernel.database.currentMainTable.sdcCurrentProtocolIndex = 0;
 				try
 				{
-					if (!s_bStarted)
-					{
-						manager.communicationManager.startupCommunication();
-						manager.communicationManager.communicationCommandDoneEvent += (sender, e) => { lastError = e.error; s_nDone++; };
-						s_bStarted = true;
-					}
-					protocol(0).communicationParameters["Server"] = "127.0.0.1:" + s_nPort;
-					protocol(0).communicationParameters["Connection"] = "COM77";
-					// the protocol index change loads the SDC library the protocol names
-					CKernel.database.currentMainTable.sdcCurrentProtocolIndex = 0;
 					a_action();
 				}
 				finally
 				{
-					manager.invokeObject = new CDirectExecuteInvokeWrapper();
+					manager.setCurrentDirectory((ITV4DirectoryTreeNode)node(0));
+					manager.currentSelectedTreeNodes.Clear();
 				}
 			});
 		}
 
 		/// <summary>Pumps the kernel thread's invokes until the condition holds.</summary>
-		public static void waitFor(Func<bool> a_condition)
+		public static void waitFor(Func<bool> a_condition, [CallerLineNumber] int a_nLine = 0)
 		{
 			for (DateTime end = DateTime.Now.AddSeconds(20); !a_condition() && DateTime.Now < end; Thread.Sleep(10))
 				manager.invokeObject.pumpInvokes();
-			Assert.True(a_condition());
+			Assert.True(a_condition(), "waited in vain at line " + a_nLine);
 		}
 
 		/// <summary>Starts a command without a callback and waits for its done event; true if it succeeded.</summary>

@@ -14,13 +14,6 @@ namespace IXRIRIO.Tests.HostCommunication
 	[Collection("HostModel")]
 	public class HostCommunicationTests
 	{
-		private static void edit(int a_nID, string a_strValue)
-		{
-			CKernel.database.pushTV4Action(TTV4Action.enter);	// as the edit dialogs do
-			parameter(a_nID).Value = a_strValue;
-			CKernel.database.popTV4Action();
-		}
-
 		[Fact]
 		public void job8_6_7_connectReadAndWriteTheDeviceThroughTheScsServer()
 		{

@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using IXRIRIO.CoreObjects;
+using IXRIRIO.TrovisView4Logic;
+using IXRIRIO.TV4Interfaces;
+using Xunit;
+using static IXRIRIO.Tests.HostCommunication.CHost;
+
+namespace IXRIRIO.Tests.HostCommunication
+{
+	/// <summary>Job 9, online mode, and job 28, the parameter filter events.</summary>
+	[Collection("HostModel")]
+	public class OnlineTests
+	{
+		[Fact]
+		public void job9_onlineModePollsWritesAndEndsWhenTheServerIsLost()
+		{
+			run(() =>
+			{
+				List<COnlineProblemEventArgs.OnlineModeProblemType> problems = new List<COnlineProblemEventArgs.OnlineModeProblemType>();
+				int nDoneAtProblem = 0;
+				EventHandler<COnlineProblemEventArgs> onProblem = (sender, e) => { problems.Add(e.onlineModeProblem); nDoneAtProblem = s_nDone; };
+				manager.onlineModeProblemEvent += onProblem;
+				try
+				{
+					manager.setCurrentDirectory((ITV4DirectoryTreeNode)node(8));
+					manager.goOnline();
+					waitFor(() => manager.isOnlineMode);
+					lock (device.values)
+						device.values["20;15:8"] = "TANK 5";
+					waitFor(() => parameter(7).Value == "TANK 5");
+
+					// a parameter edited online is written at once (the user confirms the edit dialog)
+					CTV4StringParameter.editDelegate = (p, n, d) => new CSimpleActionResult(TResult.ok);
+					manager.currentSelectedTreeNodes.Clear();
+					manager.currentSelectedTreeNodes.Add(node(11));
+					manager.setCurrentSelectedTreeNodesToDefault();
+					waitFor(() => device.values["20;15:8"] == "TANK 1");
+
+					// the lost server fails the cyclic reads: the problem event ends online mode, and going online again reconnects
+					restartServer();
+					waitFor(() => problems.Contains(COnlineProblemEventArgs.OnlineModeProblemType.deviceCommError) && !manager.isOnlineMode);
+					waitFor(() => s_nDone >= nDoneAtProblem + 2);	// the going offline's stop and disconnect
+					manager.goOnline();
+					waitFor(() => manager.isOnlineMode);
+					lock (device.values)
+						device.values["10;1"] = "5";
+					waitFor(() => parameter(5).Value == "5");
+				}
+				finally
+				{
+					manager.onlineModeProblemEvent -= onProblem;
+					int nDone = s_nDone;
+					manager.goOffline();
+					waitFor(() => s_nDone >= nDone + 2);
+				}
+			});
+		}
+
+		[Fact]
+		public void job28_filterEventsTakeParametersOutOfAReadSet()
+		{
+			run(() =>
+			{
+				edit(2, "3333");
+				EventHandler<CParameterCommunicationEventArgs> filter = (sender, e) => e.communicationParameters.Remove(parameter(2));
+				manager.readParametersEvent += filter;
+				Assert.True(call(cb => manager.beginReadCompleteDevice(cb, null)));
+				manager.readParametersEvent -= filter;
+				Assert.Equal(new[] { "3333", "6000" }, new[] { parameter(2).Value, parameter(3).Value });
+
+				// a handler may only take parameters out
+				EventHandler<CParameterCommunicationEventArgs> adder = (sender, e) => e.communicationParameters.Add(parameter(1));
+				manager.readParametersEvent += adder;
+				Assert.False(call(cb => manager.beginReadTreeNodes(new[] { node(3) }, false, false, false, false, cb, null)));
+				manager.readParametersEvent -= adder;
+			});
+		}
+	}
+}
