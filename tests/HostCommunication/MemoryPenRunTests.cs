@@ -1,0 +1,35 @@
+using System.IO;
+using IXRIRIO.Tests.HostModel;
+using IXRIRIO.TV4Interfaces;
+using Xunit;
+using static IXRIRIO.Tests.HostCommunication.CHost;
+
+namespace IXRIRIO.Tests.HostCommunication
+{
+	/// <summary>Jobs 7 and 6 once over the memory pen's file, the module's memory module protocol.</summary>
+	[Collection("HostModel")]
+	public class MemoryPenRunTests
+	{
+		[Fact]
+		public void job7_6_writeAndReadBackThroughTheMemoryPenFile()
+		{
+			string strFile = Path.GetTempFileName();
+			File.WriteAllBytes(strFile, new byte[2048]);
+			run(() =>
+			{
+				protocol(1).communicationParameters["Filename"] = strFile;
+				protocol(1).communicationParameters["FillWithZero"] = "true";	// a new pen: its CRC blocks are written whole
+				CKernel.database.currentMainTable.sdcCurrentProtocolIndex = 1;
+				edit(2, "3100");
+				edit(4, "7700");
+				IXRIRIO.CoreObjects.IBaseTreeNode[] nodes = new[] { node(1) };
+				Assert.True(call(cb => manager.beginWriteTreeNodes(nodes, true, false, false, false, cb, true, null)), lastError);
+				edit(2, "2000");
+				edit(4, "6000");
+				Assert.True(call(cb => manager.beginReadTreeNodes(nodes, true, false, false, false, cb, null)));
+				Assert.Equal(new[] { "3100", "7700" }, new[] { parameter(2).Value, parameter(4).Value });
+				Assert.Equal(TParameterDataSource.memoryModuleDataSource, ((ITV4Parameter)parameter(2)).parameterSource);
+			});
+		}
+	}
+}
