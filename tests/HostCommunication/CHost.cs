@@ -70,15 +70,6 @@ namespace IXRIRIO.Tests.HostCommunication
 		public static CSSPDevice device = new CSSPDevice();
 		private static CTCPServer s_server;
 		private static int s_nPort;
-
-		/// <summary>Stops the SCS2 server, so its clients lose their connection, and starts it again on its port.</summary>
-		public static void restartServer()
-		{
-			s_server.stopServer();
-			s_server.close();
-			s_server = new CTCPServer();
-			s_server.startServer(s_nPort, true);
-		}
 		private static bool s_bStarted;
 		private static CInvoker s_invoker;
 		/// <summary>How many commands have finished.</summary>

@@ -21,13 +21,13 @@ namespace IXRIRIO.Tests.HostCommunication
 				protocol(1).communicationParameters["FillWithZero"] = "true";	// a new pen: its CRC blocks are written whole
 				CKernel.database.currentMainTable.sdcCurrentProtocolIndex = 1;
 				edit(2, "3100");
-				edit(4, "7700");
-				IXRIRIO.CoreObjects.IBaseTreeNode[] nodes = new[] { node(1) };
+				edit(7, "TANK 3");
+				IXRIRIO.CoreObjects.IBaseTreeNode[] nodes = new[] { node(1), node(8) };
 				Assert.True(call(cb => manager.beginWriteTreeNodes(nodes, true, false, false, false, cb, true, null)), lastError);
 				edit(2, "2000");
-				edit(4, "6000");
+				edit(7, "X");
 				Assert.True(call(cb => manager.beginReadTreeNodes(nodes, true, false, false, false, cb, null)));
-				Assert.Equal(new[] { "3100", "7700" }, new[] { parameter(2).Value, parameter(4).Value });
+				Assert.Equal(new[] { "3100", "TANK 3" }, new[] { parameter(2).Value, parameter(7).Value });
 				Assert.Equal(TParameterDataSource.memoryModuleDataSource, ((ITV4Parameter)parameter(2)).parameterSource);
 			});
 		}

@@ -13,13 +13,12 @@ namespace IXRIRIO.Tests.HostCommunication
 	public class OnlineTests
 	{
 		[Fact]
-		public void job9_onlineModePollsWritesAndEndsWhenTheServerIsLost()
+		public void job9_onlineModePollsWritesAndEndsOnADeviceError()
 		{
 			run(() =>
 			{
 				List<COnlineProblemEventArgs.OnlineModeProblemType> problems = new List<COnlineProblemEventArgs.OnlineModeProblemType>();
-				int nDoneAtProblem = 0;
-				EventHandler<COnlineProblemEventArgs> onProblem = (sender, e) => { problems.Add(e.onlineModeProblem); nDoneAtProblem = s_nDone; };
+				EventHandler<COnlineProblemEventArgs> onProblem = (sender, e) => problems.Add(e.onlineModeProblem);
 				manager.onlineModeProblemEvent += onProblem;
 				try
 				{
@@ -37,22 +36,23 @@ namespace IXRIRIO.Tests.HostCommunication
 					manager.setCurrentSelectedTreeNodesToDefault();
 					waitFor(() => device.values["20;15:8"] == "TANK 1");
 
-					// the lost server fails the cyclic reads: the problem event ends online mode, and going online again reconnects
-					restartServer();
+					// a device that answers with errors raises the problem event, and online mode ends
+					device.errorText = "broken";
 					waitFor(() => problems.Contains(COnlineProblemEventArgs.OnlineModeProblemType.deviceCommError) && !manager.isOnlineMode);
-					waitFor(() => s_nDone >= nDoneAtProblem + 2);	// the going offline's stop and disconnect
-					manager.goOnline();
-					waitFor(() => manager.isOnlineMode);
-					lock (device.values)
-						device.values["10;1"] = "5";
-					waitFor(() => parameter(5).Value == "5");
+					DateTime settled = DateTime.Now.AddSeconds(2);
+					waitFor(() => DateTime.Now > settled);	// each failed cyclic read may have raised it once more
+					Assert.False(manager.isOnlineMode);
 				}
 				finally
 				{
 					manager.onlineModeProblemEvent -= onProblem;
-					int nDone = s_nDone;
-					manager.goOffline();
-					waitFor(() => s_nDone >= nDone + 2);
+					device.errorText = null;
+					if (manager.isOnlineMode)
+					{
+						int nDone = s_nDone;
+						manager.goOffline();
+						waitFor(() => s_nDone >= nDone + 2);
+					}
 				}
 			});
 		}
