@@ -60,6 +60,16 @@ namespace IXRIRIO.Tests.HostCommunication
 				Assert.True(call(cb => manager.beginDisconnectFromDevice(guid, cb, null)));
 				Assert.False(manager.communicationManager.isDeviceConnectionOpen);
 
+				// a device of version 2.50 asks the host to convert; declined, the connect fails
+				int nConvertTo = -1;
+				CTV4CommunicationManager.ConvertVersionEventHandler decline = (sender, e) => nConvertTo = e.versionIndexTo;
+				manager.communicationManager.convertVersionEvent += decline;
+				lock (device.values)
+					device.values["28;9"] = "250";
+				Assert.False(call(cb => manager.beginConnectToDevice(guid, cb, true, null)));
+				manager.communicationManager.convertVersionEvent -= decline;
+				Assert.Equal(1, nConvertTo);
+
 				// a silent device fails the version check of the connect
 				device.answers = false;
 				Assert.False(call(cb => manager.beginConnectToDevice(guid, cb, true, null)));
