@@ -125,6 +125,7 @@ namespace IXRIRIO.Tests.HostCommunication
 				{
 					manager.setCurrentDirectory((ITV4DirectoryTreeNode)node(0));
 					manager.currentSelectedTreeNodes.Clear();
+					CKernel.database.currentMainTable.sdcCurrentProtocolIndex = 0;
 				}
 			});
 		}
