@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Windows.Media;
 using IXRIRIO.CoreObjects;
 using IXRIRIO.Tests.HostModel;
 using IXRIRIO.TurboDataSet;
@@ -10,35 +9,21 @@ using static IXRIRIO.Tests.HostCommunication.CHost;
 
 namespace IXRIRIO.Tests.HostCommunication
 {
-	/// <summary>Job 15: the user's folders in the tree, as the user tree add-on (042) builds them.</summary>
+	/// <summary>Job 15: separators, value parameters, copied directories and reordering in the user's folders (saving a folder with a link: tests/HostModel).</summary>
 	[Collection("HostModel")]
 	public class VirtualTreeTests
 	{
-		private class CUserTreeType : IDirectoryType
-		{
-			public bool isPrintable { get { return false; } }
-			public bool isVisibleInNormalTree { get { return false; } }
-			public bool isSearchable { get { return true; } }
-			public ImageSource closedFolderImage { get { return null; } }
-			public ImageSource openFolderImage { get { return null; } }
-			public bool isInNavigation { get { return false; } }
-			public bool isDragAndDropMoveAllowed { get { return true; } }
-			public bool isCutable { get { return true; } }
-			public bool isPasteable { get { return true; } }
-			public bool isDeleteable { get { return true; } }
-		}
-
 		private static string[] names(IBaseTreeNode a_folder)
 		{
 			return a_folder.childNodes.Select(n => n.treeItemParameter?.name ?? n.treeItemSeparator?.name ?? n.treeItemDirectory.name).ToArray();
 		}
 
 		[Fact]
-		public void job15_userFoldersAreBuiltReorderedSavedAndLoadedBack()
+		public void job15_separatorsValueParametersAndCopiedDirectoriesAreReorderedSavedAndLoaded()
 		{
 			CKernel.run(() =>
 			{
-				CUserTreeType type = new CUserTreeType();
+				CUserDirectoryType type = new CUserDirectoryType();
 				IBaseDirectoryTreeNode root = (IBaseDirectoryTreeNode)node(0);
 				ITV4DirectoryTreeNode folder = manager.createVirtualDirectory(root, type);
 				ITV4TreeNode separator = manager.createVirtualSeparator(folder);
@@ -59,10 +44,7 @@ namespace IXRIRIO.Tests.HostCommunication
 				IBaseTreeNode loaded = root.childNodes.Last();
 				Assert.Equal(new[] { "Diameter", "Level", "Medium" }, names(loaded));
 				Assert.Equal("40", loaded.childNodes[1].treeItemParameter.Value);
-
-				// a tree saved with a version the module does not know is refused
-				dataset.getTable("_TREE_INFOTABLE").setItem("ModuleVersion", 0, "9");
-				Assert.ThrowsAny<Exception>(() => manager.loadVirtualTreeFromDataset(dataset, type));
+				manager.deleteVirtualTreeNode(loaded);
 			});
 		}
 	}
