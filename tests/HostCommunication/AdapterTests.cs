@@ -7,7 +7,7 @@ using static IXRIRIO.Tests.HostCommunication.CHost;
 namespace IXRIRIO.Tests.HostCommunication
 {
 	/// <summary>Jobs 19 and 20: delegates in the communication queue, and the add-ons' easy communication adapter.</summary>
-	[Collection("HostModel")]
+	[Collection("HostCommunication")]
 	public class AdapterTests
 	{
 		[Fact]

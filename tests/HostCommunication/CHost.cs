@@ -16,6 +16,10 @@ using Xunit;
 
 namespace IXRIRIO.Tests.HostCommunication
 {
+	/// <summary>The communication tests run alone, after the others, as they share the kernel of tests/HostModel.</summary>
+	[CollectionDefinition("HostCommunication", DisableParallelization = true)]
+	public class CHostCommunicationCollection { }
+
 	/// <summary>
 	/// The kernel of tests/HostModel as the host runs it with communication: an invoker that hands the
 	/// communication thread's calls to the kernel thread (which pumps them while it waits, as a UI

@@ -11,7 +11,7 @@ using static IXRIRIO.Tests.HostCommunication.CHost;
 namespace IXRIRIO.Tests.HostCommunication
 {
 	/// <summary>The host's communication jobs (numbers of shared/gaps/039-host-logic.md B) on the shipped Trovis5007 module.</summary>
-	[Collection("HostModel")]
+	[Collection("HostCommunication")]
 	public class HostCommunicationTests
 	{
 		[Fact]

@@ -7,7 +7,7 @@ using static IXRIRIO.Tests.HostCommunication.CHost;
 namespace IXRIRIO.Tests.HostCommunication
 {
 	/// <summary>Jobs 7 and 6 once over the memory pen's file, the module's memory module protocol.</summary>
-	[Collection("HostModel")]
+	[Collection("HostCommunication")]
 	public class MemoryPenRunTests
 	{
 		[Fact]

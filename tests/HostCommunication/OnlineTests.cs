@@ -9,7 +9,7 @@ using static IXRIRIO.Tests.HostCommunication.CHost;
 namespace IXRIRIO.Tests.HostCommunication
 {
 	/// <summary>Job 9, online mode, and job 28, the parameter filter events.</summary>
-	[Collection("HostModel")]
+	[Collection("HostCommunication")]
 	public class OnlineTests
 	{
 		[Fact]

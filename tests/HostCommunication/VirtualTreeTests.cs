@@ -10,7 +10,7 @@ using static IXRIRIO.Tests.HostCommunication.CHost;
 namespace IXRIRIO.Tests.HostCommunication
 {
 	/// <summary>Job 15: separators, value parameters, copied directories and reordering in the user's folders (saving a folder with a link: tests/HostModel).</summary>
-	[Collection("HostModel")]
+	[Collection("HostCommunication")]
 	public class VirtualTreeTests
 	{
 		private static string[] names(IBaseTreeNode a_folder)
