@@ -103,11 +103,17 @@ namespace IXRIRIO.Tests.HostCommunication
 			}
 			device.answers = true;
 			string[] values = { "28;9", "150", "0;1", "1", "1;7", "2500", "3;7", "6000", "8;7", "7000", "10;1", "2", "16;11", "998", "20;15:8", "TANK 7" };
-			lock (device.values)
-				for (int i = 0; i < values.Length; i += 2)
-					device.values[values[i]] = values[i + 1];
 			CKernel.run(() =>
 			{
+				lock (device.values)
+				{
+					// the device serves every item the module names, at its default unless set below
+					foreach (IBaseParameter parameter in CKernel.database.currentParameterTable.parameters.Values)
+						if (parameter.hasCommunicationEntries)
+							device.values[parameter.communicationItem] = parameter.defaultValue;
+					for (int i = 0; i < values.Length; i += 2)
+						device.values[values[i]] = values[i + 1];
+				}
 				// one invoker for the kernel thread, so what a test left queued is run by the next
 				s_invoker = s_invoker ?? new CInvoker();
 				manager.invokeObject = s_invoker;

@@ -33,7 +33,7 @@ namespace IXRIRIO.Tests.HostCommunication
 				manager.reorderVirtualTreeNodes(new IBaseTreeNode[] { diameter, level }, separator);
 				Assert.Equal(new[] { "Diameter", "Level", "New separator", "Medium" }, names(folder));
 				Assert.Same(parameter(2), diameter.treeItemParameter);
-				Assert.Equal(3, medium.childNodes.Count);
+				Assert.Equal(30, medium.childNodes.Count);	// Medium's 3 parameters and the 27 of the device module's medium data
 				manager.deleteVirtualTreeNode(separator);
 
 				CTurboDataSet dataset = new CTurboDataSet();
