@@ -62,6 +62,25 @@ namespace IXRIRIO.TrovisView4Logic {
           }
         }
 
+        // As the read does, auto dependencies are read first; the parameters about to be written
+        // are left out, so their edited values are not overwritten by the device's.
+        if (databaseFunctions.database.currentMainTable.autoTreeDep) {
+          HashSet<IBaseTreeNode> autoDependencies = new HashSet<IBaseTreeNode>();
+          foreach (IBaseTreeNode node in m_NodeList) {
+            addAutoDepParametersForTreeNode(node, autoDependencies, true, m_bRekursivOnSubdirectories);
+          }
+          CommunicationResultType autoDepResult = readParametersInternal(autoDependencies, CTV4LanguageManager.languageManager.getString("text_AutoDep"), false,
+            CTV4DatabaseFunctions.generateCommParametersDict(m_NodeList, CTV4DatabaseFunctions.TCommunicationType.write, m_bRekursivOnSubdirectories,
+              databaseFunctions.getCommunicationDataSource(), !m_bCheckInvalidValues).Keys);
+          if (autoDepResult == CommunicationResultType.DATABASE_LOCKED) {
+            a_bRequeue = true;
+            return true;
+          }
+          if (autoDepResult != CommunicationResultType.OK) {
+            return true;
+          }
+        }
+
         // The host may stop a write of invalid values, and must confirm a write of the whole device.
         if (m_bCheckInvalidValues) {
           foreach (IBaseTreeNode node in m_NodeList) {
@@ -85,7 +104,7 @@ namespace IXRIRIO.TrovisView4Logic {
 
         TTV4Action communicationTV4Action = databaseFunctions.getCommunicationWriteTV4Action();
         try {
-          if (!communicationThread.beginDatabaseProcessing()) {
+          if (!beginDatabaseProcessing()) {
             a_bRequeue = true;
             return true;
           }
@@ -134,7 +153,7 @@ namespace IXRIRIO.TrovisView4Logic {
           if (m_bTerminatedByUser) {
             communicationTV4Action = communicationTV4Action | TTV4Action.terminatedByUser;
           }
-          if (!communicationThread.beginDatabaseProcessing()) {
+          if (!beginDatabaseProcessing()) {
             a_bRequeue = true;
             return true;
           }
@@ -209,6 +228,14 @@ namespace IXRIRIO.TrovisView4Logic {
         communicationThread.endDatabaseProcessing();
         disconnectFromDevice();
       }
+    }
+
+    /// <summary>
+    /// The online write runs under the pause its caller holds: the edit pauses database
+    /// processing so no online cycle overwrites the value, and onlineWrite resumes it once written.
+    /// </summary>
+    private bool beginDatabaseProcessing() {
+      return communicationThread.beginDatabaseProcessing() || command == TCommunicationCommand.onlineWrite;
     }
 
     private readonly List<IBaseTreeNode> m_NodeList;
