@@ -12,7 +12,7 @@ namespace IXRIRIO.Tests.ViewStart
 	{
 		/// <summary>
 		/// View4's start as App runs it, up to the main window: the command line names module and version,
-		/// the installed module's database is set up (with the printer), the kernel started with its add-ons.
+		/// the installed module's database is set up (with the printer), the kernel started with its add-ons, and stopped again as the exit does.
 		/// It runs in an AppDomain of its own, as the kernel is a singleton that the host model tests start too.
 		/// </summary>
 		[Fact]
@@ -38,6 +38,7 @@ namespace IXRIRIO.Tests.ViewStart
 				+ CProgramm.database.currentParameterTable.parameters[10].Value + ", add-ons " + CProgramm.applicationControlManager.addOns.Count
 				+ (CTV4ValueParameter.editDelegate != null && CProgramm.database.getAdditionalValue("MessageBoxProvider") is CView4MessageBoxProvider ? ", edit, " : ", ")
 				+ (CProgramm.applicationControlManager.printDirectoryCallback != null ? "print, " : "") + strStarted);
+			CProgramm.exit();
 		}
 	}
 }
