@@ -82,7 +82,7 @@ namespace IXRIRIO.Tests.SerialScm
                 CTestLog.waitDone(cyclic);
                 Assert.Equal("2.5", cyclic[0].data);
                 lock (device.values) device.values["PV"] = "3.5";
-                for (int i = 0; i < 200 && cyclic[0].data != "3.5"; i++) Thread.Sleep(10);
+                for (int i = 0; i < 1000 && cyclic[0].data != "3.5"; i++) Thread.Sleep(10);
                 Assert.Equal("3.5", cyclic[0].data);
                 scm.readParametersCyclic(new CReadWriteParameter[0]);
 

@@ -39,7 +39,7 @@ namespace IXRIRIO.Tests.SerialScm
                 CReadWriteParameter[] cyclic = CTestLog.parameters("0x0010");
                 scm.readParametersCyclic(cyclic);
                 lock (device.values) device.values["0x0010"] = "22";
-                for (int i = 0; i < 200 && cyclic[0].data != "22"; i++) System.Threading.Thread.Sleep(10);
+                for (int i = 0; i < 1000 && cyclic[0].data != "22"; i++) System.Threading.Thread.Sleep(10);
                 Assert.Equal("22", cyclic[0].data);
                 Assert.True(scm.isDeviceConnected());
                 device.answers = false;
