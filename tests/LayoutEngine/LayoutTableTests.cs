@@ -11,6 +11,7 @@ using Xunit;
 
 namespace IXRIRIO.Tests.LayoutEngine
 {
+	[Collection("HostModel")]
 	public class LayoutTableTests
 	{
 		private static CTurboDataTable table(string a_strName, string[] a_columns, params string[][] a_rows)

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace IXRIRIO.Tests.Tools
 {
+    [Collection("HostModel")]
     public class DatabasePrinterTests
     {
         // Job 034: the table of contents numbers each heading by its level ("2.1.") and, once the
