@@ -24,15 +24,17 @@ namespace IXRIRIO.TrovisView4SettingsManager
 			{
 				if (s_families == null)
 				{
-					s_families = new Dictionary<string, CFamilyConfig>();
+					// Filled before it is published, so a caller on another thread never sees it half read.
+					Dictionary<string, CFamilyConfig> families = new Dictionary<string, CFamilyConfig>();
 					XElement root = configRoot;
 					if (root != null)
 					{
 						foreach (XElement family in root.Elements("family"))
 						{
-							s_families[(string)family.Attribute("name")] = new CFamilyConfig(family);
+							families[(string)family.Attribute("name")] = new CFamilyConfig(family);
 						}
 					}
+					s_families = families;
 				}
 				return s_families;
 			}
