@@ -22,8 +22,14 @@ namespace IXRIRIO.TrovisView4Logic
 			get
 			{
 				string strName;
-				return m_database.language != null && languageDict.TryGetValue(m_database.language, out strName) ? strName : m_strName;
+				return m_database.language != null && languageDict.TryGetValue(m_database.language, out strName) ? strName : originalName;
 			}
+		}
+
+		/// <summary>The name shown in a language the user has not renamed it in.</summary>
+		protected virtual string originalName
+		{
+			get { return m_strName; }
 		}
 
 		public override string currentLanguageName
@@ -48,13 +54,9 @@ namespace IXRIRIO.TrovisView4Logic
 			m_original = a_original;
 		}
 
-		public override string name
+		protected override string originalName
 		{
-			get
-			{
-				string strName;
-				return m_database.language != null && languageDict.TryGetValue(m_database.language, out strName) ? strName : m_original.name;
-			}
+			get { return m_original.name; }
 		}
 
 		public override string SIFClassName { get { return m_original.SIFClassName; } }
