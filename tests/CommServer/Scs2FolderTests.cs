@@ -28,10 +28,14 @@ namespace IXRIRIO.Tests.CommServer
             string strConfiguration = Path.GetFileName(Path.GetDirectoryName(strTestDir));
             string strScs2Dir = Path.GetFullPath(Path.Combine(strTestDir, "..", "..", "..", "..", "025_IXRIRIO", "bin", "SCS2", strConfiguration, "net48"));
             Assert.True(File.Exists(Path.Combine(strScs2Dir, "SCS2.exe")), strScs2Dir);
+            // Mono shares an assembly file's image between domains: the domain gets its own copy of this one, alone in a folder.
+            string strCopy = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), Path.GetFileName(typeof(CScs2Domain).Assembly.Location));
+            Directory.CreateDirectory(Path.GetDirectoryName(strCopy));
+            File.Copy(typeof(CScs2Domain).Assembly.Location, strCopy);
             AppDomain domain = AppDomain.CreateDomain("SCS2", null, new AppDomainSetup { ApplicationBase = strScs2Dir });
             try
             {
-                CScs2Domain scs2 = (CScs2Domain)domain.CreateInstanceFromAndUnwrap(typeof(CScs2Domain).Assembly.Location, typeof(CScs2Domain).FullName);
+                CScs2Domain scs2 = (CScs2Domain)domain.CreateInstanceFromAndUnwrap(strCopy, typeof(CScs2Domain).FullName);
                 string[] result = scs2.loadScm("IXRIRIO.SSPSCM2.CSSPSCM2, SSPSCM2").Split('|');
                 Assert.False(string.IsNullOrEmpty(result[0]));
                 Assert.Equal(strScs2Dir, result[1]);
@@ -39,6 +43,7 @@ namespace IXRIRIO.Tests.CommServer
             finally
             {
                 AppDomain.Unload(domain);
+                Directory.Delete(Path.GetDirectoryName(strCopy), true);
             }
         }
     }
