@@ -70,5 +70,38 @@ namespace IXRIRIO.CoreDatabaseLogic
 			}
 			return result;
 		}
+
+		/// <summary>
+		/// The flags as the developer panel (006) binds them, each set where it is read (in memory): a bit of
+		/// parameterFlags, the modified flag or a letter of the FLAGS cell. The letters L (locked), D (direct),
+		/// N and X (a lower and an upper limit) have no other reader. Invalid follows the value and is not set.
+		/// </summary>
+		public bool isAction { get { return actionFlag; } set { setFlag('A', value); } }
+		public bool isCommunication { get { return (parameterFlags & TParameterFlags.hasCommunication) != 0; } set { setFlags(TParameterFlags.hasCommunication, value); } }
+		public bool isExecute { get { return executeFlag; } set { setFlag('E', value); } }
+		public bool isInvalid { get { return invalidFlag; } set { } }
+		public bool isModified { get { return modifiedFlag; } set { modifiedFlag = value; } }
+		public bool isReadable { get { return readFlag; } set { setFlag('R', value); } }
+		public bool isWriteable { get { return writeFlag; } set { setFlags(TParameterFlags.writeable, value); } }
+		public bool isVisible { get { return visibleFlag; } set { setFlag('H', !value); } }
+		public bool keepUnchangedByLoadingDefault { get { return keepUnchangedByLoadingDefaultFlag; } set { setFlag('K', value); } }
+		public bool isInfo { get { return (parameterFlags & TParameterFlags.hasInfo) != 0; } set { setFlags(TParameterFlags.hasInfo, value); } }
+		public bool isDirect { get { return flag('D'); } set { setFlag('D', value); } }
+		public bool isLocked { get { return flag('L'); } set { setFlag('L', value); } }
+		public bool isLowerLimit { get { return flag('N'); } set { setFlag('N', value); } }
+		public bool isUpperLimit { get { return flag('X'); } set { setFlag('X', value); } }
+
+		private void setFlags(TParameterFlags a_flag, bool a_bSet)
+		{
+			parameterFlags = a_bSet ? parameterFlags | a_flag : parameterFlags & ~a_flag;
+		}
+
+		private void setFlag(char a_c, bool a_bSet)
+		{
+			if (m_nRow >= 0 && m_table.rows.containsColumn("FLAGS") && flag(a_c) != a_bSet)
+			{
+				m_table.rows.setItem("FLAGS", m_nRow, a_bSet ? cell("FLAGS") + a_c : cell("FLAGS").Replace(a_c.ToString(), ""));
+			}
+		}
 	}
 }

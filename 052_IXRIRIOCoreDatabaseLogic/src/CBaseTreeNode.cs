@@ -162,6 +162,12 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public virtual bool isTreeNodeLocked { get { return evaluate(lockedTerm, false, null) || (m_editable != null && !m_editable(this)); } }
 		public virtual bool isTreeNodeVisible { get { return evaluate(visibleTerm, true, m_visible); } }
 
+		/// <summary>The node's rights as the developer panel (006) binds them; setting one makes the node's own term constant (empty: the default).</summary>
+		public bool isTreeReadable { get { return isTreeNodeReadable; } set { readTerm = value ? "" : "0"; } }
+		public bool isTreeWriteable { get { return isTreeNodeWriteable; } set { writeTerm = value ? "" : "0"; } }
+		public bool isTreeLocked { get { return isTreeNodeLocked; } set { lockedTerm = value ? "1" : ""; } }
+		public bool isTreeVisible { get { return isTreeNodeVisible; } set { visibleTerm = value ? "" : "0"; } }
+
 		public bool isItemReadable
 		{
 			get { return isTreeNodeReadable && (treeItemParameter == null || treeItemParameter.readFlag); }
