@@ -63,8 +63,9 @@ namespace IXRIRIO.View4.MibeTo
             string fileName = System.IO.Path.Combine(m_strPath, "TreeAddresses" + "_" + m_database.versionTable.currentVersionNr + ".xml");
             if (!System.IO.File.Exists(fileName))
             {
-                // A null table hides the column and removes it from exports.
+                // A null table hides the column and removes it from exports; the search stops matching codes.
                 m_addressColumn.treeDict = null;
+                m_appRemote.executeCommand("SearchAddOn.RegisterSearchDict", new object[] { null });
                 return;
             }
             dataSet.readXml(fileName);
