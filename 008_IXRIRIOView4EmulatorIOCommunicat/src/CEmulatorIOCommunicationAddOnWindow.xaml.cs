@@ -308,7 +308,7 @@ namespace IXRIRIO.View4.EmulatorIOCommunicationAddOn
           flags |= TTreeItemFlags.parameter_localOnly;
         }
 
-        IIOInfo ioInfoIn = x.First();
+        IIOInfo ioInfoIn = x.FirstOrDefault(x2 => x2.isInput) ?? x.First();
         IIOInfo ioInfoOut = x.FirstOrDefault(x2 => !x2.isInput);
         // This builds a printf-style format, e.g. decimalPlaces 2 gives "%0.2lf".
         string myFormat = "%0." + ioInfoIn.decimalPlaces + "lf";
