@@ -51,6 +51,8 @@ namespace IXRIRIO.ScriptingAddOn
 
     private IApplicationRemoteControl m_applicationRemoteControl;
     private IBaseDatabase m_db;
+    // The version whose script list m_menuScriptNames holds.
+    private int m_nVersionNr;
 
     public void setDatabase(IBaseDatabase a_database)
     {
@@ -59,6 +61,7 @@ namespace IXRIRIO.ScriptingAddOn
       // script executes, since scripts receive m_db.
       m_applicationRemoteControl = (IApplicationRemoteControl)a_database.getAdditionalValue("ApplicationRemoteControl");
       m_applicationRemoteControl.appStartedEvent += new EventHandler(applicationRemoteControl_appStartedEvent);
+      m_applicationRemoteControl.versionChangedEvent += new EventHandler(applicationRemoteControl_versionChangedEvent);
 
       m_ctrlScriptingToolBar.db = m_db;
       m_ctrlScriptingToolBar.applicationRemoteControl = m_applicationRemoteControl;
@@ -73,6 +76,7 @@ namespace IXRIRIO.ScriptingAddOn
 
     private void loadScriptsFromRegistry()
     {
+      m_nVersionNr = m_db.versionTable.currentVersionNr;
       RegistryKey reg = Registry.CurrentUser.OpenSubKey("Software\\IXRIRIO AG\\Trovis 6661 TROVIS-VIEW 4\\Modules\\" + m_db.getAdditionalValue("ModuleFullKey") + "\\AddOns\\ScriptingAddOn");
       if (reg == null)
         return;
@@ -80,7 +84,7 @@ namespace IXRIRIO.ScriptingAddOn
       {
         // Script lists are stored per module version, as a multi-string value named by the version
         // number.
-        string[] fileNames = (string[])reg.GetValue(m_db.versionTable.currentVersionNr.ToString());
+        string[] fileNames = (string[])reg.GetValue(m_nVersionNr.ToString());
         foreach (string fileName in fileNames)
         {
           m_menuScriptNames.Add(new CScriptFileDesc {filename = fileName});
@@ -102,7 +106,7 @@ namespace IXRIRIO.ScriptingAddOn
       for (int i = 0; i < names.Length; i++)
         names[i] = m_menuScriptNames[i].filename;
 
-      reg.SetValue(m_db.versionTable.currentVersionNr.ToString(), names);
+      reg.SetValue(m_nVersionNr.ToString(), names);
       reg.Close();
     }
 
@@ -122,6 +126,18 @@ namespace IXRIRIO.ScriptingAddOn
       }
     }
 
+    /// <summary>The list of the version left is saved under that version; the new version's list is loaded.</summary>
+    private void applicationRemoteControl_versionChangedEvent(object sender, EventArgs e)
+    {
+      saveScriptsToRegistry();
+      m_menuScriptNames.Clear();
+      try
+      {
+        loadScriptsFromRegistry();
+      }
+      catch { }
+    }
+
     public void setRegistryPath(string a_strRegistryPath)
     {
     }
@@ -136,7 +152,7 @@ namespace IXRIRIO.ScriptingAddOn
 
     public void Dispose()
     {
-      // Saves under the version number current at dispose time, not at load time.
+      // Saves under the version whose list was loaded.
       saveScriptsToRegistry();
     }
   }

@@ -18,9 +18,10 @@ namespace IXRIRIO.TWizard
         private String m_strRegistryPath;
         private IBaseDatabase m_database;
 
-        CTWizardAddOnToolbarButton m_toolbarButton = new CTWizardAddOnToolbarButton();
-        CTWizardAddOnMenuEntry m_menuEntry = new CTWizardAddOnMenuEntry();
-        CTWizardAddOnMenuSeparator m_separator = new CTWizardAddOnMenuSeparator();
+        // Made once the module's key names a wizard; a module without it gets none.
+        CTWizardAddOnToolbarButton m_toolbarButton;
+        CTWizardAddOnMenuEntry m_menuEntry;
+        CTWizardAddOnMenuSeparator m_separator;
         CTWizardManager m_manager = new CTWizardManager();
 
         #region ITV4AddOn Members
@@ -34,6 +35,8 @@ namespace IXRIRIO.TWizard
         {
             get
             {
+                if (m_menuEntry == null)
+                    return new IAddOnMenuItem[0];
                 // The separator is only listed in front of the menu entry when the manager reports
                 // a new toolbar.
                 if (m_manager.newToolBar)
@@ -46,7 +49,7 @@ namespace IXRIRIO.TWizard
 
         public System.Collections.Generic.IList<IAddOnToolBarItem> addOnToolBarItems
         {
-            get { return new IAddOnToolBarItem[] { this.m_toolbarButton }; }
+            get { return m_toolbarButton == null ? new IAddOnToolBarItem[0] : new IAddOnToolBarItem[] { this.m_toolbarButton }; }
         }
 
         public System.Collections.Generic.IList<IAddOnListViewColumn> addOnListViewColumns
@@ -67,8 +70,10 @@ namespace IXRIRIO.TWizard
             // missing.
             strRegistryPath += this.m_strRegistryPath;
 
-            // Reads from HKLM; if the key is missing, key is null and the next line throws.
+            // Reads from HKLM; a module without the key has no wizard (as the info window add-on).
             RegistryKey key = Registry.LocalMachine.OpenSubKey(strRegistryPath);
+            if (key == null)
+                return;
 
             string strWizDir = key.GetValue("WizardDir") as string;
             string strWizFile = key.GetValue("WizardFile") as string;
@@ -88,11 +93,17 @@ namespace IXRIRIO.TWizard
             string dname = rSrc.Substring(0, rSrc.IndexOf("\\"));
 
             m_manager.setFile(strWizFile, dname);
+            createItems();
+        }
 
+        private void createItems()
+        {
+            m_toolbarButton = new CTWizardAddOnToolbarButton();
+            m_menuEntry = new CTWizardAddOnMenuEntry();
+            m_separator = new CTWizardAddOnMenuSeparator();
             m_toolbarButton.init(m_manager);
             m_menuEntry.init(m_manager);
             m_separator.init(m_manager);
-
         }
         public void setRegistryPath(string a_strRegistryPath)
         {

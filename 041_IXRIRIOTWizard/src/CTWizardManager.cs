@@ -3,13 +3,15 @@ using System.IO;
 using System.Windows;
 using IXRIRIO.CoreObjects;
 using IXRIRIO.TurboDataSet;
+using IXRIRIO.TV4Interfaces;
 using IXRIRIO.TWizard.DataModel;
 
 namespace IXRIRIO.TWizard
 {
     /// <summary>
     /// One wizard of a module: reads its _MAIN for the toolbar and menu entries, and opens the
-    /// wizard window (with the editor beside it when the registry turns it on) when they are used.
+    /// wizard window (with the editor beside it when the registry turns it on) when they are used or
+    /// its _MAIN CommandName is run.
     /// </summary>
     public class CTWizardManager
     {
@@ -56,6 +58,10 @@ namespace IXRIRIO.TWizard
             dataModel.rm.setLanguage(m_database.language);
             m_database.languageChangedEvent += (s, e) => dataModel.rm.setLanguage(m_database.language);
             mainTable = dataModel.mainTable;
+            // _MAIN CommandName, if given, is a host command that opens the wizard.
+            IApplicationRemoteControl applicationRemoteControl = m_database.getAdditionalValue("ApplicationRemoteControl") as IApplicationRemoteControl;
+            if (!string.IsNullOrEmpty(mainTable.commandName) && applicationRemoteControl != null)
+                applicationRemoteControl.registerCommand(mainTable.commandName, new Action(start));
         }
 
         /// <summary>Shows the wizard (the one open already, else a new one).</summary>

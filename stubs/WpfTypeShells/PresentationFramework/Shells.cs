@@ -4,6 +4,7 @@
 namespace System.Windows
 {
 	public class FrameworkElement { }
+	public class Window { }
 	public class ResourceDictionary { }
 }
 
@@ -11,4 +12,10 @@ namespace System.Windows.Controls
 {
 	public class ContentControl { }
 	public class GridViewColumn { }
+	public class UserControl { }
+}
+
+namespace System.Windows.Markup
+{
+	public interface IStyleConnector { }
 }
