@@ -10,7 +10,8 @@ namespace IXRIRIO.IGfWPF
 {
     /// <summary>
     /// The value table of a chart: one row per X value of any graph, one column per graph. The
-    /// owner fills it on refreshRowsEvent through refreshRows; Export writes it with CExporter.
+    /// owner fills it through refreshRows; Refresh (after the owner's refreshRowsEvent) and Export
+    /// rebuild the rows from the graphs' current points, and Export writes them with CExporter.
     /// </summary>
     public class CValueTableControl : UserControl
     {
@@ -37,7 +38,7 @@ namespace IXRIRIO.IGfWPF
             root.Children.Add(bar);
             root.Children.Add(m_list);
             Content = root;
-            m_refresh.Click += (s, e) => { EventHandler handler = refreshRowsEvent; if (handler != null) handler(this, EventArgs.Empty); };
+            m_refresh.Click += (s, e) => { EventHandler handler = refreshRowsEvent; if (handler != null) handler(this, EventArgs.Empty); refreshRows(m_graphs); };
             m_export.Click += (s, e) => export();
             setLanguage("eng");
         }
@@ -49,31 +50,11 @@ namespace IXRIRIO.IGfWPF
             m_export.Content = m_bDeu ? "Exportieren..." : "Export...";
         }
 
-        /// <summary>
-        /// Rebuilds the rows from the graphs: a row is [row number, X, Y of graph 0, ...], with
-        /// NaN where a graph has no point at that X and +Infinity where its point is invisible.
-        /// </summary>
+        /// <summary>Rebuilds the rows from the graphs (CValueTableRows.merge) and shows them.</summary>
         public void refreshRows(IList<IValueTableGraph> a_graphs)
         {
             m_graphs = a_graphs.ToList();
-            SortedDictionary<double, double[]> rows = new SortedDictionary<double, double[]>();
-            for (int g = 0; g < m_graphs.Count; g++)
-            {
-                for (int i = 0; i < m_graphs[g].pointCount; i++)
-                {
-                    IValueTablePoint point = m_graphs[g].getPoint(i);
-                    double[] row;
-                    if (!rows.TryGetValue(point.x, out row))
-                    {
-                        row = Enumerable.Repeat(double.NaN, m_graphs.Count + 2).ToArray();
-                        row[1] = point.x;
-                        rows.Add(point.x, row);
-                    }
-                    row[g + 2] = point.isVisible ? point.y : double.PositiveInfinity;
-                }
-            }
-            int nRow = 0;
-            m_rows = rows.Values.Select(da => { da[0] = nRow++; return new CDoubleArray { da = da }; }).ToList();
+            m_rows = CValueTableRows.merge(m_graphs);
 
             GridView view = new GridView();
             if (m_graphs.Count > 0)
@@ -106,6 +87,7 @@ namespace IXRIRIO.IGfWPF
         {
             if (m_graphs.Count == 0)
                 return;
+            refreshRows(m_graphs);
             SaveFileDialog dlg = new SaveFileDialog
             {
                 Filter = "CSV (;)|*.csv|CSV (,)|*.csv|CSV (Tab)|*.txt|XML|*.xml|XML (" + (m_bDeu ? "eine Tabelle je Kurve" : "one table per graph") + ")|*.xml"
@@ -124,6 +106,36 @@ namespace IXRIRIO.IGfWPF
             if (options.fileFormat != TExportFileFormat.XML_MANY_TABLES)
                 options.XColumns = TExportXColumns.ONE_X_COLUMN;
             new CExporter().export(m_graphs, dlg.FileName, options, m_rows, System.IO.Path.GetFileNameWithoutExtension(dlg.FileName));
+        }
+    }
+
+    /// <summary>The value table's rows, merged over all X values of the graphs.</summary>
+    internal static class CValueTableRows
+    {
+        /// <summary>
+        /// A row is [row number, X, Y of graph 0, ...], with NaN where a graph has no point at
+        /// that X and +Infinity where its point is invisible.
+        /// </summary>
+        public static IList<CDoubleArray> merge(IList<IValueTableGraph> a_graphs)
+        {
+            SortedDictionary<double, double[]> rows = new SortedDictionary<double, double[]>();
+            for (int g = 0; g < a_graphs.Count; g++)
+            {
+                for (int i = 0; i < a_graphs[g].pointCount; i++)
+                {
+                    IValueTablePoint point = a_graphs[g].getPoint(i);
+                    double[] row;
+                    if (!rows.TryGetValue(point.x, out row))
+                    {
+                        row = Enumerable.Repeat(double.NaN, a_graphs.Count + 2).ToArray();
+                        row[1] = point.x;
+                        rows.Add(point.x, row);
+                    }
+                    row[g + 2] = point.isVisible ? point.y : double.PositiveInfinity;
+                }
+            }
+            int nRow = 0;
+            return rows.Values.Select(da => { da[0] = nRow++; return new CDoubleArray { da = da }; }).ToList();
         }
     }
 }

@@ -451,7 +451,8 @@ namespace IXRIRIO.Trovis5007_TV4
             // instead. Convert.ToInt32 rounds half to even, so 2.5 becomes 2.
             a_parameters[a_nOffset].intValue = Double.IsNaN(a_medium.loadFillingLimit) ? (int)a_medium.loadFillingLimit : Convert.ToInt32(a_medium.loadFillingLimit);
             ++a_nOffset;
-            a_parameters[a_nOffset].doubleValue = a_medium.operatingFillingLimit / Trovis5007Constants.SCALING_FACTOR_HUNDREDTH;
+            // Rounded to whole hundredths: 95 / 0.01 gives 9499.999..., which would read back as 9499.
+            a_parameters[a_nOffset].doubleValue = Math.Round(a_medium.operatingFillingLimit / Trovis5007Constants.SCALING_FACTOR_HUNDREDTH);
             ++a_nOffset;
             a_parameters[a_nOffset].intValue = a_medium.isPressureAdded ? 1 : 0;
             ++a_nOffset;

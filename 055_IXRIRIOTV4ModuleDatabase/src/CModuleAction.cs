@@ -11,10 +11,12 @@ using IXRIRIO.TurboDataSet;
 namespace IXRIRIO.TV4ModuleDatabase
 {
 	/// <summary>
-	/// An action of the device module, a row of the module file's _ACTION table (ID, TYPE, METHOD, ITEMS): the static
-	/// method METHOD of the class TYPE ("namespace.class, assembly", loaded as the host loads SIF assemblies), called as
-	/// method(IList&lt;ITreeItem&gt;, IApplicationInfo, IList&lt;IDelayedOperation&gt;) with the parameters whose IDs
-	/// ITEMS lists, in that order, and the database. A parameter names the action it runs after an edit in its POSTEDIT cell.
+	/// An action of the device module, a row of the module file's _ACTION table (ID, TYPE, METHOD, ITEMS): the method
+	/// METHOD of the class TYPE ("namespace.class, assembly", loaded as the host loads SIF assemblies; an instance method
+	/// on a new instance), called with the parameters whose IDs ITEMS lists, in that order, and the database: as
+	/// IActionResult method(IList&lt;ITreeItem&gt;, IApplicationInfo, IList&lt;IDelayedOperation&gt;) like the device
+	/// modules' actions, or as bool method(IList&lt;ITreeItem&gt;, IApplicationInfo) like the SyneMex routines. A parameter
+	/// names the action each hook runs in its cell of that name (PREREAD, POSTREAD, PREWRITE, POSTWRITE, PREEDIT, POSTEDIT).
 	/// </summary>
 	public class CModuleAction
 	{
@@ -33,11 +35,14 @@ namespace IXRIRIO.TV4ModuleDatabase
 
 		public IActionResult invoke(IList<IDelayedOperation> a_delayedOperations)
 		{
-			MethodInfo method = Type.GetType(m_strType, true).GetMethod(m_strMethod, BindingFlags.Public | BindingFlags.Static);
+			Type type = Type.GetType(m_strType, true);
+			MethodInfo method = type.GetMethod(m_strMethod, BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance);
 			IList<ITreeItem> items = m_items.Select(nID => (ITreeItem)m_database.currentParameterTable.parameters[nID]).ToList();
+			object[] arguments = method.GetParameters().Length == 2 ? new object[] { items, m_database } : new object[] { items, m_database, a_delayedOperations };
 			try
 			{
-				return (IActionResult)method.Invoke(null, new object[] { items, m_database, a_delayedOperations });
+				object result = method.Invoke(method.IsStatic ? null : Activator.CreateInstance(type), arguments);
+				return result is bool ? (CSimpleActionResult)(bool)result : (IActionResult)result;
 			}
 			catch (TargetInvocationException e)
 			{
@@ -63,6 +68,12 @@ namespace IXRIRIO.TV4ModuleDatabase
 		{
 		}
 
+		public override IActionResult preRead(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("PREREAD"), a_delayedOperations); }
+		public override IActionResult postRead(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("POSTREAD"), a_delayedOperations); }
+		public override IActionResult preWrite(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("PREWRITE"), a_delayedOperations); }
+		public override IActionResult postWrite(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("POSTWRITE"), a_delayedOperations); }
+		public override IActionResult preEdit(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("PREEDIT"), a_delayedOperations); }
+
 		public override IActionResult postEdit(IList<IDelayedOperation> a_delayedOperations)
 		{
 			return CModuleAction.run(this, cell("POSTEDIT"), a_delayedOperations);
@@ -74,6 +85,12 @@ namespace IXRIRIO.TV4ModuleDatabase
 		public CModuleComboParameter(CBaseParameterTable a_table) : base(a_table)
 		{
 		}
+
+		public override IActionResult preRead(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("PREREAD"), a_delayedOperations); }
+		public override IActionResult postRead(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("POSTREAD"), a_delayedOperations); }
+		public override IActionResult preWrite(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("PREWRITE"), a_delayedOperations); }
+		public override IActionResult postWrite(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("POSTWRITE"), a_delayedOperations); }
+		public override IActionResult preEdit(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("PREEDIT"), a_delayedOperations); }
 
 		public override IActionResult postEdit(IList<IDelayedOperation> a_delayedOperations)
 		{

@@ -16,7 +16,7 @@ namespace IXRIRIO.TV4ModuleDatabase
 	/// module directory, beside its &lt;name&gt;_version.xml and language files &lt;name&gt;_&lt;lang&gt;.xml. Tables:
 	/// _VERSION (VER, NAME, MIN, MAX, COMPAT, GROUP), _MAIN (TYPE, VALUE, VERSIONS; ICON rows list the icon files), _PARAMETER (see
 	/// CBaseParameterTable, plus TYPE VALUE/COMBO/STRING, VERSIONS and ICONS, a combo's icon index per entry), _DIRECTORY (ID, NAME, SIF,
-	/// SIFASSEMBLY, CYCLIC, INDIVIDUAL), _SEPARATOR (ID, NAME), _LEVEL (ID, NAME: the user levels), _ACTION (see CModuleAction; a parameter's POSTEDIT
+	/// SIFASSEMBLY, CYCLIC, INDIVIDUAL), _SEPARATOR (ID, NAME), _LEVEL (ID, NAME: the user levels), _ACTION (see CModuleAction; a parameter's hook cells (POSTEDIT, ...)
 	/// cell and a MENU row "name;needs communication;action" name one) and _TREE (ID, PARENT, TYPE D/P/S, ITEM,
 	/// READ, WRITE, LOCKED, VISIBLE, HELP, VERSIONS). A row whose VERSIONS cell is empty belongs to every
 	/// version, else to the listed version numbers ("1,2"). A text cell "$12" is text 12 of the language file.
@@ -266,5 +266,13 @@ namespace IXRIRIO.TV4ModuleDatabase
 		public CModuleStringParameter(CBaseParameterTable a_table) : base(a_table)
 		{
 		}
+
+		public override IActionResult preRead(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("PREREAD"), a_delayedOperations); }
+		public override IActionResult postRead(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("POSTREAD"), a_delayedOperations); }
+		public override IActionResult preWrite(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("PREWRITE"), a_delayedOperations); }
+		public override IActionResult postWrite(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("POSTWRITE"), a_delayedOperations); }
+		public override IActionResult preEdit(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("PREEDIT"), a_delayedOperations); }
+
+		public override IActionResult postEdit(IList<IDelayedOperation> a_delayedOperations) { return CModuleAction.run(this, cell("POSTEDIT"), a_delayedOperations); }
 	}
 }

@@ -80,8 +80,8 @@ namespace IXRIRIO.Tests.AutoTest
 			CKernel.run(() =>
 			{
 				IBaseUserTable tankType = ((IBaseComboParameter)CKernel.database.currentParameterTable.parameters[1]).getLinkedTable();
-				Assert.Equal(new[] { 0, 1, 2, 3, -1 }, tankType.getAllIcons(1));
-				Assert.Equal("Trovis5007_tank_sphere.png", ((IBaseDatabase)CKernel.database).currentMainTable.getIconFilename(3));
+				Assert.Equal(new[] { 0, 1, 2, -1 }, tankType.getAllIcons(1));
+				Assert.Equal("Trovis5007_tank_sphere.png", ((IBaseDatabase)CKernel.database).currentMainTable.getIconFilename(2));
 				Assert.Null(((IBaseDatabase)CKernel.database).currentMainTable.getIconFilename(-1));
 				Assert.Null(((IBaseComboParameter)CKernel.database.currentParameterTable.parameters[5]).getLinkedTable().getAllIcons(5));
 			});

@@ -71,6 +71,24 @@ namespace IXRIRIO.Tests.TrendViewer
         }
 
         [Fact]
+        public void valueTableRowsFollowThePointsAddedToTheGraphs()
+        {
+            CAxeCore xAxe = new CAxeCore();
+            CGraphData a = graph(xAxe, "A", "", 0, 1, 1, 2);
+            CGraphData b = graph(xAxe, "B", "", 1, 5);
+            List<IValueTableGraph> graphs = new List<IValueTableGraph> { a, b };
+            Assert.Equal(2, CValueTableRows.merge(graphs).Count);
+
+            // a trend records on: the rows are rebuilt from the same graphs
+            a.points.Add(new TGraphPoint { x = 2, y = 3, isVisible = true });
+            b.points.Add(new TGraphPoint { x = 2, y = 4, isVisible = false });
+            IList<CDoubleArray> rows = CValueTableRows.merge(graphs);
+            Assert.Equal(new[] { 0, 0, 1, double.NaN }, rows[0].da);
+            Assert.Equal(new[] { 1, 1, 2, 5.0 }, rows[1].da);
+            Assert.Equal(new[] { 2, 2, 3, double.PositiveInfinity }, rows[2].da);
+        }
+
+        [Fact]
         public void axesPickRecommendedTickStepsAndLabelTimeAndTextValues()
         {
             // An hour on a time axis: ticks every 6 minutes, not at a decimal 500 s.

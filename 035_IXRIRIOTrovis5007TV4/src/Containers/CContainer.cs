@@ -439,6 +439,12 @@ namespace IXRIRIO.Trovis5007_TV4.Containers
                     // A ball is modelled as two radius ends of half the diameter with no middle
                     // part.
                     this.bottomShape = EContainerBottomShape.VIA_RADIUS;
+                    if (m_knownParameters == EKnownParameters.VOLUME)
+                    {
+                        // volume = (PI*diameter³)/6 <=> diameter = ³sqrt((6*volume)/PI), known
+                        // before the ends take their radius from it.
+                        m_fDiameter = Math.Pow((6 * this.m_fVolume) / Math.PI, 1.0 / 3.0);
+                    }
                     m_fRadius = m_fDiameter / 2;
                     break;
                 // characteristic
@@ -567,12 +573,10 @@ namespace IXRIRIO.Trovis5007_TV4.Containers
                     }
                     break;
                 case EKnownParameters.VOLUME:
-                    // volume = (PI*height³)/6
-                    // <=> height = ³sqrt((6*volume)/PI)
-                    Double dContainerHeight = Math.Pow((6 * this.m_fVolume) / Math.PI, 1.0 / 3.0);
+                    // The ball's diameter was found from the volume above.
                     foreach (CContainerEnd containerEnd in this.parts.OfType<CContainerEnd>())
                     {
-                        containerEnd.init(dContainerHeight);
+                        containerEnd.init(m_fDiameter);
                     }
                     break;
                 default:
