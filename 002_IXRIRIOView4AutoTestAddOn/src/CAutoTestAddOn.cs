@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using Microsoft.Win32;
 
 using IXRIRIO.TV4Interfaces;
 using IXRIRIO.TroFileManager;
@@ -96,8 +97,11 @@ namespace IXRIRIO.View4.AutoTestAddOn
         public void setDatabase(IBaseDatabase a_database)
         {
             string isTestCreationDisabledSetting;
-            // m_otherSettings must be assigned by setOtherSettings before this call, or this line
-            // throws NullReferenceException.
+            // A host that hands no other settings leaves the add-on its own registry key.
+            if (m_otherSettings == null)
+            {
+                m_otherSettings = CAutoTestAddOnSettings.read(a_database, m_strRegistryPath);
+            }
             m_otherSettings.TryGetValue("TestCreationDisabled", out isTestCreationDisabledSetting);
             if (String.IsNullOrEmpty(isTestCreationDisabledSetting))
             {
@@ -117,15 +121,13 @@ namespace IXRIRIO.View4.AutoTestAddOn
         }
 
         private Dictionary<string, string> m_otherSettings;
+        private string m_strRegistryPath;
         /// <summary>
-        /// A host that hands the add-on its registry path has no other settings for it.
+        /// The add-on's registry name; setDatabase reads its settings from that key of the module.
         /// </summary>
         public void setRegistryPath(string a_strRegistryPath)
         {
-            if (m_otherSettings == null)
-            {
-                m_otherSettings = new Dictionary<string, string>();
-            }
+            m_strRegistryPath = a_strRegistryPath;
         }
 
         public void setOtherSettings(Dictionary<string, string> a_otherSettings)
@@ -152,4 +154,27 @@ namespace IXRIRIO.View4.AutoTestAddOn
         #endregion // ITV4AddOn Members
 
     }  // end CAutoTestAddOn
+
+    /// <summary>
+    /// The add-on's settings, kept as 024 keeps its script lists: the values of
+    /// HKCU\Software\IXRIRIO AG\Trovis 6661 TROVIS-VIEW 4\Modules\&lt;ModuleFullKey&gt;\AddOns\&lt;registry name&gt;.
+    /// </summary>
+    internal static class CAutoTestAddOnSettings
+    {
+        internal static Dictionary<string, string> read(IBaseDatabase a_database, string a_strRegistryName)
+        {
+            Dictionary<string, string> settings = new Dictionary<string, string>();
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\IXRIRIO AG\Trovis 6661 TROVIS-VIEW 4\Modules\" + a_database.getAdditionalValue("ModuleFullKey") + @"\AddOns\" + a_strRegistryName))
+            {
+                if (key != null)
+                {
+                    foreach (string strName in key.GetValueNames())
+                    {
+                        settings[strName] = key.GetValue(strName).ToString();
+                    }
+                }
+            }
+            return settings;
+        }
+    }
 }  // end namespace

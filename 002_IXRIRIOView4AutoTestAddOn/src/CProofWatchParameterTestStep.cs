@@ -118,7 +118,6 @@ namespace IXRIRIO.View4.AutoTestAddOn
             if (a_result != AsyncCommResult.Success || parameterTreeNode.treeItemParameter.errorMessage != null)
             {
                 addFailedObjectText("Parameter " + watchItem.name + " konnte nicht gelesen werden. " + parameterTreeNode.treeItemParameter.errorMessage);
-                signalFinishedTest();
             }
             else
             {

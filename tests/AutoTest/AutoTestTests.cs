@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Net.Configuration;
 using IXRIRIO.CoreObjects;
+using IXRIRIO.SmtpServer;
 using IXRIRIO.Tests.HostModel;
 using IXRIRIO.TurboDataSet;
 using IXRIRIO.TV4Interfaces;
@@ -9,6 +12,7 @@ using IXRIRIO.View4.AutoTestAddOn;
 using IXRIRIO.View4.AutoTestAddOn.Funktionstest;
 using IXRIRIO.View4.AutoTestAddOn.TestControlCreation.Model;
 using IXRIRIO.View4.AutoTestAddOn.TestCreation.DataModel;
+using Microsoft.Win32;
 using Xunit;
 
 namespace IXRIRIO.Tests.AutoTest
@@ -18,7 +22,7 @@ namespace IXRIRIO.Tests.AutoTest
 	public class AutoTestTests
 	{
 		/// <summary>What the run window hands the engine: the open module and the host's remote control.</summary>
-		private class CKernelEnvironment : ITestEnvironmentProvider
+		internal class CKernelEnvironment : ITestEnvironmentProvider
 		{
 			public IApplicationRemoteControl appRemoteControl => (IApplicationRemoteControl)CKernel.database.getAdditionalValue("ApplicationRemoteControl");
 			public IBaseDatabase database => CKernel.database;
@@ -130,6 +134,45 @@ namespace IXRIRIO.Tests.AutoTest
 				Assert.Equal(6, functionTest.failedObjects.Single().ID);
 				Assert.Equal("6000", lengthNode.treeItemParameter.Value);
 			});
+		}
+
+		/// <summary>Issue 17 job 4: the add-on's settings (TestCreationDisabled) are the values of its own key under the module.</summary>
+		[Fact]
+		public void settingsAreReadFromTheAddOnsKey()
+		{
+			CKernel.run(() =>
+			{
+				string strKey = @"Software\IXRIRIO AG\Trovis 6661 TROVIS-VIEW 4\Modules\" + CKernel.database.getAdditionalValue("ModuleFullKey") + @"\AddOns\AutoTestAddOn";
+				Registry.CurrentUser.DeleteSubKeyTree(strKey, false);
+				Assert.Empty(CAutoTestAddOnSettings.read(CKernel.database, "AutoTestAddOn"));
+				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(strKey))
+				{
+					key.SetValue("TestCreationDisabled", 0);
+				}
+				Assert.Equal("0", CAutoTestAddOnSettings.read(CKernel.database, "AutoTestAddOn")["TestCreationDisabled"]);
+				Registry.CurrentUser.DeleteSubKeyTree(strKey, false);
+			});
+		}
+
+		/// <summary>Issue 17 job 5: a batch run's e-mail report goes to the mail server View4's App.config names, with its log attached.</summary>
+		[Fact]
+		public void emailReportReachesTheConfiguredServer()
+		{
+			SmtpSection smtp = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+			Directory.CreateDirectory(s_strDir);
+			string strLog = Path.Combine(s_strDir, "MasterLog.txt");
+			File.WriteAllText(strLog, "sheetA: failed");
+			using (CSmtpServer server = new CSmtpServer(smtp.Network.Port))
+			{
+				CEmailReports report = new CEmailReports("qa@example.com", s_strDir) { FehlerAnzahl = 2 };
+				report.Attachmentpaths.Add(strLog);
+				report.sendEmail();
+				CMail mail = server.mails.Single();
+				Assert.Equal(smtp.From, mail.from);
+				Assert.Equal(new[] { "qa@example.com" }, mail.to);
+				Assert.Contains("Subject: AutoTest: 2 Fehler", mail.data);
+				Assert.Contains("MasterLog.txt", mail.data);
+			}
 		}
 	}
 }
