@@ -23,7 +23,7 @@ namespace IXRIRIO.Tests.AddOns
 		public void listedAddOnsAreAddOnTypes()
 		{
 			XElement[] addOns = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TV4Families.program.xml")).Root.Elements("addOn").ToArray();
-			Assert.Equal(new[] { "UserTreeAddOn", "SearchAddOn", "ScriptingAddOn", "TrendViewerAddOn", "MibeTo", "EmulatorIOCommunication", "TestDeviceAddOn", "AutoTestAddOn", "DatabaseDeveloperAddOn", "FirmwareUpdateAddOn", "InfoWindowAddOn" }, addOns.Select(a => (string)a.Attribute("registryName")));
+			Assert.Equal(new[] { "UserTreeAddOn", "SearchAddOn", "ScriptingAddOn", "TrendViewerAddOn", "MibeTo", "EmulatorIOCommunication", "TestDeviceAddOn", "AutoTestAddOn", "LorraVia", "DatabaseDeveloperAddOn", "FirmwareUpdateAddOn", "InfoWindowAddOn" }, addOns.Select(a => (string)a.Attribute("registryName")));
 			foreach (XElement addOn in addOns)
 			{
 				Type type = Assembly.Load((string)addOn.Attribute("assembly")).GetType((string)addOn.Attribute("type"));

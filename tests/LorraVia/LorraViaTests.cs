@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using IXRIRIO.Common;
 using IXRIRIO.Tests.HostModel;
 using IXRIRIO.View4.LorraVia;
@@ -112,6 +114,54 @@ namespace IXRIRIO.Tests.LorraVia
 			Assert.StartsWith("4712_1_TANK7" + stamp, ((RenvirexExportDataRecord)record).CreateMountingFileNameWithoutExtension("TANK/7"));
 			Assert.StartsWith("4712_1_1000002" + stamp, ((RenvirexExportDataRecord)record).CreateMountingFileNameWithoutExtension(" "));
 			Assert.Equal("The order database has no data for this serial number.", orderDatabase.GetDataRecordBySerialNumber(5).GetStatusInfo().Single().Text);
+		}
+
+		/// <summary>What the save dialog answers when the user takes the name offered, in a folder of the test.</summary>
+		private class CSaveDialog : IDialogService
+		{
+			public string m_strFolder;
+			public string GetFilePathViaSaveFileDialog(string a_lastDirectoryPath) => Path.Combine(m_strFolder, Path.GetFileName(a_lastDirectoryPath));
+			public IWin32Window Owner => null;
+		}
+
+		/// <summary>Issue 17 job 8: an order of the shipped mock database exports through validation to a saved parameter file, its protocol beside it.</summary>
+		[Fact]
+		public void mockOrderExportsToASavedParameterFile()
+		{
+			string strDir = Path.Combine(Path.GetTempPath(), "LorraViaExport");
+			if (Directory.Exists(strDir)) Directory.Delete(strDir, true);
+			Directory.CreateDirectory(strDir);
+			CKernel.run(() =>
+			{
+				DataManagerService orders = new DataManagerService { DataManager = new MockDataManager() };
+				TrovisViewModuleService module = new TrovisViewModuleService(CKernel.database, false);
+				ExportService export = new ExportService(orders, module, new DeviceCommunicationService(CKernel.database), new CSaveDialog { m_strFolder = strDir });
+				((GetDataRecordActivity)export.ExportActivities.ElementAt(1)).SerialNumber = 1000001;
+				try
+				{
+					// The steps that need a device (connect, reset, read, write, disconnect) are left out, there is none here.
+					foreach (CActivity activity in export.ExportActivities.Where(a => !(a is ConnectToDeviceActivity || a is ResetDeviceToDeliveryStateActivity
+						|| a is ReadDataFromDeviceActivity || a is WriteDataToDeviceActivity || a is DisconnectFromDeviceActivity)))
+					{
+						if (activity is ValidateDataActivity)
+						{
+							Assert.Empty(orders.DataRecord.GetStatusInfo().Select(i => i.Text));	// else validation waits for the user
+						}
+						Assert.True(activity.execute(), activity.name + ": " + activity.errorMessage);
+					}
+					string strName = orders.DataRecord.MountingFileNameWithoutExtension;
+					Assert.StartsWith("4711_1_TANK 7_", strName);
+					Assert.Contains("TANK 7", File.ReadAllText(Directory.GetFiles(strDir, strName + ".tro_*").Single()));
+					string[] protocol = File.ReadAllLines(Path.Combine(strDir, strName + ".log"));
+					Assert.Contains("TAGNO = TANK 7", protocol);
+					Assert.DoesNotContain(protocol, l => l.StartsWith("SERIALNO"));
+				}
+				finally
+				{
+					orders.DataRecord.Dispose();
+					module.RestoreUserLevel();
+				}
+			});
 		}
 	}
 }

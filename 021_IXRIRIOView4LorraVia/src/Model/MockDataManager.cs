@@ -14,12 +14,13 @@ namespace IXRIRIO.View4.LorraVia.Model
 
         public MockDataManager()
         {
-            // Relative path, so it resolves against the current working directory; without the
-            // file the manager starts empty.
-            if (System.IO.File.Exists(@"LorraVia\MockDatabase.xml"))
+            // In the LorraVia folder beside this assembly, as the mapping files and credentials;
+            // without the file the manager starts empty.
+            String mockDatabaseFileName = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), @"LorraVia\MockDatabase.xml");
+            if (System.IO.File.Exists(mockDatabaseFileName))
             {
                 TurboDataSet.CTurboDataSet turboDataSet = new TurboDataSet.CTurboDataSet();
-                turboDataSet.readXml(@"LorraVia\MockDatabase.xml");
+                turboDataSet.readXml(mockDatabaseFileName);
 
                 TurboDataSet.CTurboDataTable renvirexExportDatatable = turboDataSet.getTable(@"RenvirexExport");
 
@@ -35,6 +36,7 @@ namespace IXRIRIO.View4.LorraVia.Model
                         [@"FIRMWARE"] = a_dataRecord[renvirexExportDatatable.indexOfColumn(@"FIRMWARE")],
                         [@"SERIALNO"] = serialNumber,
                         [@"SHOPORDER"] = shopOrder,
+                        [@"CO_POS"] = a_dataRecord[renvirexExportDatatable.indexOfColumn(@"CO_POS")],
                         [@"TAGNO"] = a_dataRecord[renvirexExportDatatable.indexOfColumn(@"TAGNO")]
                     }, a_dataRecord[renvirexExportDatatable.indexOfColumn(@"DATA_RECORD_DESCRIPTION")]);
 

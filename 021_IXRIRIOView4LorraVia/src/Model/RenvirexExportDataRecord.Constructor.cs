@@ -26,6 +26,7 @@ namespace IXRIRIO.View4.LorraVia.Model
 		/// </summary>
 		internal RenvirexExportDataRecord(IDictionary<string, string> a_databaseData)
 		{
+			ProtocolService = new ProtocolService(this);
 			try
 			{
 				ApplyDatabaseData(a_databaseData);

@@ -4,6 +4,7 @@ namespace IXRIRIO.Common.Services
 {
 	public interface ILoggingService
 	{
+		void log(string a_strText);
 	}
 
 	/// <summary>
@@ -12,5 +13,11 @@ namespace IXRIRIO.Common.Services
 	public class CLogInStringBuilderService : ILoggingService
 	{
 		protected StringBuilder stringBuilder { get; } = new StringBuilder();
+
+		/// <summary>Adds one line to the log.</summary>
+		public void log(string a_strText)
+		{
+			stringBuilder.AppendLine(a_strText);
+		}
 	}
 }

@@ -52,6 +52,16 @@ namespace IXRIRIO.View4.LorraVia.Model.Activities
                 if (!string.IsNullOrWhiteSpace(selectedFilePath))
                 {
                     TrovisViewModuleService.SaveDataSet(selectedFilePath);
+
+                    // The export protocol goes beside the saved file, under its name: when, what was
+                    // saved, and each value exported into the module.
+                    IProtocolService protocol = ((RenvirexExportDataRecord)exportDataRecord).ProtocolService;
+                    protocol.log(DateTime.Now.ToString(ProtocolService.TIMESTAMP_FORMAT) + ": " + exportDataRecord.SerialNumber + " -> " + selectedFilePath);
+                    foreach (RenvirexExportDataRecordItem item in exportDataRecord.ExportItems)
+                    {
+                        protocol.log(item.OracleParameterId + " = " + item.ExportValue);
+                    }
+                    protocol.WriteProtocolToFile(Path.GetDirectoryName(selectedFilePath));
                 }
                 else
                 {
