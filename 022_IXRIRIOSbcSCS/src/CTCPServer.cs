@@ -47,6 +47,7 @@ namespace IXRIRIO.SbcSCS
               m_bStarted = true;
               m_tcpConnectionThreads.Add(new CTCPConnectionThread(this));
               m_coreSCS.monitorFunctionsChangedEvent += new EventHandler(m_coreSCS_monitorFunctionsChangedEvent);
+              m_coreSCS.startMonitoring();   // the monitoring functions are watched until close
           }
           m_Server.startServer(a_nPort, a_bOnlyLocalConnection, "client->CTCPServer");
           addLogLine("TCP-Server started at Port:" + a_nPort, 0);

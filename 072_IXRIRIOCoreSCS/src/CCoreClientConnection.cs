@@ -186,7 +186,7 @@ namespace IXRIRIO.CoreSCS
 
         public void registerMonitorFunction(ref TOnlineMonitoringFunctionDesc a_monitorFunctionDesc)
         {
-            m_core.registerMonitorFunction(ref a_monitorFunctionDesc);
+            m_core.registerMonitorFunction(ref a_monitorFunctionDesc, this);
         }
 
         public void unregisterMonitorFunction(Guid a_functionDescGuid)

@@ -1,8 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using System.Xml.Serialization;
 using IXRIRIO.BaseInterfacesAndTypes;
+using IXRIRIO.Evaluator;
 using IXRIRIO.GenericSCM2;
 using IXRIRIO.PureBaseTools;
 
@@ -10,12 +14,16 @@ namespace IXRIRIO.CoreSCS
 {
     /// <summary>
     /// The core behind the SCS2 server: one client connection per TCP session, the server-wide
-    /// monitoring functions (optionally saved) and the log.
+    /// monitoring functions (optionally saved, watched once a second while the server runs) and
+    /// the log.
     /// </summary>
     public class CCoreSCS
     {
+        private const int MONITOR_INTERVAL_MS = 1000;
+
         private List<CMonitorFunction> m_monitorFunctions = new List<CMonitorFunction>();
         private List<CCoreClientConnection> m_clientConnections = new List<CCoreClientConnection>();
+        private Timer m_monitorTimer;
 
         public event EventHandler monitorFunctionsChangedEvent;
 
@@ -66,6 +74,63 @@ namespace IXRIRIO.CoreSCS
             }
             foreach (CCoreClientConnection connection in connections)
                 connection.close();
+            lock (m_monitorFunctions)
+            {
+                if (m_monitorTimer != null)
+                    m_monitorTimer.Dispose();
+                m_monitorTimer = null;
+                foreach (CMonitorFunction function in m_monitorFunctions)
+                    function.close();
+            }
+        }
+
+        /// <summary>Starts watching the monitoring functions, until close.</summary>
+        public void startMonitoring()
+        {
+            lock (m_monitorFunctions)
+                m_monitorTimer = new Timer(watchMonitorFunctions, null, MONITOR_INTERVAL_MS, Timeout.Infinite);
+        }
+
+        private void watchMonitorFunctions(object a_state)
+        {
+            lock (m_monitorFunctions)
+            {
+                if (m_monitorTimer == null)
+                    return;
+                foreach (CMonitorFunction function in m_monitorFunctions)
+                {
+                    try
+                    {
+                        function.watch(this);
+                    }
+                    catch (Exception e)
+                    {
+                        log.addLogLine("CoreSCS", "Monitoring function " + function.onlineMonitorFunctionDesc.functionName + ": " + e.Message, 1);
+                    }
+                }
+                m_monitorTimer.Change(MONITOR_INTERVAL_MS, Timeout.Infinite);
+            }
+        }
+
+        /// <summary>
+        /// Sends a notification of a_function through the notification method of the session
+        /// that registered it: the server log, and the SCS2 monitoring display (through
+        /// monitorFunctionsChangedEvent and CMonitorFunction.notification).
+        /// </summary>
+        internal void notify(CMonitorFunction a_function, string a_strText)
+        {
+            log.addLogLine("Notification", "[" + string.Join(";", a_function.notificationMethod ?? new string[0]) + "] "
+                           + a_function.onlineMonitorFunctionDesc.functionName + ": " + a_strText, 0);
+            if (monitorFunctionsChangedEvent != null)
+                monitorFunctionsChangedEvent(this, EventArgs.Empty);
+        }
+
+        /// <summary>Removes (and stops watching) the functions with a_id; call under the lock.</summary>
+        private int removeMonitorFunctions(Guid a_id)
+        {
+            foreach (CMonitorFunction function in m_monitorFunctions.Where(f => f.onlineMonitorFunctionDesc.id == a_id))
+                function.close();
+            return m_monitorFunctions.RemoveAll(f => f.onlineMonitorFunctionDesc.id == a_id);
         }
 
         public IList<TLogEntry> getLogEntries()
@@ -79,15 +144,21 @@ namespace IXRIRIO.CoreSCS
                 return m_monitorFunctions.ToArray();
         }
 
-        internal void registerMonitorFunction(ref TOnlineMonitoringFunctionDesc a_desc)
+        /// <summary>The function keeps the SCM type, connection, communication parameters and notification method of a_connection.</summary>
+        internal void registerMonitorFunction(ref TOnlineMonitoringFunctionDesc a_desc, CCoreClientConnection a_connection)
         {
             if (a_desc.id == Guid.Empty)
                 a_desc.id = Guid.NewGuid();
+            CMonitorFunction function = new CMonitorFunction(a_desc)
+            {
+                scmTypeName = a_connection.scmTypeName, connection = a_connection.connection, notificationMethod = a_connection.getNotificationMethod()
+            };
+            if (function.scmTypeName != null)
+                function.communicationParameters = a_connection.getCommunicationParameterNames().Select(n => n + "=" + a_connection.getCommunicationParameter(n)).ToArray();
             lock (m_monitorFunctions)
             {
-                Guid id = a_desc.id;
-                m_monitorFunctions.RemoveAll(f => f.onlineMonitorFunctionDesc.id == id);
-                m_monitorFunctions.Add(new CMonitorFunction(a_desc));
+                removeMonitorFunctions(a_desc.id);
+                m_monitorFunctions.Add(function);
             }
             log.addLogLine("CoreSCS", "Monitoring function registered: " + a_desc.functionName, 0);
             monitorFunctionsChanged();
@@ -97,7 +168,7 @@ namespace IXRIRIO.CoreSCS
         {
             int nRemoved;
             lock (m_monitorFunctions)
-                nRemoved = m_monitorFunctions.RemoveAll(f => f.onlineMonitorFunctionDesc.id == a_id);
+                nRemoved = removeMonitorFunctions(a_id);
             if (nRemoved == 0)
                 throw new ArgumentException("There is no monitoring function " + a_id, "a_id");
             log.addLogLine("CoreSCS", "Monitoring function unregistered: " + a_id, 0);
@@ -108,12 +179,10 @@ namespace IXRIRIO.CoreSCS
         {
             if (saveMonitoringFunctions)
             {
-                List<TOnlineMonitoringFunctionDesc> descs = new List<TOnlineMonitoringFunctionDesc>();
-                foreach (CMonitorFunction function in getMonitorFunctions())
-                    descs.Add(function.onlineMonitorFunctionDesc);
+                List<CMonitorFunction> functions = new List<CMonitorFunction>(getMonitorFunctions());
                 Directory.CreateDirectory(Path.GetDirectoryName(monitoringFunctionsFile));
                 using (StreamWriter writer = new StreamWriter(monitoringFunctionsFile))
-                    new XmlSerializer(typeof(List<TOnlineMonitoringFunctionDesc>)).Serialize(writer, descs);
+                    new XmlSerializer(typeof(List<CMonitorFunction>)).Serialize(writer, functions);
             }
             if (monitorFunctionsChangedEvent != null)
                 monitorFunctionsChangedEvent(this, EventArgs.Empty);
@@ -124,31 +193,153 @@ namespace IXRIRIO.CoreSCS
         {
             if (!File.Exists(monitoringFunctionsFile))
                 return;
-            List<TOnlineMonitoringFunctionDesc> descs;
+            List<CMonitorFunction> functions;
             using (StreamReader reader = new StreamReader(monitoringFunctionsFile))
-                descs = (List<TOnlineMonitoringFunctionDesc>)new XmlSerializer(typeof(List<TOnlineMonitoringFunctionDesc>)).Deserialize(reader);
+                functions = (List<CMonitorFunction>)new XmlSerializer(typeof(List<CMonitorFunction>)).Deserialize(reader);
             lock (m_monitorFunctions)
             {
-                foreach (TOnlineMonitoringFunctionDesc desc in descs)
+                foreach (CMonitorFunction function in functions)
                 {
-                    m_monitorFunctions.RemoveAll(f => f.onlineMonitorFunctionDesc.id == desc.id);
-                    m_monitorFunctions.Add(new CMonitorFunction(desc));
+                    removeMonitorFunctions(function.onlineMonitorFunctionDesc.id);
+                    m_monitorFunctions.Add(function);
                 }
             }
-            log.addLogLine("CoreSCS", descs.Count + " monitoring functions loaded.", 0);
+            log.addLogLine("CoreSCS", functions.Count + " monitoring functions loaded.", 0);
             if (monitorFunctionsChangedEvent != null)
                 monitorFunctionsChangedEvent(this, EventArgs.Empty);
         }
     }
 
+    /// <summary>
+    /// A registered monitoring function with the SCM type, connection, communication parameters
+    /// and notification method of the session that registered it, saved with it. The core's
+    /// watch reads its parameterIDs cyclically through a session of its own with that SCM and
+    /// evaluates function with the ids as variables. True for notifyDelay seconds: errorMessage is
+    /// sent; then false: "Back to normal" if notifyOnBackToNormal; a failing read or connect:
+    /// "Communication break" once if notifyOnCommunicationBreak; "Still alive" after
+    /// stillAliveNotificationDelay seconds (0: never) without a notification.
+    /// </summary>
     public class CMonitorFunction
     {
+        private CCoreClientConnection m_watcher;
+        private List<CReadWriteParameter> m_parameters;
+        private long m_nTrueSince = -1;
+        private bool m_bActive;
+        private bool m_bBroken;
+        private long m_nLastNotification;
+
+        /// <summary>For the XmlSerializer.</summary>
+        public CMonitorFunction()
+        {
+        }
+
         public CMonitorFunction(TOnlineMonitoringFunctionDesc a_desc)
         {
             onlineMonitorFunctionDesc = a_desc;
         }
 
-        public TOnlineMonitoringFunctionDesc onlineMonitorFunctionDesc { get; private set; }
+        public TOnlineMonitoringFunctionDesc onlineMonitorFunctionDesc { get; set; }
+        public string scmTypeName { get; set; }
+        public string connection { get; set; }
+        /// <summary>One "name=value" per communication parameter.</summary>
+        public string[] communicationParameters { get; set; }
+        public string[] notificationMethod { get; set; }
+
+        /// <summary>The last notification sent, as SCS2's monitoring display shows it.</summary>
+        [XmlIgnore]
+        public string notification { get; private set; }
+
+        internal void watch(CCoreSCS a_core)
+        {
+            TOnlineMonitoringFunctionDesc desc = onlineMonitorFunctionDesc;
+            long nNow = CPerformanceCounter.getAbsoluteMS();
+            if (m_nLastNotification == 0)
+                m_nLastNotification = nNow;
+            if (desc.stillAliveNotificationDelay > 0 && nNow - m_nLastNotification >= desc.stillAliveNotificationDelay * 1000L)
+                notify(a_core, "Still alive");
+            if (scmTypeName == null)
+                return;
+            try
+            {
+                if (m_watcher == null)
+                    connect(a_core);
+                if (m_parameters.Any(p => p.timeStamp == 0))
+                    return;
+                CReadWriteParameter failed = m_parameters.FirstOrDefault(p => p.errorEnum != RWParameterErrorEnum.SUCCESS);
+                if (failed != null)
+                    throw new IOException(failed.id + ": " + failed.errorText);
+            }
+            catch (Exception e)
+            {
+                if (!m_bBroken && desc.notifyOnCommunicationBreak)
+                    notify(a_core, "Communication break: " + e.Message);
+                m_bBroken = true;
+                return;
+            }
+            m_bBroken = false;
+            Hashtable variables = new Hashtable();
+            foreach (CReadWriteParameter parameter in m_parameters)
+                variables[parameter.id] = parameter.data;
+            bool bTrue = CEvaluator.evaluateTerm(desc.function, variables).bValue;
+            if (!bTrue)
+                m_nTrueSince = -1;
+            else if (m_nTrueSince < 0)
+                m_nTrueSince = nNow;
+            if (bTrue && !m_bActive && nNow - m_nTrueSince >= desc.notifyDelay * 1000L)
+            {
+                m_bActive = true;
+                notify(a_core, desc.errorMessage);
+            }
+            else if (!bTrue && m_bActive)
+            {
+                m_bActive = false;
+                if (desc.notifyOnBackToNormal)
+                    notify(a_core, "Back to normal: " + desc.errorMessage);
+            }
+        }
+
+        private void notify(CCoreSCS a_core, string a_strText)
+        {
+            notification = a_strText;
+            m_nLastNotification = CPerformanceCounter.getAbsoluteMS();
+            a_core.notify(this, a_strText);
+        }
+
+        private void connect(CCoreSCS a_core)
+        {
+            CCoreClientConnection watcher = new CCoreClientConnection(a_core);
+            try
+            {
+                watcher.setScmTypeName(scmTypeName);
+                if (connection != null)
+                    watcher.connection = connection;
+                SortedList<string, string> parameters = new SortedList<string, string>();
+                foreach (string parameter in communicationParameters ?? new string[0])
+                    parameters[parameter.Substring(0, parameter.IndexOf('='))] = parameter.Substring(parameter.IndexOf('=') + 1);
+                watcher.setCommunicationParameters(parameters);
+                watcher.connectToDevice();
+                m_parameters = (onlineMonitorFunctionDesc.parameterIDs ?? new string[0]).Select(id => new CReadWriteParameter { id = id }).ToList();
+                watcher.readGroupCyclicRegister("monitor", m_parameters);
+            }
+            catch (Exception)
+            {
+                watcher.close();
+                throw;
+            }
+            m_watcher = watcher;
+        }
+
+        /// <summary>Stops the watching session and releases its device.</summary>
+        internal void close()
+        {
+            CCoreClientConnection watcher = m_watcher;
+            m_watcher = null;
+            if (watcher == null)
+                return;
+            watcher.clearAllGroups();
+            watcher.disconnectFromDevice();
+            watcher.close();
+        }
     }
 
     public struct TLogEntry

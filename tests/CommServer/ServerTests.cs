@@ -185,6 +185,79 @@ namespace IXRIRIO.Tests.CommServer
         }
 
         [Fact]
+        public void moduleNameFollowsTheSCMAfterASwitch()
+        {
+            int nPort;
+            CTCPServer server = startServer(out nPort);
+            CTCPClientConnection client = null;
+            try
+            {
+                client = connect(nPort, "rw");
+                client.setScmTypeName("IXRIRIO.HARTSCM2.CHARTSCM2, HARTSCM2");
+                Assert.Equal("HARTSCM2 for CEL-Devices", client.moduleName);
+                client.setScmTypeName("IXRIRIO.SSPSCM2.CSSPSCM2, SSPSCM2");
+                Assert.Equal("SSPSCM2", client.moduleName);
+            }
+            finally
+            {
+                stop(server, client);
+            }
+        }
+
+        [Fact]
+        public void registeredMonitoringFunctionNotifiesWhenTheDeviceValueCrossesItsLimitAndReturnsAndOnABreak()
+        {
+            CHARTDevice device = new CHARTDevice { expandedDeviceType = 0xE1AB, serialNumber = 0x654321 };
+            device.values["PV"] = "21.5";
+            CHARTDevice.attach("COM72", device);
+            int nPort;
+            CTCPServer server = startServer(out nPort);
+            CTCPClientConnection client = null;
+            try
+            {
+                client = connect(nPort, "rw");
+                client.setScmTypeName("IXRIRIO.HARTSCM2.CHARTSCM2, HARTSCM2");
+                client.connection = "COM72";
+                client.setCommunicationParameters(new SortedList<string, string> {
+                    { "databasefilename", System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExampleHARTDatabase.xml") }, { "busaddress", "0" } });
+                client.setNotificationMethod(new[] { "log" });
+                TOnlineMonitoringFunctionDesc desc = new TOnlineMonitoringFunctionDesc
+                {
+                    functionName = "too hot", function = "PV > 80", parameterIDs = new[] { "PV" }, errorMessage = "PV above 80",
+                    notifyOnBackToNormal = true, notifyOnCommunicationBreak = true
+                };
+                server.saveMonitoringFunctions = true;
+                client.registerMonitorFunction(ref desc);
+                client.disconnectFromServer();
+                stop(server, client);
+                // SCS2 started again: it loads the saved function, with its SCM, connection and parameters, and watches it alone
+                server = new CTCPServer();
+                server.saveMonitoringFunctions = true;
+                server.loadSavedMonitoringFunctions();
+                server.startServer(nPort, true);
+                Func<string> notification = () => server.getMonitorFunctions().Single(f => f.onlineMonitorFunctionDesc.id == desc.id).notification;
+                Thread.Sleep(1500);
+                Assert.Null(notification());
+
+                lock (device.values)
+                    device.values["PV"] = "90";
+                waitFor(() => notification() == "PV above 80");
+                Assert.Contains(server.getLogEntries(), e => e.source == "Notification" && e.message == "[log] too hot: PV above 80");
+                lock (device.values)
+                    device.values["PV"] = "30";
+                waitFor(() => notification() == "Back to normal: PV above 80");
+                device.answers = false;
+                waitFor(() => notification().StartsWith("Communication break: PV"));
+                client = connect(nPort, "rw");
+                client.unregisterMonitorFunction(desc.id);
+            }
+            finally
+            {
+                stop(server, client);
+            }
+        }
+
+        [Fact]
         public void linkIsMeasuredAfterLoginAndADeadServerIsNoticed()
         {
             int nPort;

@@ -232,8 +232,8 @@ namespace IXRIRIO.SCS2
                 }
                 else if (arg.ToLowerInvariant().Trim() == "/onlylocal")
                 {
-                    // Setting IsChecked raises CheckChanged, which restarts the server. The
-                    // checkbox is then hidden so the value is fixed.
+                    // Setting IsChecked raises CheckChanged, which leaves the start to the end of
+                    // loading. The checkbox is then hidden so the value is fixed.
                     m_ctrlOnlyLocalCheckbox.IsChecked = true;
                     m_ctrlOnlyLocalCheckbox.Visibility = Visibility.Hidden;
                 }
@@ -306,22 +306,24 @@ namespace IXRIRIO.SCS2
             // Pushes the password choices from the command line into m_server, which now exists.
             updatePasswordControls();
 
-            // Saved monitoring functions must be loaded before startServer, so clients see them
-            // from the first connection.
-            m_server.loadSavedMonitoringFunctions();
-
-            startTCPServer();
-            updateMonitoringFunctions();
-
             // The mutex name includes the port, so instances on different ports can run side by
-            // side.
+            // side. It is taken before the server binds the port, and its being set tells the
+            // option handlers that loading is over.
             m_mutex = new Mutex(false, "SCS2_BA35E009-84E1-4992-B3F6-DE52838DD93D_Port:" + m_ctrlPortSlider.Value.ToString());
             // Waits up to 5 s for another instance on this port to release the mutex. If it does
             // not, this window closes.
             if (!m_mutex.WaitOne(5000))
             {
                 this.Close(); // do not allow starting second instance
+                return;
             }
+
+            // Saved monitoring functions must be loaded before startServer, so clients see them
+            // from the first connection.
+            m_server.loadSavedMonitoringFunctions();
+
+            startTCPServer();
+            updateMonitoringFunctions();
         }
 
         /// <summary>
@@ -469,6 +471,8 @@ namespace IXRIRIO.SCS2
 			{
 			    if (a_strMF != "") a_strMF += System.Environment.NewLine;
 			    a_strMF += a_monitorfunction.onlineMonitorFunctionDesc.functionName;
+			    // the last notification the core sent for it (CCoreSCS.notify raises the changed event)
+			    if (a_monitorfunction.notification != null) a_strMF += ": " + a_monitorfunction.notification;
 			}
 			// "---" marks an empty list instead of a blank field.
 			if (a_strMF == "") a_strMF = "---";
@@ -753,7 +757,8 @@ namespace IXRIRIO.SCS2
 
         private void m_ctrlOnlyLocalCheckbox_CheckChanged(object sender, RoutedEventArgs e)
         {
-            startTCPServer();
+            // While the window loads (no mutex yet), Window_Loaded starts the server itself.
+            if (m_mutex != null) startTCPServer();
         }
 
         private void m_ctrlApplyButton_Click(object sender, RoutedEventArgs e)

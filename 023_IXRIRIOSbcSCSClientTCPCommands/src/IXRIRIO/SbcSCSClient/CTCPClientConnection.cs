@@ -286,6 +286,7 @@ namespace IXRIRIO.SbcSCSClient {
 			sscn.scmTypeName = a_strTypeName;
 			sscn.execute( this );
 			m_strScmTypeName = a_strTypeName;
+			m_strModuleName = null;	// the new SCM names itself at the next use
 		}
 
 		public void connectToDevice() {
