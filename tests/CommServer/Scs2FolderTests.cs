@@ -29,9 +29,14 @@ namespace IXRIRIO.Tests.CommServer
             string strScs2Dir = Path.GetFullPath(Path.Combine(strTestDir, "..", "..", "..", "..", "025_IXRIRIO", "bin", "SCS2", strConfiguration, "net48"));
             Assert.True(File.Exists(Path.Combine(strScs2Dir, "SCS2.exe")), strScs2Dir);
             AppDomain domain = AppDomain.CreateDomain("SCS2", null, new AppDomainSetup { ApplicationBase = strScs2Dir });
+            // a copy of this assembly: Mono shares an image's resolved references between domains, so this one would
+            // bring the SSPSCM2 that another test already loaded from the test folder
+            string strCopy = Path.Combine(Path.GetTempPath(), "scs2-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(strCopy);
+            File.Copy(typeof(CScs2Domain).Assembly.Location, Path.Combine(strCopy, "IXRIRIO.Tests.dll"));
             try
             {
-                CScs2Domain scs2 = (CScs2Domain)domain.CreateInstanceFromAndUnwrap(typeof(CScs2Domain).Assembly.Location, typeof(CScs2Domain).FullName);
+                CScs2Domain scs2 = (CScs2Domain)domain.CreateInstanceFromAndUnwrap(Path.Combine(strCopy, "IXRIRIO.Tests.dll"), typeof(CScs2Domain).FullName);
                 string[] result = scs2.loadScm("IXRIRIO.SSPSCM2.CSSPSCM2, SSPSCM2").Split('|');
                 Assert.False(string.IsNullOrEmpty(result[0]));
                 Assert.Equal(strScs2Dir, result[1]);
@@ -39,6 +44,7 @@ namespace IXRIRIO.Tests.CommServer
             finally
             {
                 AppDomain.Unload(domain);
+                Directory.Delete(strCopy, true);
             }
         }
     }
