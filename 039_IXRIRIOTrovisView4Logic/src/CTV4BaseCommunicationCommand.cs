@@ -252,11 +252,12 @@ namespace IXRIRIO.TrovisView4Logic
 
         /// <summary>
         /// Without a readable version parameter the check passes; otherwise only the version is
-        /// read and mapped to a version index.
+        /// read and mapped to a version index. It checks the device's firmware: a memory module
+        /// holds none (a blank one reads 0), so its data source passes.
         /// </summary>
         private CommunicationResultType checkVersionParameter()
         {
-            if (m_databaseFunctions.database.currentMainTable.versionParameter == null)
+            if (m_databaseFunctions.database.currentMainTable.versionParameter == null || m_databaseFunctions.getCommunicationDataSource() == TParameterDataSource.memoryModuleDataSource)
                 return CommunicationResultType.NO_ERROR;
 
             if (!m_databaseFunctions.database.currentMainTable.versionParameter.readFlag)

@@ -138,7 +138,8 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public virtual bool statusFlag { get { return flag('S'); } }
 		public virtual bool executeFlag { get { return flag('E'); } }
 		public virtual bool actionFlag { get { return flag('A'); } }
-		public virtual bool communicationFlag { get { return (parameterFlags & TParameterFlags.hasCommunication) != 0; } }
+		/// <summary>FLAGS 'D': the parameter is edited only with the device connected (C only says it has communication).</summary>
+		public virtual bool communicationFlag { get { return flag('D'); } }
 		public bool keepUnchangedByLoadingDefaultFlag { get { return flag('K'); } }
 		private TTreeItemFlags? m_treeItemFlags;
 

@@ -31,5 +31,23 @@ namespace IXRIRIO.Tests.HostCommunication
 				Assert.Equal(TParameterDataSource.memoryModuleDataSource, ((ITV4Parameter)parameter(2)).parameterSource);
 			});
 		}
+
+		/// <summary>Issue 15 job 5: a complete write onto a blank pen (a new file), then a complete read of it.</summary>
+		[Fact]
+		public void completeWriteAndReadOfABlankPen()
+		{
+			string strFile = Path.GetTempFileName();
+			File.WriteAllBytes(strFile, new byte[2048]);
+			run(() =>
+			{
+				protocol(1).communicationParameters["Filename"] = strFile;
+				CKernel.database.currentMainTable.sdcCurrentProtocolIndex = 1;
+				edit(2, "3200");
+				Assert.True(call(cb => manager.beginWriteCompleteDevice(cb, null, false)), lastError);
+				edit(2, "2000");
+				Assert.True(call(cb => manager.beginReadCompleteDevice(cb, null)), lastError);
+				Assert.Equal("3200", parameter(2).Value);
+			});
+		}
 	}
 }
