@@ -118,9 +118,16 @@ namespace IXRIRIO.View4
 			return item;
 		}
 
-		/// <summary>The visible directories of the current version, and its versions in the version menu.</summary>
+		/// <summary>The visible directories of the current version, its versions in the version menu and the module's menu entries (MENU rows).</summary>
 		private void fillTree()
 		{
+			m_ctrlModuleMenuItem.Items.Clear();
+			for (int i = 0; i < CProgramm.database.currentMenuTable.names.Length; i++)
+			{
+				int nIndex = i;
+				m_ctrlModuleMenuItem.Items.Add(menuItem(CProgramm.database.currentMenuTable.names[i], () => m_manager.executeMENUEntryFunction(nIndex)));
+			}
+			m_ctrlModuleMenuItem.Visibility = m_ctrlModuleMenuItem.Items.Count == 0 ? Visibility.Collapsed : Visibility.Visible;
 			m_ctrlTree.Items.Clear();
 			m_ctrlTree.Items.Add(treeItem(CProgramm.database.currentTreeTable.rootNode));
 			m_ctrlVersionMenuItem.Items.Clear();

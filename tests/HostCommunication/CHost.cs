@@ -28,7 +28,7 @@ namespace IXRIRIO.Tests.HostCommunication
 	/// </summary>
 	internal static class CHost
 	{
-		private class CInvoker : IInvokeObject
+		internal class CInvoker : IInvokeObject
 		{
 			private readonly Thread m_owner = Thread.CurrentThread;
 			private readonly ConcurrentQueue<Action> m_queue = new ConcurrentQueue<Action>();
