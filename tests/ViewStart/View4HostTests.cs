@@ -17,7 +17,7 @@ namespace IXRIRIO.Tests.ViewStart
 	/// <summary>
 	/// What View4's start (CProgramm) joins to the kernel: the command line, the conversion to a connected device's
 	/// version and the question for a file of a version the module lacks (issue 15, jobs 7, 3, 4). Jobs 3 and 4 run in
-	/// the View4 that ViewStartTests starts in its AppDomain (each further AppDomain makes Mono's runs of the other
+	/// the View4 that ViewStartTests starts in its AppDomain (a further AppDomain makes Mono's runs of the other
 	/// AppDomain and SCS2 tests fail more often).
 	/// </summary>
 	[Collection("HostModel")]

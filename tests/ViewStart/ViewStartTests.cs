@@ -8,14 +8,15 @@ using Xunit;
 
 namespace IXRIRIO.Tests.ViewStart
 {
-	[Collection("HostModel")]
+	[Collection("HostCommunication")]
 	public class ViewStartTests
 	{
 		/// <summary>
 		/// View4's start as App runs it, up to the main window: the command line names module and version,
 		/// the installed module's database is set up (with the printer), the kernel started with its add-ons, and stopped again as the exit does.
 		/// It runs in an AppDomain of its own, as the kernel is a singleton that the host model tests start too.
-		/// Then the started View4 runs jobs 4 and 3 of issue 15 (View4HostTests).
+		/// Then the started View4 runs jobs 4 and 3 of issue 15 (View4HostTests). Job 3 loads the SSP SCM into the tests'
+		/// domain, so this runs after the parallel tests, as Scs2FolderTests must load it first from SCS2's folder.
 		/// </summary>
 		[Fact]
 		public void startLoadsTheModuleTheCommandLineNames()
