@@ -73,8 +73,8 @@ namespace IXRIRIO.CoreDatabaseLogic
 
 		/// <summary>
 		/// The flags as the developer panel (006) binds them, each set where it is read (in memory): a bit of
-		/// parameterFlags, the modified flag or a letter of the FLAGS cell. The letters L (locked), D (direct),
-		/// N and X (a lower and an upper limit) have no other reader. Invalid follows the value and is not set.
+		/// parameterFlags, the modified flag or a letter of the FLAGS cell. D (direct) is communicationFlag's letter (edit
+		/// only with the device); L (locked), N and X (a lower and an upper limit) have no other reader. Invalid follows the value and is not set.
 		/// </summary>
 		public bool isAction { get { return actionFlag; } set { setFlag('A', value); } }
 		public bool isCommunication { get { return (parameterFlags & TParameterFlags.hasCommunication) != 0; } set { setFlags(TParameterFlags.hasCommunication, value); } }
@@ -86,7 +86,7 @@ namespace IXRIRIO.CoreDatabaseLogic
 		public bool isVisible { get { return visibleFlag; } set { setFlag('H', !value); } }
 		public bool keepUnchangedByLoadingDefault { get { return keepUnchangedByLoadingDefaultFlag; } set { setFlag('K', value); } }
 		public bool isInfo { get { return (parameterFlags & TParameterFlags.hasInfo) != 0; } set { setFlags(TParameterFlags.hasInfo, value); } }
-		public bool isDirect { get { return flag('D'); } set { setFlag('D', value); } }
+		public bool isDirect { get { return communicationFlag; } set { setFlag('D', value); } }
 		public bool isLocked { get { return flag('L'); } set { setFlag('L', value); } }
 		public bool isLowerLimit { get { return flag('N'); } set { setFlag('N', value); } }
 		public bool isUpperLimit { get { return flag('X'); } set { setFlag('X', value); } }

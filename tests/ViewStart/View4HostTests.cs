@@ -52,7 +52,7 @@ namespace IXRIRIO.Tests.ViewStart
 			server.rwPassword = server.readOnlyPassword = null;
 			CSSPDevice device = new CSSPDevice();
 			device.values["28;9"] = "250";
-			device.values["32;1"] = "0";
+			device.values["32;1"] = "0100";	// the device error as the module decodes it (POSTREAD: SyneMex PostReadSSPTypeA): type 1, byte 0
 			CSSPDevice.attach("COM78", device);
 			return server;
 		}
