@@ -379,14 +379,10 @@ namespace IXRIRIO.CoreDatabaseLogic
 	/// <summary>A number between minValue and maxValue, shown in the EDIT format (e.g. "0.0").</summary>
 	public class CValueParameter : CBaseParameter, IBaseValueParameter
 	{
-		/// <summary>One unit of the EDIT format's last decimal ("0.0" gives 0.1), else 1.</summary>
+		/// <summary>One unit of the EDIT format's last decimal ("0.0" or "%0.1lf" gives 0.1), else 1.</summary>
 		public virtual double stepWidth
 		{
-			get
-			{
-				int nPoint = formatEditValue.IndexOf('.');
-				return nPoint < 0 ? 1 : Math.Pow(10, -(formatEditValue.Length - nPoint - 1));
-			}
+			get { return Math.Pow(10, -getDecimalPlaces()); }
 		}
 
 		public CValueParameter(CBaseParameterTable a_table) : base(a_table)
@@ -439,7 +435,8 @@ namespace IXRIRIO.CoreDatabaseLogic
 			{
 				return a_strRaw;
 			}
-			return string.IsNullOrEmpty(formatEditValue) ? d.ToString(CultureInfo.InvariantCulture) : d.ToString(formatEditValue, CultureInfo.InvariantCulture);
+			string strFormat = CAnsiCFormatter.getNETFormatString(formatEditValue);
+			return string.IsNullOrEmpty(strFormat) ? d.ToString(CultureInfo.InvariantCulture) : d.ToString(strFormat, CultureInfo.InvariantCulture);
 		}
 
 		protected override string getRawFromProcessed(string a_strProcessed)

@@ -1,8 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net.Configuration;
+using System.Text.RegularExpressions;
+using System.Windows.Input;
+using System.Xml.Linq;
 using IXRIRIO.CoreObjects;
 using IXRIRIO.SmtpServer;
 using IXRIRIO.Tests.HostModel;
@@ -11,6 +15,7 @@ using IXRIRIO.TV4Interfaces;
 using IXRIRIO.View4.AutoTestAddOn;
 using IXRIRIO.View4.AutoTestAddOn.Funktionstest;
 using IXRIRIO.View4.AutoTestAddOn.TestControlCreation.Model;
+using IXRIRIO.View4.AutoTestAddOn.TestControlCreation.ViewModel;
 using IXRIRIO.View4.AutoTestAddOn.TestCreation.DataModel;
 using Microsoft.Win32;
 using Xunit;
@@ -113,6 +118,65 @@ namespace IXRIRIO.Tests.AutoTest
 			Assert.Equal(2, paths.Length);
 			Assert.True(File.Exists(paths[0]));
 			Assert.Single(expand.ListOfFailedXMLPaths);
+		}
+
+		/// <summary>
+		/// Issue 22: the control-file editor's buttons (New, Load, Save, Save As, and the list's Save) name commands of the
+		/// window's view model, with the parameters their XAML binds (the path text block's Tag, which the Load and Save As
+		/// click handlers fill, or the open control file's path). Through them a control file of two tests is loaded, a test
+		/// added (as a control's "+" does), saved, saved as a new file and read back; New gives one empty control.
+		/// </summary>
+		[Fact]
+		public void controlFileEditorButtonsRunTheViewModelsCommands()
+		{
+			string strControl = Path.Combine(s_strDir, "editor.xml");
+			CTestControlModel model = new CTestControlModel();
+			model.insertChildren(0, new[] { writeSheet("sheetA"), writeSheet("sheetB") });
+			model.saveTestControl(strControl);
+
+			string strDir = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(strDir, "IXRIRIO.sln")))
+				strDir = Path.GetDirectoryName(strDir.TrimEnd(Path.DirectorySeparatorChar));
+			string strViews = Path.Combine(strDir, "002_IXRIRIOView4AutoTestAddOn", "src", "TestControlCreation", "View");
+			XNamespace x = "http://schemas.microsoft.com/winfx/2006/xaml";
+			Dictionary<string, XElement> buttons = new[] { "CTestControlCreationView.xaml", "CTestControlListView.xaml" }
+				.SelectMany(f => XDocument.Load(Path.Combine(strViews, f)).Descendants().Where(e => e.Name.LocalName == "Button" && e.Attribute(x + "Name") != null))
+				.ToDictionary(e => (string)e.Attribute(x + "Name"));
+			CTestControlViewModel viewModel = new CTestControlViewModel(new CTestControlModel(), null);	// as CTestControlCreationWindow links it
+			object tag = null;
+			Func<string, ICommand> command = strButton => (ICommand)typeof(CTestControlViewModel)
+				.GetProperty(Regex.Match((string)buttons[strButton].Attribute("Command"), @"^\{Binding (\w+)\}$").Groups[1].Value).GetValue(viewModel);
+			Func<string, object> parameter = strButton =>
+			{
+				string strBinding = (string)buttons[strButton].Attribute("CommandParameter");
+				if (strBinding == "{Binding Tag, ElementName=m_ctrlTestControlPathTextBlock}") return tag;
+				Assert.True(strBinding == null || strBinding == "{Binding children[0].path}", strBinding);
+				return strBinding == null || viewModel.children.Count == 0 ? null : ((CTestControlViewModel)viewModel.children[0]).path;
+			};
+			Action<string> click = strButton => { Assert.True(command(strButton).CanExecute(parameter(strButton))); command(strButton).Execute(parameter(strButton)); };
+			Func<string, IEnumerable<string>> testsOf = strFile => new CTestControlModel(CTestControlFile.loadFromXml(strFile)).children.Select(c => c.name);
+
+			Assert.False(command("m_ctrlSaveFileButton").CanExecute(parameter("m_ctrlSaveFileButton")));
+			tag = new KeyValuePair<bool, string>(true, strControl);
+			click("m_ctrlLoadFileButton");
+			CTestControlViewModel open = (CTestControlViewModel)viewModel.children.Single();
+			Assert.Equal(new[] { "sheetA", "sheetB" }, open.children.Select(c => c.dataModel.name));
+			open.AddTestCommand.Execute(new[] { writeSheet("sheetC") });
+			click("m_ctrlSaveButton");
+			Assert.Equal(new[] { "sheetA", "sheetB", "sheetC" }, testsOf(strControl));
+			click("m_ctrlSaveFileButton");
+
+			string strCopy = Path.Combine(s_strDir, "editorCopy.xml");
+			tag = new KeyValuePair<bool, string>(true, strCopy);
+			click("m_ctrlSaveAsFileButton");
+			Assert.Equal("editorCopy", open.name);
+			click("m_ctrlLoadFileButton");
+			Assert.Equal(new[] { "sheetA", "sheetB", "sheetC" }, ((CTestControlViewModel)viewModel.children.Single()).children.Select(c => c.dataModel.name));
+			Assert.Equal(strCopy, ((CTestControlViewModel)viewModel.children[0]).path);
+
+			click("m_ctrlNewTestControl");
+			Assert.Empty(((CTestControlViewModel)viewModel.children.Single()).children);
+			Assert.False(command("m_ctrlSaveFileButton").CanExecute(parameter("m_ctrlSaveFileButton")));
 		}
 
 		/// <summary>J4: a configuration step on a hidden parameter finds no other writeable node of it, records a failure and writes nothing (a write needs a connected device).</summary>

@@ -43,10 +43,11 @@ namespace IXRIRIO.Tests.Tools
             Assert.ThrowsAny<System.Exception>(() => connection.sendReceive(0, false, null));
         }
 
-        // Issue 18, job 3: the parameter of an in/out IO pair takes the input's range (0..16), not the
-        // output's (0..10), as the add-on's addConnection (WPF) picks it and hands it to the host.
+        // Issues 18 and 21: what the host does with a parameter as 008's addConnection (WPF) creates it from an in/out
+        // pair: the input's range (0..16, not the output's 0..10), and 008's C format "%0.<decimals>lf" as the shown
+        // decimals and the step (value 4 in "%0.1lf" shows "4.0", step 0.1).
         [Fact]
-        public void parameterOfAnInOutPairTakesTheInputsRange()
+        public void hostShowsAnIOParameterInTheAddOnsRangeAndFormat()
         {
             using (CEmulatorIOServer server = new CEmulatorIOServer(0))
             {
@@ -55,16 +56,16 @@ namespace IXRIRIO.Tests.Tools
                     new CEmulatorIO() { name = "Valve", isInput = true, max = 16 });
                 CDeviceCommunication connection = new CDeviceCommunication(new IPEndPoint(IPAddress.Loopback, server.port), new CDirectExecuteInvokeWrapper(), 1000, true);
                 connection.sendReceive(0, true, null);
-                IGrouping<string, IIOInfo> x = connection.IOs.OrderBy(io => io.name).GroupBy(io => io.name).Single();
-                IIOInfo ioInfoIn = x.FirstOrDefault(x2 => x2.isInput) ?? x.First();
+                IIOInfo input = connection.IOs.Single(io => io.isInput);
                 CKernel.run(() =>
                 {
                     ITV4DirectoryTreeNode folder = CKernel.manager.createVirtualDirectory((IBaseDirectoryTreeNode)CKernel.database.currentTreeTable.rootNode, new CUserDirectoryType());
-                    IBaseParameter valve = CKernel.manager.createVirtualValueParameter(ioInfoIn.name, folder, TTreeItemFlags.has_communicationItem | TTreeItemFlags.parameter_input | TTreeItemFlags.parameter_output,
-                        "", "", "%0." + ioInfoIn.decimalPlaces + "lf", ioInfoIn.unit, ioInfoIn.min, ioInfoIn.max, ioInfoIn.min, "127.0.0.1:" + server.port).treeItemParameter;
+                    IBaseValueParameter valve = (IBaseValueParameter)CKernel.manager.createVirtualValueParameter(input.name, folder, TTreeItemFlags.has_communicationItem | TTreeItemFlags.parameter_input | TTreeItemFlags.parameter_output,
+                        "", "", "%0." + input.decimalPlaces + "lf", input.unit, input.min, input.max, input.min, "127.0.0.1:" + server.port).treeItemParameter;
                     Assert.Equal("0..16", valve.rangeString);
-                    valve.Value = "16";
-                    Assert.False(valve.invalidFlag);
+                    valve.Value = "4";
+                    Assert.Equal("4.0", valve.getProcessed());
+                    Assert.Equal(0.1, valve.stepWidth, 10);
                     CKernel.manager.deleteVirtualTreeNode(folder);
                 });
                 connection.Dispose();

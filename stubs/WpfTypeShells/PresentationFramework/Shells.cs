@@ -15,6 +15,11 @@ namespace System.Windows.Controls
 	public class UserControl { }
 }
 
+namespace System.Windows.Data
+{
+	public class CollectionViewSource { }
+}
+
 namespace System.Windows.Markup
 {
 	public interface IStyleConnector { }
