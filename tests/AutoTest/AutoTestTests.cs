@@ -134,10 +134,7 @@ namespace IXRIRIO.Tests.AutoTest
 			model.insertChildren(0, new[] { writeSheet("sheetA"), writeSheet("sheetB") });
 			model.saveTestControl(strControl);
 
-			string strDir = AppDomain.CurrentDomain.BaseDirectory;
-			while (!File.Exists(Path.Combine(strDir, "IXRIRIO.sln")))
-				strDir = Path.GetDirectoryName(strDir.TrimEnd(Path.DirectorySeparatorChar));
-			string strViews = Path.Combine(strDir, "002_IXRIRIOView4AutoTestAddOn", "src", "TestControlCreation", "View");
+			string strViews = CKernel.sourceFile("002_IXRIRIOView4AutoTestAddOn", "src", "TestControlCreation", "View");
 			XNamespace x = "http://schemas.microsoft.com/winfx/2006/xaml";
 			Dictionary<string, XElement> buttons = new[] { "CTestControlCreationView.xaml", "CTestControlListView.xaml" }
 				.SelectMany(f => XDocument.Load(Path.Combine(strViews, f)).Descendants().Where(e => e.Name.LocalName == "Button" && e.Attribute(x + "Name") != null))

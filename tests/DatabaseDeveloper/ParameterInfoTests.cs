@@ -49,10 +49,7 @@ namespace IXRIRIO.Tests.DatabaseDeveloper
 		[Fact]
 		public void panelFlagBoxesBindTheFlagsOfNodeAndParameter()
 		{
-			string strDir = AppDomain.CurrentDomain.BaseDirectory;
-			while (!File.Exists(Path.Combine(strDir, "IXRIRIO.sln")))
-				strDir = Path.GetDirectoryName(strDir.TrimEnd(Path.DirectorySeparatorChar));
-			string strXaml = File.ReadAllText(Path.Combine(strDir, "006_IXRIRIOView4DatabaseDeveloperAdd", "src", "CParameterInfoControl.xaml"));
+			string strXaml = File.ReadAllText(CKernel.sourceFile("006_IXRIRIOView4DatabaseDeveloperAdd", "src", "CParameterInfoControl.xaml"));
 			string[] paths = Regex.Matches(strXaml, "Binding Path=([\\w.]+), Mode=TwoWay").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
 			CKernel.run(() =>
 			{

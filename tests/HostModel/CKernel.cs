@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using IXRIRIO.PureBaseTools;
@@ -35,6 +36,15 @@ namespace IXRIRIO.Tests.HostModel
 			manager.checkSaveRequiredCallback = () => { saveRequiredAsked++; return true; };
 			manager.inconsistentSaveDatasetCallback = () => true;
 			manager.init(database);
+		}
+
+		/// <summary>A file of the source tree: the path parts below the folder of IXRIRIO.sln, found above the test's bin.</summary>
+		public static string sourceFile(params string[] a_parts)
+		{
+			string strDir = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(strDir, "IXRIRIO.sln")))
+				strDir = Path.GetDirectoryName(strDir.TrimEnd(Path.DirectorySeparatorChar));
+			return Path.Combine(strDir, Path.Combine(a_parts));
 		}
 
 		/// <summary>Runs a test body on the kernel's thread, with the module back at version 1 and its defaults.</summary>
