@@ -121,10 +121,10 @@ namespace IXRIRIO.Tests.AutoTest
 		}
 
 		/// <summary>
-		/// Issue 22: the control-file editor's buttons (New, Load, Save, Save As, and the list's Save) name commands of the
-		/// window's view model, with the parameters their XAML binds (the path text block's Tag, which the Load and Save As
-		/// click handlers fill, or the open control file's path). Through them a control file of two tests is loaded, a test
-		/// added (as a control's "+" does), saved, saved as a new file and read back; New gives one empty control.
+		/// Issues 22 and 25: the control-file editor's buttons (New, Load, Save, Save As; the list's "+" and Save) are resolved
+		/// as their XAML binds them, against the window's view model or the list's DataContext (the open control), with the
+		/// Tag their click handler fills or the open control file's path. Through them a control file of two tests is loaded,
+		/// a test added in the list, saved, saved as a new file and read back; New gives one empty control.
 		/// </summary>
 		[Fact]
 		public void controlFileEditorButtonsRunTheViewModelsCommands()
@@ -136,35 +136,44 @@ namespace IXRIRIO.Tests.AutoTest
 
 			string strViews = CKernel.sourceFile("002_IXRIRIOView4AutoTestAddOn", "src", "TestControlCreation", "View");
 			XNamespace x = "http://schemas.microsoft.com/winfx/2006/xaml";
-			Dictionary<string, XElement> buttons = new[] { "CTestControlCreationView.xaml", "CTestControlListView.xaml" }
-				.SelectMany(f => XDocument.Load(Path.Combine(strViews, f)).Descendants().Where(e => e.Name.LocalName == "Button" && e.Attribute(x + "Name") != null))
+			XDocument[] views = new[] { "CTestControlCreationView.xaml", "CTestControlListView.xaml" }.Select(f => XDocument.Load(Path.Combine(strViews, f))).ToArray();
+			Dictionary<string, XElement> buttons = views.SelectMany(v => v.Descendants().Where(e => e.Name.LocalName == "Button" && e.Attribute(x + "Name") != null))
 				.ToDictionary(e => (string)e.Attribute(x + "Name"));
+			string strListContext = (string)views[0].Descendants().Single(e => e.Name.LocalName == "CTestControlListView").Attribute("DataContext") ?? "{Binding}";
 			CTestControlViewModel viewModel = new CTestControlViewModel(new CTestControlModel(), null);	// as CTestControlCreationWindow links it
-			object tag = null;
-			Func<string, ICommand> command = strButton => (ICommand)typeof(CTestControlViewModel)
-				.GetProperty(Regex.Match((string)buttons[strButton].Attribute("Command"), @"^\{Binding (\w+)\}$").Groups[1].Value).GetValue(viewModel);
-			Func<string, object> parameter = strButton =>
+			Dictionary<string, object> tags = new Dictionary<string, object>();	// what the click handlers put into a Tag
+			object resolve(object source, string strBinding) => Regex.Match(strBinding, @"^\{Binding ?([\w.\[\]]*)\}$").Groups[1].Value
+				.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries).Aggregate(source, (o, strPart) =>
+				{
+					Match part = Regex.Match(strPart, @"^(\w+)(?:\[(\d+)\])?$");
+					object value = o?.GetType().GetProperty(part.Groups[1].Value).GetValue(o);
+					return part.Groups[2].Success && value is System.Collections.IList list ? list.Cast<object>().ElementAtOrDefault(int.Parse(part.Groups[2].Value)) : value;
+				});
+			object context(string strButton) => buttons[strButton].Document == views[1] ? resolve(viewModel, strListContext) : viewModel;
+			ICommand command(string strButton) => (ICommand)resolve(context(strButton), (string)buttons[strButton].Attribute("Command"));
+			object parameter(string strButton)
 			{
 				string strBinding = (string)buttons[strButton].Attribute("CommandParameter");
-				if (strBinding == "{Binding Tag, ElementName=m_ctrlTestControlPathTextBlock}") return tag;
-				Assert.True(strBinding == null || strBinding == "{Binding children[0].path}", strBinding);
-				return strBinding == null || viewModel.children.Count == 0 ? null : ((CTestControlViewModel)viewModel.children[0]).path;
-			};
-			Action<string> click = strButton => { Assert.True(command(strButton).CanExecute(parameter(strButton))); command(strButton).Execute(parameter(strButton)); };
+				Match tag = Regex.Match(strBinding ?? "", @"^\{Binding Tag, (?:ElementName=(\w+)|RelativeSource=\{RelativeSource Self\})\}$");
+				if (tag.Success) return tags.TryGetValue(tag.Groups[1].Success ? tag.Groups[1].Value : strButton, out object value) ? value : null;
+				return strBinding == null ? null : resolve(context(strButton), strBinding);
+			}
+			void click(string strButton) { Assert.True(command(strButton).CanExecute(parameter(strButton))); command(strButton).Execute(parameter(strButton)); }
 			Func<string, IEnumerable<string>> testsOf = strFile => new CTestControlModel(CTestControlFile.loadFromXml(strFile)).children.Select(c => c.name);
 
 			Assert.False(command("m_ctrlSaveFileButton").CanExecute(parameter("m_ctrlSaveFileButton")));
-			tag = new KeyValuePair<bool, string>(true, strControl);
+			tags["m_ctrlTestControlPathTextBlock"] = new KeyValuePair<bool, string>(true, strControl);
 			click("m_ctrlLoadFileButton");
 			CTestControlViewModel open = (CTestControlViewModel)viewModel.children.Single();
 			Assert.Equal(new[] { "sheetA", "sheetB" }, open.children.Select(c => c.dataModel.name));
-			open.AddTestCommand.Execute(new[] { writeSheet("sheetC") });
+			tags["m_ctrlAddTestButton"] = new[] { writeSheet("sheetC") };
+			click("m_ctrlAddTestButton");
 			click("m_ctrlSaveButton");
 			Assert.Equal(new[] { "sheetA", "sheetB", "sheetC" }, testsOf(strControl));
 			click("m_ctrlSaveFileButton");
 
 			string strCopy = Path.Combine(s_strDir, "editorCopy.xml");
-			tag = new KeyValuePair<bool, string>(true, strCopy);
+			tags["m_ctrlTestControlPathTextBlock"] = new KeyValuePair<bool, string>(true, strCopy);
 			click("m_ctrlSaveAsFileButton");
 			Assert.Equal("editorCopy", open.name);
 			click("m_ctrlLoadFileButton");
