@@ -142,13 +142,17 @@ namespace IXRIRIO.Tests.AutoTest
 			string strListContext = (string)views[0].Descendants().Single(e => e.Name.LocalName == "CTestControlListView").Attribute("DataContext") ?? "{Binding}";
 			CTestControlViewModel viewModel = new CTestControlViewModel(new CTestControlModel(), null);	// as CTestControlCreationWindow links it
 			Dictionary<string, object> tags = new Dictionary<string, object>();	// what the click handlers put into a Tag
-			object resolve(object source, string strBinding) => Regex.Match(strBinding, @"^\{Binding ?([\w.\[\]]*)\}$").Groups[1].Value
-				.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries).Aggregate(source, (o, strPart) =>
+			object resolve(object source, string strBinding)
+			{
+				Match binding = Regex.Match(strBinding, @"^\{Binding ?([\w.\[\]]*)\}$");
+				Assert.True(binding.Success, strBinding);	// a plain path, as every binding the two views give a button
+				return binding.Groups[1].Value.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries).Aggregate(source, (o, strPart) =>
 				{
 					Match part = Regex.Match(strPart, @"^(\w+)(?:\[(\d+)\])?$");
 					object value = o?.GetType().GetProperty(part.Groups[1].Value).GetValue(o);
 					return part.Groups[2].Success && value is System.Collections.IList list ? list.Cast<object>().ElementAtOrDefault(int.Parse(part.Groups[2].Value)) : value;
 				});
+			}
 			object context(string strButton) => buttons[strButton].Document == views[1] ? resolve(viewModel, strListContext) : viewModel;
 			ICommand command(string strButton) => (ICommand)resolve(context(strButton), (string)buttons[strButton].Attribute("Command"));
 			object parameter(string strButton)
