@@ -272,7 +272,8 @@ namespace IXRIRIO.allSbcModules
                     {
                         m_OtherRoutingFramer.closeAll();
                         closeAll();
-                        throw new CConnectionLostException(this);
+                        Trace.WriteLine(new CConnectionLostException(this).ToString());
+                        return;
                     }
                 }
                 m_OtherRoutingFramer.m_bServerWaitingOpen[a_nStream] = false;
