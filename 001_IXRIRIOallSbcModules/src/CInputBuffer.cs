@@ -105,7 +105,7 @@ namespace IXRIRIO.allSbcModules {
 					throw new CNotEnoughDataException(this);
 				if ( m_currentDataCollection != null && m_currentDataCollection.Count == m_nCurrentPos && m_Queue.Count == 0 )
 					return;
-				if ( m_currentDataCollection != null && m_ackManager != null )
+				if ( m_currentDataCollection != null && m_nCurrentPos < m_currentDataCollection.Count && m_ackManager != null )
 					m_ackManager.readPackage(m_nStream);
 				m_currentDataCollection = null;
 				m_nCurrentPos = 0;
@@ -159,8 +159,10 @@ namespace IXRIRIO.allSbcModules {
 
         /// <summary> Anzahl der Objekte im aktuellen Frame. </summary>
 		public int getObjectCountInFrame() {
-			checkNextBlock();
-			return m_currentDataCollection.Count;
+			lock ( this ) {
+				checkNextBlock();
+				return m_currentDataCollection.Count;
+			}
 		}
 
 		#region IDisposable

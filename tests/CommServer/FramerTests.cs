@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -84,6 +85,23 @@ namespace IXRIRIO.Tests.CommServer
                 client.closeAll();
                 server.closeAll();
             }
+        }
+
+        /// <summary>Dropping a block that was already read to its end acknowledges it only once.</summary>
+        [Fact]
+        public void droppingAFullyReadBlockAcknowledgesItOnlyOnce()
+        {
+            CAckManager ack = new CAckManager(null);
+            ack.setSendAck(0, true);
+            CInputBuffer buffer = new CInputBuffer(ack, 0);
+            buffer.addCollection(new CDataNodeCollection { new CDataNode { objectByte = 1 } });
+            buffer.addCollection(new CDataNodeCollection { new CDataNode { objectByte = 2 } });
+
+            Assert.Equal((byte)1, buffer.readNode().objectByte);
+            buffer.dropCurrentBlock();
+
+            Assert.Equal(1, ack.sendAck().Single().unsendCount);
+            Assert.Equal((byte)2, buffer.readNode().objectByte);
         }
 
         [Fact]
