@@ -94,10 +94,11 @@ namespace IXRIRIO.View4.AutoTestAddOn.Behaviors
       if (oldINotifyCollectionChanged != null)
       {
         oldINotifyCollectionChanged.CollectionChanged -= selectedItemsBehavior.SourceCollection_Changed;
-        selectedItemsBehavior.AssociatedObject.SelectionChanged -= selectedItemsBehavior.ListView_SelectionChanged;
+        if (selectedItemsBehavior.AssociatedObject != null)
+          selectedItemsBehavior.AssociatedObject.SelectionChanged -= selectedItemsBehavior.ListView_SelectionChanged;
       }
 
-      if (newINotifyCollectionChanged != null)
+      if (newINotifyCollectionChanged != null && selectedItemsBehavior.AssociatedObject != null)
       {
         selectedItemsBehavior.AssociatedObject.SelectedItems.Clear();
 
@@ -155,6 +156,14 @@ namespace IXRIRIO.View4.AutoTestAddOn.Behaviors
 
         foreach (object item in SelectedItems)
           AssociatedObject.SelectedItems.Add(item);
+
+        var notifyCollectionChanged = SelectedItems as INotifyCollectionChanged;
+        if (notifyCollectionChanged != null)
+        {
+          AssociatedObject.SelectionChanged += ListView_SelectionChanged;
+          notifyCollectionChanged.CollectionChanged -= SourceCollection_Changed;
+          notifyCollectionChanged.CollectionChanged += SourceCollection_Changed;
+        }
       }
     }
 
