@@ -234,9 +234,8 @@ namespace IXRIRIO.View4.AutoTestAddOn
                     functionTestControlUnit.generateTreeView(l_functionTestsToLoad);
                     functionTestControlUnit.setTestLogPath();
                     functionTestList.Add(functionTestControlUnit.rootFunctionTest);
-                    // Receives m_selectedFiles, which is still unset at this point unless Load was
-                    // used before.
-                    functionTestControlUnit.loadDataToCFunctionTestXMLs(m_selectedFiles,m_rm);
+                    // Receives the files named on the command line.
+                    functionTestControlUnit.loadDataToCFunctionTestXMLs(l_functionTestsToLoad,m_rm);
                     functionTestControlUnit.loadThisFunctionTests(l_functionTestsToLoad);
                     functionTestControlUnit.MultipleFunctionTestsControlUnit();
                 }
