@@ -66,10 +66,10 @@ namespace IXRIRIO.View4.AutoTestAddOn
             // readDisplayParamCallback.
             appRemoteControl.beginReadTreeNodes(m_TreeNodesToRead, false, false, false, true, CAsyncCommResult.wrap(readDisplayParamCallback), "");
         }
-        public void getDisplayDataViaSPI(Action a_Callback)
+        public bool getDisplayDataViaSPI(Action a_Callback)
         {
-            // Any failure, including a missing connector or a short buffer, is swallowed: the
-            // callback is not called and isDisplayDataActual keeps its old value.
+            // Any failure, including a missing connector or a short buffer, is caught: false is
+            // returned, isDisplayDataActual is set to false and the callback is not called.
             try
             {
                 DisplayData = new List<byte[]>();
@@ -87,11 +87,14 @@ namespace IXRIRIO.View4.AutoTestAddOn
                     DisplayData.Add(l_DisplayData);                    
                 }
                 isDisplayDataActual = true;
-                m_callback.Invoke();
             }
             catch (Exception)
             {
+                isDisplayDataActual = false;
+                return false;
             }
+            m_callback.Invoke();
+            return true;
 
         }
         private void readDisplayParamCallback(AsyncCommResult a_result, bool a_bVersionConverted, Object a_tag)

@@ -703,7 +703,12 @@ namespace IXRIRIO.View4.AutoTestAddOn
             }
             else if (a_strHowToGetDisplayData == "SPI")//another Else if for other Display types, like tV3
             {
-                this.m_myDisplayData.getDisplayDataViaSPI(a_Callback);
+                // A failed read is recorded, so the callback ends the test instead of reading again.
+                if (!this.m_myDisplayData.getDisplayDataViaSPI(a_Callback))
+                {
+                    this.failedObjects.Add(new CFailedObject(0, m_FunctionTestControlUnit.RM.getString("strComPortErr") + TestConfiguration.DisplayComPort + m_FunctionTestControlUnit.RM.getString("strDisplayTest")));
+                    a_Callback();
+                }
             }
         }
 
