@@ -469,8 +469,8 @@ namespace IXRIRIO.View4.AutoTestAddOn
                         case myStepCounterEnum.compareValuestoExpectedValues:
                             if (this.ParameterListIndex < this.TestConfiguration.monitoringParameterList.Count)
                             {
-                                // m_bDisplayIsChecked is never reset in this class, so at most one
-                                // monitoring item per run gets the display check.
+                                // m_bDisplayIsChecked is reset once the current item moves on, so
+                                // each monitoring item gets its own display check.
                                 if (!this.m_bDisplayIsChecked && this.TestConfiguration.monitoringParameterList[ParameterListIndex].isDisplayCheckEnabled  && TestConfiguration.DisplayTestsActivated)
                                 {
                                     this.m_bDisplayIsChecked = true;
@@ -484,6 +484,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
                                 }
                                 else if (((CMonitoringParameterItem)this.TestConfiguration.monitoringParameterList[ParameterListIndex]).expectedValues[0] != "")
                                 {
+                                    this.m_bDisplayIsChecked = false;
                                     this.compareWatchParameterValueWithExpectedValue(nextFunctionTestStep);
                                     bContinueLoop = false;
                                     break; // break while, return;
@@ -491,6 +492,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
                                 else
                                 {
                                     //ParameterlistIndex zurick setzen und next schritt. 
+                                    this.m_bDisplayIsChecked = false;
                                     this.ParameterListIndex++;
                                 }
                             }
@@ -645,9 +647,9 @@ namespace IXRIRIO.View4.AutoTestAddOn
                     {
                         var temp = a_AreasToCheck[i].Split(new string[] { ".." }, StringSplitOptions.None);
                         // An area "a..b" covers pixel indices a*4+1 through b*4+4. For example,
-                        // "12..36" checks indices 49 to 148. The bound End*4 <= Count still allows
-                        // index End*4+4, up to 4 past the bound.
-                        if (temp.Count() == 2 && int.TryParse(temp[0], out Start) && int.TryParse(temp[1], out End) && Start >= 0 && Start <= End && End*4 <= a_ActualScreen.ScreenPixels.Count())
+                        // "12..36" checks indices 49 to 148. The bound keeps index End*4+4
+                        // inside the pixel array.
+                        if (temp.Count() == 2 && int.TryParse(temp[0], out Start) && int.TryParse(temp[1], out End) && Start >= 0 && Start <= End && End*4 + 4 < a_ActualScreen.ScreenPixels.Count())
                         { 
                             for (int j = Start;j <= End; j++)
                             {
@@ -669,7 +671,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
                             // Invalid area entries are logged against the current configuration
                             // item even during start or monitoring checks. They return false, so
                             // no manual check follows.
-                            if (End * 4 > a_ActualScreen.ScreenPixels.Count())
+                            if (End * 4 + 4 >= a_ActualScreen.ScreenPixels.Count())
                             {
                                 failedObjects.Add(new CFailedObject(TestConfiguration.configurationList[ParameterListIndex].treeId, m_FunctionTestControlUnit.RM.getString("strCheckDispArea")));
                             }
@@ -719,7 +721,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
             // m_actualRow and m_actualTable must point to the XML row of this item before the
             // message box provider is replaced. removeThisAsMessageBoxProvider writes back there.
             m_actualRow = TestConfigParameter.actualRowInXML;
-            
+            this.m_actualTable = "Start_Param";
 
             if (TestConfigParameter.messageBoxData != null)
             {
@@ -870,6 +872,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
 
             this.ParameterListIndex = 0;
             this.StepCounter = myStepCounterEnum.configure;
+            this.m_bDisplayIsChecked = false;
             this.isTestActive = true;
             // nextFunctionTestStep first runs in connectEnd, even when the connect fails.
             this.appRemoteControl.beginConnectToDevice(this.m_guid, CAsyncCommResult.wrap(this.connectEnd), false, true); //next functiontest step startet in der Rückruffunktion connect end
@@ -887,6 +890,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
         {
             CConfigurationParameterItem TestConfigParameter = (CConfigurationParameterItem)TestConfiguration.configurationList[ParameterListIndex];
             m_actualRow = TestConfigParameter.actualRowInXML;
+            this.m_actualTable = "Configure_Param";
 
 
             if (TestConfigParameter.messageBoxData != null)
