@@ -90,7 +90,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
                         {
                             ListOfFailedXMLPaths = new List<string>();
                         }
-                        ListOfFailedXMLPaths.Add("Die Datei " + testFilesRow[indexOfTestNameColumn] + " konnte nicht gefunden werden" + Environment.NewLine);                        
+                        ListOfFailedXMLPaths.Add("Die Datei " + testConfigurationRow[indexOfTestColumn] + " konnte nicht gefunden werden" + Environment.NewLine);                        
                     }
                 }
 
