@@ -331,8 +331,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
                 int indexColumnValue = a_ConfigureDataTable.indexOfColumn("Value");
                 int indexColumnVerifyRead = a_ConfigureDataTable.indexOfColumn("verifyRead");
                 int configParamTore; //TreeID of this Configure Param
-                // Declared outside the row loop, so once a cross reference is found, later rows
-                // without one still take the first branch with the old tree ID.
+                // Declared outside the row loop and reset to -1 at the start of each row.
                 int wpTore = -1;   //TreeID of the parameter which is used as reference
                 int? iColumnIndexCbDisplay = null;
                 int? iColumnIndexDisplayData = null;
@@ -397,6 +396,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
                     // An empty cross reference cell skips the lookup. A cross reference that
                     // cannot be found leaves wpTore at -1, and the row is then handled as a plain
                     // value row.
+                    wpTore = -1;
                     if (iColumnIndexCrossReferenceParameter != null && row[Convert.ToInt16(iColumnIndexCrossReferenceParameter)] != "")
                     {
                         wpTore = searchForTreeID(row[Convert.ToInt16(iColumnIndexCrossReferenceParameter)], "WatchParam");
@@ -898,7 +898,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
                 #region buildxmldatabase
                 //Build the datatabase that will finaly be saved as xml
                 CTurboDataTable dataTableTestConfig = new CTurboDataTable("TestConfiguration");
-                addListOfColumnsToTable(dataTableTestConfig, new[] { "Email testbericht", "Testbeschreibung", "HowToCheckDisplay", "DisplayAdresses", "Device","Anforderungen", "Mantiseintraege", "SaveDataLoggerData", "DataLoggerID", "SaveParamsToDocu", "StopIfFailed" });
+                addListOfColumnsToTable(dataTableTestConfig, new[] { "Email testbericht", "Testbeschreibung", "HowToCheckDisplay", "DisplayAdresses", "Device","Anforderungen", "Mantiseintraege", "SaveDataLoggerData", "DataLoggerID", "SaveParamsToDocu", "StopIfFailed", "SaveTroFile", "DataLoggerYAxis", "DataLoggerXAxis" });
 
                 CTurboDataTable dataTableStartParameter = new CTurboDataTable("Start_Param");
                 addListOfColumnsToTable(dataTableStartParameter, new[] { "ID", "ItemID", "Name", "StartValue", "PostActionDelay [ms]", "MessageBoxData", "checkDisplay", "DisplayData", "DisplayArea", "WriteShouldBeSuccessfull" });
@@ -926,7 +926,10 @@ namespace IXRIRIO.View4.AutoTestAddOn
                                                           saveDataLoggerData.ToString(),
                                                           dataLoggerId.ToString(),
                                                           DocumentateParamLists.ToString(),
-                                                          this.stopIfFailed.ToString()});
+                                                          this.stopIfFailed.ToString(),
+                                                          saveTroFile.ToString(),
+                                                          m_DataLoggerYAxis != null ? string.Join(";", m_DataLoggerYAxis) : string.Empty,
+                                                          m_DataLoggerXAxis != null ? string.Join(";", m_DataLoggerXAxis) : string.Empty});
 
                 // Empty lists still write one blank row, which keeps the table in the saved XML.
                 // These blank rows have fewer cells than the table has columns.

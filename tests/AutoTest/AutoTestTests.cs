@@ -43,12 +43,12 @@ namespace IXRIRIO.Tests.AutoTest
 			return table;
 		}
 
-		/// <summary>A test sheet: configure the height (parameter 3), watch the diameter (2), start with the tank type (1).</summary>
+		/// <summary>A test sheet: configure the height (parameter 3), watch the diameter (2), start with the tank type (1); the data logger's axes as min;max;ticks.</summary>
 		private static string writeSheet(string a_strName)
 		{
 			Directory.CreateDirectory(s_strDir);
 			CTurboDataSet sheet = new CTurboDataSet();
-			sheet.addTable(table("TestConfiguration", new[] { "Email testbericht", "Testbeschreibung" }, new[] { "qa@example.com", "tank height" }));
+			sheet.addTable(table("TestConfiguration", new[] { "Email testbericht", "Testbeschreibung", "DataLoggerYAxis", "DataLoggerXAxis" }, new[] { "qa@example.com", "tank height", "0;100;5", "0;60;6" }));
 			sheet.addTable(table("Configure_Param", new[] { "ID", "ItemID", "Name", "Value", "verifyRead", "MessageBoxData", "PostWriteDelay [ms]" }, new[] { "1", "3", "HGT", "7000", "True", "", "0" }));
 			sheet.addTable(table("Watch_Param", new[] { "ID", "ItemID", "Name", "Pre_Values", "Active_Values", "Expected_Values", "TimeOut" }, new[] { "1", "2", "DIA", "2000", "", "2000", "1" }));
 			sheet.addTable(table("Start_Param", new[] { "ItemID", "ID", "Name", "StartValue", "PostActionDelay [ms]", "MessageBoxData" }, new[] { "1", "1", "TYP", "1", "0", "" }));
@@ -72,13 +72,22 @@ namespace IXRIRIO.Tests.AutoTest
 				Assert.Equal(3, configuration.monitoringParameterList.Single().treeId);
 				Assert.Equal(2, configuration.startParameterList.Single().treeId);
 
+				// a row that takes its value from the watched diameter, before the plain row
+				configuration.configurationList.Insert(0, new CConfigurationParameterItem(2, 2, 3, "2", 3, 0, 0, "DIA", "", true, "", false, "", new List<string>()));
+				configuration.saveTroFile = true;
+
 				string strCopy = s_strDir + "\\copy.xml";	// the designer hands Windows paths; saveAsXml checks the folder before the last backslash
 				Assert.True(configuration.saveAsXml(strCopy));
 				CTestConfiguration copy = new CTestConfiguration(CKernel.database);
 				copy.loadTestConfiguration(strCopy);
 				Assert.True(copy.generateSuccesfull, copy.FailText);
 				Assert.Equal("tank height", copy.description);
-				Assert.Equal("7000", ((CConfigurationParameterItem)copy.configurationList[0]).rawValue);
+				Assert.True(copy.saveTroFile);
+				Assert.Equal(new[] { "0", "100", "5" }, copy.DataLoggerYAxis);
+				Assert.Equal(new[] { "0", "60", "6" }, copy.DataLoggerXAxis);
+				Assert.Equal(3, ((CConfigurationParameterItem)copy.configurationList[0]).crossReferenceParameterTID);
+				Assert.Equal(0, ((CConfigurationParameterItem)copy.configurationList[1]).crossReferenceParameterTID);	// the plain row has no cross reference
+				Assert.Equal("7000", ((CConfigurationParameterItem)copy.configurationList[1]).rawValue);
 			});
 		}
 
