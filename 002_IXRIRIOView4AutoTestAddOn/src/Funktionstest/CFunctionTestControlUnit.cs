@@ -316,6 +316,9 @@ namespace IXRIRIO.View4.AutoTestAddOn.Funktionstest
 
 				if ( CTestControlFile.isControlFile(a_XmlFiles[i]) )
 				{
+					// a control file that lists itself is not expanded again (infinite recursion)
+					if ( a_XmlFiles[i] == a_XMLTreeElement.fullName )
+						continue;
 					//falls es sich um eine Control Datei handelt, muss diese rekursiv bearbeitet werden.
 					//erste Phase: Vorbereitung, Laden der xml und pfad aktualisieren
 					string[] splitFilePath = a_XmlFiles[i].Split( '\\' );

@@ -88,6 +88,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestControlCreation.Model
                 nTestExecutionCount = Convert.ToInt32(item.Item3);
                 
                 strEntryErrorMessage = string.Empty;
+                strTestEntryPath = string.Empty;
 
                 // try to get relative path
                 try
@@ -106,12 +107,12 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestControlCreation.Model
                 strAbsoluteTestFilePath = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(a_testControlFile.AbsoluteFileName), strTestEntryPath));
 
                 // if file is test control file 
-                if(CTestControlFile.isControlFile(strAbsoluteTestFilePath))
+                if(CTestControlFile.isControlFile(strAbsoluteTestFilePath) && string.IsNullOrEmpty(strEntryErrorMessage))
                 {
                     // Compares exact path strings only, so a control file that references itself
                     // stops the recursion; a longer cycle across several files is not caught by
                     // this check.
-                    if (strAbsoluteTestFilePath != path)    // prevent self reference (infinite loop) by checking full path of new test control file with path of test control (currently loaded)
+                    if (strAbsoluteTestFilePath != a_testControlFile.AbsoluteFileName)    // prevent self reference (infinite loop) by checking full path of new test control file with full file path of test control (currently loaded)
                     {
                         // add new test control model
                         children.Add(new CTestControlModel(CTestControlFile.loadFromXml(strAbsoluteTestFilePath), strTestName, nTestExecutionCount, strTestEntryPath));
