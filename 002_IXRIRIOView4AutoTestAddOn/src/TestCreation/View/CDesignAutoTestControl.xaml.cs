@@ -105,8 +105,9 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestCreation.View {
             IList<string> csv = new List<string>();
             // Each selected index is mapped to its stored table value; the resulting list becomes
             // the entry's raw value list.
+            string[] names = param.getLinkedTable().getCurrentNameColumn(param.id, param.getValueColumn(), param.getNameColumn(), param.rangeString);
             foreach (int index in avmsc.selectedIndices) {
-                csv.Add(param.getLinkedTable().getValueForIndex(param.id, param.getValueColumn(), index).ToString());
+                csv.Add(param.getLinkedTable().getValueForIndex(param.id, param.getValueColumn(), getTableIndexForPosition(names, index)).ToString());
             }
             el.rawActiveValues = csv;
         }
@@ -161,7 +162,9 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestCreation.View {
             ComboBox comboBox = ItemsControl.ItemsControlFromItemContainer(comboBoxItem) as ComboBox;
             IAutoTestAddOnListViewEntry el = (IAutoTestAddOnListViewEntry)comboBox.Tag;
             CComboParameter param = el.treeNode.treeItemParameter as CComboParameter;
-            var attribVal1 = param.getLinkedTable().getValueForIndex(param.id, param.getValueColumn(), comboBox.SelectedIndex);
+            string[] names = param.getLinkedTable().getCurrentNameColumn(param.id, param.getValueColumn(), param.getNameColumn(), param.rangeString);
+            int tableIndex = getTableIndexForPosition(names, comboBox.SelectedIndex);
+            var attribVal1 = tableIndex >= 0 ? param.getLinkedTable().getValueForIndex(param.id, param.getValueColumn(), tableIndex) : double.NaN;
             // edit custom rawValue string
             if (customComboBoxItem == comboBox.SelectedItem && double.IsNaN(attribVal1)) {
                 CEditStringDialog stringDialog = new CEditStringDialog() {
@@ -190,10 +193,11 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestCreation.View {
 
             string[] names = param.getLinkedTable().getCurrentNameColumn(param.id, param.getValueColumn(), param.getNameColumn(), param.rangeString);
             double attribVal = Double.NaN;
-            // The selected index is used as a table index, so the database value is only trusted
-            // when the name there exists. Otherwise NaN marks the raw-value item.
-            if (names.Length > comboBox.SelectedIndex && names[comboBox.SelectedIndex] != null) {
-                attribVal = param.getLinkedTable().getValueForIndex(param.id, param.getValueColumn(), comboBox.SelectedIndex);
+            // The selected position is mapped to its table index; the raw-value item has none,
+            // so NaN marks it.
+            int tableIndex = getTableIndexForPosition(names, comboBox.SelectedIndex);
+            if (tableIndex >= 0) {
+                attribVal = param.getLinkedTable().getValueForIndex(param.id, param.getValueColumn(), tableIndex);
             }
             if (Double.IsNaN(attribVal)) {
                 customComboBoxItem = comboBox.SelectedItem as CComboBoxItem;
@@ -212,7 +216,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestCreation.View {
                 }
                 el.rawValue = customComboBoxItem.index;                
             } else {
-                el.rawValue = param.getLinkedTable().getValueForIndex(param.id, param.getValueColumn(), comboBox.SelectedIndex).ToString();
+                el.rawValue = param.getLinkedTable().getValueForIndex(param.id, param.getValueColumn(), tableIndex).ToString();
             }
             // The raw-value label follows rawValue even when a database state is selected.
             customComboBoxItem.name = "RawValue: " + el.rawValue;
@@ -278,8 +282,9 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestCreation.View {
             CMonitoringListViewEntry el = (CMonitoringListViewEntry)evmsc.Tag;
             CComboParameter param = el.treeNode.treeItemParameter as CComboParameter;
             IList<string> csv = new List<string>();
+            string[] names = param.getLinkedTable().getCurrentNameColumn(param.id, param.getValueColumn(), param.getNameColumn(), param.rangeString);
             foreach (int index in evmsc.selectedIndices) {
-                csv.Add(param.getLinkedTable().getValueForIndex(param.id, param.getValueColumn(), index).ToString());
+                csv.Add(param.getLinkedTable().getValueForIndex(param.id, param.getValueColumn(), getTableIndexForPosition(names, index)).ToString());
             }
             el.rawExpectedValues = csv;
         }
@@ -515,11 +520,12 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestCreation.View {
         private void m_ctrlMonitoringListView_Drop(object a_sender, DragEventArgs a_dragEventArgs)
         {
             // A drop on a row is handled by the row's Drop handler first, which sets
-            // m_IsDragHandled; this list-level handler then only resets the drag source so the
-            // block is not appended a second time.
+            // m_IsDragHandled; this list-level handler then only resets the drag source and the
+            // flag so the block is not appended a second time.
             if (m_IsDragHandled)
             {
                 m_dragStartListView = null;
+                m_IsDragHandled = false;
                 return;
             }
             
@@ -641,6 +647,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestCreation.View {
             if (m_IsDragHandled)
             {
                 m_dragStartListView = null;
+                m_IsDragHandled = false;
                 return;
             }
 
@@ -782,8 +789,9 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestCreation.View {
             CMonitoringListViewEntry el = (CMonitoringListViewEntry)prevmsc.Tag;
             CComboParameter param = el.treeNode.treeItemParameter as CComboParameter;
             IList<string> csv = new List<string>();
+            string[] names = param.getLinkedTable().getCurrentNameColumn(param.id, param.getValueColumn(), param.getNameColumn(), param.rangeString);
             foreach (int index in prevmsc.selectedIndices) {
-                csv.Add(param.getLinkedTable().getValueForIndex(param.id, param.getValueColumn(), index).ToString());
+                csv.Add(param.getLinkedTable().getValueForIndex(param.id, param.getValueColumn(), getTableIndexForPosition(names, index)).ToString());
             }
             el.rawPreValues = csv;
         }
@@ -1151,6 +1159,16 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestCreation.View {
         private void m_dataBase_languageChangedEvent(object sender, EventArgs e)
         {
             setLanguage(m_dataBase.language);
+        }
+        private static int getTableIndexForPosition(string[] a_names, int a_position) {
+            for (int i = 0; i < a_names.Length; i++) {
+                if (!string.IsNullOrEmpty(a_names[i])) {
+                    if (a_position == 0)
+                        return i;
+                    a_position--;
+                }
+            }
+            return -1;
         }
         private void initMultiSelectControl(CMultiSelectControl a_control, CMonitoringListViewEntry a_entry, string a_strProcessedValues) {
             CComboParameter param = (CComboParameter)(m_dataBase.currentTreeTable.nodeDictionary[a_entry.baseParameter.treeId].treeItemParameter);
