@@ -155,7 +155,7 @@ namespace IXRIRIO.View4.DatabaseDeveloperAddOn
                 updateEmptyInfo();
 
             m_bInUpdateInfo = true;
-            m_ctrlMonitorParameterChangesCheckBox.IsEnabled = true;
+            m_ctrlMonitorParameterChangesCheckBox.IsEnabled = displayNode.treeItemType == TTreeItemTypes.iTreeParameter;
             // The monitor checkbox handlers return early while this flag is set, so restoring the
             // checked state for a new node does not subscribe or unsubscribe the change-watch
             // handlers a second time.
@@ -608,7 +608,7 @@ namespace IXRIRIO.View4.DatabaseDeveloperAddOn
         {
             Type currentType = a_parameter.GetType();
             MethodInfo methodInfo = currentType.GetMethod(a_strFunction, new Type[] { typeof(IList<IDelayedOperation>) });
-            if (methodInfo.DeclaringType == currentType)
+            if (methodInfo != null && methodInfo.DeclaringType == currentType)
                 addFunctionButton(a_strFunction, methodInfo);
         }
         private void addFunctionButton(string a_strFunction, MethodInfo a_MethodInfo)
