@@ -67,12 +67,25 @@ namespace IXRIRIO.HARTSCM2
 			m_HARTscm.selectRunningThread();
 
 			// Parks here while not allowed; polling every 100 ms lets termination end the wait.
-			while (!m_bAllowRunning && !m_bTerminate)
+			while (true)
 			{
-				m_triggerAllowRunningEvent.WaitOne(100);
-			}
+				while (!m_bAllowRunning && !m_bTerminate)
+				{
+					m_triggerAllowRunningEvent.WaitOne(100);
+				}
 
-			m_bInSafePosition = false;
+				m_bInSafePosition = false;
+				Thread.MemoryBarrier();
+
+				if (m_bAllowRunning || m_bTerminate)
+				{
+					break;
+				}
+
+				// Permission was withdrawn while leaving; park again and notify the caller.
+				m_bInSafePosition = true;
+				m_triggerSafePositionEvent.Set();
+			}
 		}
 	}
 }
