@@ -30,7 +30,7 @@ namespace IXRIRIO.IGfWPF
             {
                 // With many points, a preview that zooms in reuses the coarser list instead of
                 // rebuilding it.
-                if (a_bPreview && fDist < m_currentDist)
+                if (a_bPreview && fDist < m_currentDist && !m_bDataUpdated)
                     return returnVisibleRegion(a_rect.Left, a_rect.Right);
             }
 
