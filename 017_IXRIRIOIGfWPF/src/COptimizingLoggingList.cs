@@ -151,9 +151,11 @@ namespace IXRIRIO.IGfWPF
                 // and index 4.
                 TGraphPoint last = m_innerList[m_innerList.Count - optimizingStepBack];
                 TGraphPoint secondlast = m_innerList[m_innerList.Count - optimizingStepBack - 1];
-                // With a step back of 1 this index equals Count, which is out of range once a flat
-                // triple occurs, so 1 needs a point after the probed one.
-                TGraphPoint third = m_innerList[m_innerList.Count - optimizingStepBack + 1];
+                // With a step back of 1 there is no point after the probed one, so the probed
+                // point is compared only with the point before it.
+                TGraphPoint third = m_innerList.Count - optimizingStepBack + 1 < m_innerList.Count
+                    ? m_innerList[m_innerList.Count - optimizingStepBack + 1]
+                    : last;
 
                 // Invisible points are never removed, so gaps in a curve survive the thinning.
                 if (secondlast.isVisible && last.isVisible && third.isVisible &&

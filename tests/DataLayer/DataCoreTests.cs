@@ -27,6 +27,18 @@ namespace IXRIRIO.Tests.DataLayer
             Assert.Equal(new double[] { 0, 3, 4, 5, 6, 7 }, core.graphPoints.Select(p => p.x));
         }
 
+        /// <summary>A step back of 1 probes the newest point and drops it when it is flat with the one before it.</summary>
+        [Fact]
+        public void optimizingStepBackOfOneDropsTheNewestPointOfAFlatRun()
+        {
+            COptimizingLoggingDataCore core = new COptimizingLoggingDataCore { isOptimizationEnabled = true };
+            ((COptimizingLoggingList)core.graphPoints).optimizingStepBack = 1;
+            core.graphPoints.Add(point(0, 5));
+            core.graphPoints.Add(point(1, 5));
+            core.graphPoints.Add(point(2, 7));
+            Assert.Equal(new double[] { 0, 2 }, core.graphPoints.Select(p => p.x));
+        }
+
         [Fact]
         public void simpleCoreInterpolatesEverySegmentAtX()
         {
