@@ -91,9 +91,9 @@ namespace IXRIRIO.Common.Controls
 		[DebuggerStepThrough]
 		public void Show(string a_strError, Exception a_exception)
 		{
-			// This overload throws NotSupportedException, so reporting an exception with a message
-			// always fails here.
-			Show(a_exception.Message, a_strError, "Exception", null, ProviderMessageBoxIcon2.Error, ProviderMessageBoxDefaultButton2.Button1, null, null);
+			// The exception message is shown with the error text as description and caption
+			// "Exception".
+			Show(a_exception.Message, a_strError, "Exception", ProviderMessageBoxButtons2.OK, ProviderMessageBoxIcon2.Error, ProviderMessageBoxDefaultButton2.Button1);
 		}
 
 		#endregion
