@@ -78,13 +78,14 @@ namespace IXRIRIO.View4.LorraVia.Services
       {
         // All pending reads for the same parameter are answered by one result and then removed, so
         // reading one parameter twice before it completes gives both callbacks the same answer.
-        foreach (ReadCommunicationItem l_communicationItem in m_readCommunicationItems.Where(a_communicationItem => a_communicationItem.ParameterId == a_EventArgs.item))
+        List<ReadCommunicationItem> l_matchingItems = m_readCommunicationItems.Where(a_communicationItem => a_communicationItem.ParameterId == a_EventArgs.item).ToList();
+        // The matching items are taken out before the callbacks run, so a read started from a
+        // callback stays pending and the list is not changed while it is enumerated.
+        m_readCommunicationItems.RemoveAll(a_communicationItem => l_matchingItems.Contains(a_communicationItem));
+        foreach (ReadCommunicationItem l_communicationItem in l_matchingItems)
         {
           l_communicationItem.Callback.Invoke(false, null, a_EventArgs.error);
         }
-        // Removal happens after the loop because the Where query enumerates the list lazily, and
-        // changing the list during enumeration would throw.
-        m_readCommunicationItems.RemoveAll(a_communicationItem => a_communicationItem.ParameterId == a_EventArgs.item);
       }
     }
 
@@ -97,13 +98,14 @@ namespace IXRIRIO.View4.LorraVia.Services
     {
       lock (m_myLock)
       {
-        foreach (ReadCommunicationItem l_communicationItem in m_readCommunicationItems.Where(a_communicationItem => a_communicationItem.ParameterId == a_ReadEventArgs.item))
+        List<ReadCommunicationItem> l_matchingItems = m_readCommunicationItems.Where(a_communicationItem => a_communicationItem.ParameterId == a_ReadEventArgs.item).ToList();
+        // The matching items are taken out before the callbacks run, so a read started from a
+        // callback stays pending and the list is not changed while it is enumerated.
+        m_readCommunicationItems.RemoveAll(a_communicationItem => l_matchingItems.Contains(a_communicationItem));
+        foreach (ReadCommunicationItem l_communicationItem in l_matchingItems)
         {
           l_communicationItem.Callback.Invoke(true, a_ReadEventArgs.Value, null);
         }
-        // Removal happens after the loop because the Where query enumerates the list lazily, and
-        // changing the list during enumeration would throw.
-        m_readCommunicationItems.RemoveAll(a_communicationItem => a_communicationItem.ParameterId == a_ReadEventArgs.item);
       }
     }
 
