@@ -491,7 +491,7 @@ namespace IXRIRIO.SdcMemoryPen
                 case DataType.UInt32Intel:
                     int uint32IntelCurrentValue, uint32IntelNewValue, uint32IntelMaskedValue;
                     uint32IntelCurrentValue = (int)BitConverter.ToUInt32(m_data, nAddr);
-                    uint32IntelNewValue = (int)Math.Round(double.Parse(a_command.rwParameter.data.Replace(",", "."), CultureInfo.InvariantCulture));
+                    uint32IntelNewValue = (int)(long)Math.Round(double.Parse(a_command.rwParameter.data.Replace(",", "."), CultureInfo.InvariantCulture));
                     uint32IntelMaskedValue = maskAndShiftIntForWrite(a_command, uint32IntelCurrentValue, uint32IntelNewValue);
                     byte[] UInt32IntelValueBytes = BitConverter.GetBytes((UInt32)uint32IntelMaskedValue);
                     UInt32IntelValueBytes.CopyTo(m_data, nAddr);
@@ -500,7 +500,7 @@ namespace IXRIRIO.SdcMemoryPen
                     int uint32MotorolaCurrentValue, uint32MotorolaNewValue, uint32MotorolaMaskedValue;
                     switchByteOrder(nAddr, a_command.byteLength);
                     uint32MotorolaCurrentValue = (int)BitConverter.ToUInt32(m_data, nAddr);
-                    uint32MotorolaNewValue = (int)Math.Round(double.Parse(a_command.rwParameter.data.Replace(",", "."), CultureInfo.InvariantCulture));
+                    uint32MotorolaNewValue = (int)(long)Math.Round(double.Parse(a_command.rwParameter.data.Replace(",", "."), CultureInfo.InvariantCulture));
                     uint32MotorolaMaskedValue = maskAndShiftIntForWrite(a_command, uint32MotorolaCurrentValue, uint32MotorolaNewValue);
                     byte[] UInt32MotorolaValueBytes = BitConverter.GetBytes((UInt32)uint32MotorolaMaskedValue);
                     UInt32MotorolaValueBytes.CopyTo(m_data, nAddr);
