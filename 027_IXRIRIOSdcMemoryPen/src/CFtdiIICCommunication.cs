@@ -20,7 +20,7 @@ namespace IXRIRIO.SdcMemoryPen
 			// the device number, so "USB0" selects the first matching adapter and "USB1" the
 			// second.
 			int nDeviceNumber = int.Parse(a_strConnection.Substring(3));
-			int nFoundMempenIndex = 0;
+			int nFoundMempenIndex = -1;
 			// look for the MemPen.
 			uint nNumDevs = 0;
 
@@ -56,6 +56,9 @@ namespace IXRIRIO.SdcMemoryPen
 				nDeviceNumber--;
 			}
 
+			if (nFoundMempenIndex < 0)
+				throw new Exception(rm.getString("strUnableToOpenConnection"));
+
 			//Open the device.
 			ftStatus = CFT232RPInvoke.FT_Open(nFoundMempenIndex, out m_hDevice);
 			if (ftStatus != CFT232RPInvoke.FT_STATUS.FT_OK)
@@ -63,8 +66,7 @@ namespace IXRIRIO.SdcMemoryPen
 
 			try
 			{
-				// nDeviceType holds the type of the last device the loop examined, which is the
-				// matched one only when the loop ended on the break.
+				// The loop ended on the break, so nDeviceType is the type of the matched device.
 				if (nDeviceType != 8)
 					throw new Exception(rm.getString("strUnableToOpenConnection"));
 
