@@ -129,16 +129,28 @@ namespace IXRIRIO.SdcMemoryPen
 		{
 			// This is a dummy write that sets the address pointer, followed by a repeated start
 			// and a read from the same device.
-			m_iic.sendStart();
 			byte nBaseAddress;
+			bool bSuccess = false;
+			int nRetry = 0;
+			while (!bSuccess)
+			{
+				if (nRetry > 100)
+				{
+					throw new Exception(m_rm.getString("strNoAnswerFromMempen"));
+				}
+				m_iic.sendStart();
+				if (a_bLargeEEprom)
+					bSuccess = sendLargeAddress(a_nAddress, true);
+				else
+					bSuccess = sendSmallAddress(a_nAddress, true);
+				nRetry++;
+			}
 			if (a_bLargeEEprom)
 			{
-				sendLargeAddress(a_nAddress, true);
 				nBaseAddress = 0xA0;
 			}
 			else
 			{
-				sendSmallAddress(a_nAddress, true);
 				// On the small EEPROM, address bits 8 to 10 go into device-address bits 1 to 3.
 				// For example, address 0x5A3 gives 0xA0|(5<<1) = 0xAA, and reading uses 0xAB.
 				int nA8_A10 = (a_nAddress & 0x700) >> 8;
