@@ -191,7 +191,7 @@ namespace IXRIRIO.SearchAddOn
                 }
                 else
                 {
-                    throw new Exception("Nothing found!");
+                    validateText(true);
                 }
                 return;
             }
