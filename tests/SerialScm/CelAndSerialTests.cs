@@ -42,6 +42,24 @@ namespace IXRIRIO.Tests.SerialScm
             Assert.True(commands[1].isGenerated && commands[1].isReadable && !commands[1].isWriteable);
         }
 
+        /// <summary>Two parameters read through the same address each resolve to that address in a combined read.</summary>
+        [Fact]
+        public void ParametersSharingAReadAddressBothResolveToIt()
+        {
+            var db = new CCommunicationDatabase<CSSPReadCommand, CSSPWriteCommand>();
+            addGetVar(db, "P1", 2, 0x10, 450);
+            addGetVar(db, "P1b", 2, 0x10, 450);
+            var manager = new CCELSSPCommunicationDatabaseManager() { database = db };
+
+            foreach (string strId in new[] { "P1", "P1b" })
+            {
+                var commands = manager.createCELCommands(new[] { strId });
+                Assert.Single(commands);
+                Assert.Equal(new byte[] { 0, 1, 2, 0, 1, 0x10, 0 }, commands[0].readCommand.command);
+                Assert.Equal(new[] { strId }, commands[0].Struct.parameters.Select(p => p.id));
+            }
+        }
+
         public ParityType parity { get { return ParityType.NONE; } }
         public FlowControl flowControl { get { return FlowControl.NONE; } }
         public string connection { get; set; }

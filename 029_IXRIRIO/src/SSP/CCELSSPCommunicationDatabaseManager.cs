@@ -119,8 +119,10 @@ namespace IXRIRIO.SSP
 
                             m_celOptNameDict.Add(param.id, (sourceAddr << 16) | cmdAddr);
                             // Access time is the read delay minus the 50 ms default; a delay of 80
-                            // gives 30, one below 50 gives a negative value.
-                            m_celDataAccessTimeDict.Add((sourceAddr << 16) | cmdAddr, item.readDelay - DEFAULT_READ_DELAY);
+                            // gives 30, one below 50 gives a negative value. Parameters sharing an
+                            // address share the key, and the first one's access time is kept.
+                            if (!m_celDataAccessTimeDict.ContainsKey((sourceAddr << 16) | cmdAddr))
+                                m_celDataAccessTimeDict.Add((sourceAddr << 16) | cmdAddr, item.readDelay - DEFAULT_READ_DELAY);
                         }
                     }
                 }
