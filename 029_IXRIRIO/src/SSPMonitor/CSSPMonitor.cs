@@ -65,12 +65,13 @@ namespace IXRIRIO.SSPMonitor
          */
         public void onTimeout()
         {
-            if (m_bWorking == false) return;
+            CSSPMonitorThread monitorThread = m_monitorThread;
+            if (m_bWorking == false || monitorThread == null) return;
             // The dialog may not exist yet right after start, so early events are dropped rather
             // than queued.
-            if (m_monitorThread.monitorDlg == null) return;
+            if (monitorThread.monitorDlg == null) return;
 
-            m_monitorThread.monitorDlg.addTimeout(CPerformanceCounter.getAbsoluteMS());
+            monitorThread.monitorDlg.addTimeout(CPerformanceCounter.getAbsoluteMS());
         }
 
         /**
@@ -79,19 +80,21 @@ namespace IXRIRIO.SSPMonitor
          */
         public void onNoiseData(byte[] a_nNoiseData)
         {
-            if (m_bWorking == false) return;
-            if (m_monitorThread.monitorDlg == null) return;
+            CSSPMonitorThread monitorThread = m_monitorThread;
+            if (m_bWorking == false || monitorThread == null) return;
+            if (monitorThread.monitorDlg == null) return;
 
             // Noise has no command and no measured span, so both times are the moment it was seen.
-            m_monitorThread.monitorDlg.addNoise(new CMonitorDataset(a_nNoiseData, CPerformanceCounter.getAbsoluteMS(), CPerformanceCounter.getAbsoluteMS(),null));
+            monitorThread.monitorDlg.addNoise(new CMonitorDataset(a_nNoiseData, CPerformanceCounter.getAbsoluteMS(), CPerformanceCounter.getAbsoluteMS(),null));
         }
 
         public void onSendData(byte[] a_CommandBytes, Int64 a_nSendStart, Int64 a_nSendEnd, CCommunicationCommand<CSSPReadCommand, CSSPWriteCommand> a_Command)
         {
-            if (m_bWorking == false) return;
-            if (m_monitorThread.monitorDlg == null) return;
+            CSSPMonitorThread monitorThread = m_monitorThread;
+            if (m_bWorking == false || monitorThread == null) return;
+            if (monitorThread.monitorDlg == null) return;
 
-            m_monitorThread.monitorDlg.addSendData(new CMonitorDataset(a_CommandBytes, a_nSendStart, a_nSendEnd, a_Command));
+            monitorThread.monitorDlg.addSendData(new CMonitorDataset(a_CommandBytes, a_nSendStart, a_nSendEnd, a_Command));
         }
 
         /**
@@ -100,10 +103,11 @@ namespace IXRIRIO.SSPMonitor
          */
         public void onReceivedData(byte[] a_ResponseBytes, Int64 a_nReceiveStart, Int64 a_nReceiveEnd)
         {
-            if (m_bWorking == false) return;
-            if (m_monitorThread.monitorDlg == null) return;
+            CSSPMonitorThread monitorThread = m_monitorThread;
+            if (m_bWorking == false || monitorThread == null) return;
+            if (monitorThread.monitorDlg == null) return;
 
-            m_monitorThread.monitorDlg.addReceivedData(new CMonitorDataset(a_ResponseBytes, a_nReceiveStart, a_nReceiveEnd, null));
+            monitorThread.monitorDlg.addReceivedData(new CMonitorDataset(a_ResponseBytes, a_nReceiveStart, a_nReceiveEnd, null));
         }
 
         /*!
@@ -112,12 +116,13 @@ namespace IXRIRIO.SSPMonitor
          */
         public void updateSSPSettings(ISSPSettings a_SSPObject)
         {
-            if (m_bWorking == false) return;
-            if (m_monitorThread.monitorDlg == null) return;
+            CSSPMonitorThread monitorThread = m_monitorThread;
+            if (m_bWorking == false || monitorThread == null) return;
+            if (monitorThread.monitorDlg == null) return;
 
             // Must be called on every SSP command so the window shows the settings currently in
             // use.
-            m_monitorThread.monitorDlg.updateSSPSettings(a_SSPObject);
+            monitorThread.monitorDlg.updateSSPSettings(a_SSPObject);
         }
 
         /*!
