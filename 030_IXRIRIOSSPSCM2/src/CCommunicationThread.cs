@@ -75,12 +75,23 @@ namespace IXRIRIO.SSPSCM2
             // follow it.
             m_sspscm.selectRunningThread();
 
-            while (!m_bAllowRunning && !m_bTerminate)
+            while (true)
             {
-                m_triggerAllowRunningEvent.WaitOne(100);
-            }
+                while (!m_bAllowRunning && !m_bTerminate)
+                {
+                    m_triggerAllowRunningEvent.WaitOne(100);
+                }
 
-            m_bInSafePosition = false;
+                m_bInSafePosition = false;
+                Thread.MemoryBarrier();
+                if (m_bAllowRunning || m_bTerminate)
+                {
+                    break;
+                }
+                // Disallowed again while leaving; park once more and tell the waiter.
+                m_bInSafePosition = true;
+                m_triggerSafePositionEvent.Set();
+            }
         }
     }
 }
