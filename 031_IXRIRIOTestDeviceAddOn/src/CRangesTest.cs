@@ -227,9 +227,9 @@ namespace IXRIRIO.TestDeviceAddOn
                         switchToNextParameter();
                         return;
                     }
-                    // There is no resetTreeNode here. errorMessage from the rejected min write
-                    // stays set, so the Finish check can pass even if this max write reports no
-                    // error.
+                    // resetTreeNode clears errorMessage from the rejected min write, so the Finish
+                    // check sees only the outcome of this out-of-range write.
+                    resetTreeNode(node);
                     try
                     {
                         node.treeItemParameter.Value = getInvalidMaxValue(node);
