@@ -619,6 +619,11 @@ namespace IXRIRIO.View4.TrendViewerAddOn
             {
                 samplingTime = TTrendViewerSamplingTimes.INVALID;
             }
+            else if ((onlineModeType == TTrendViewOnlineModeType.INDIVIDUAL_ONLINE_MODE) &&
+                     (samplingTime == TTrendViewerSamplingTimes.INVALID))
+            {
+                samplingTime = TTrendViewerSamplingTimes.MAX;
+            }
 
             // This only ever turns the window online, never offline.
             if (internalOnlineModeType == TTrendViewOnlineModeType.ONLINE_WITH_MAINAPP)
@@ -629,6 +634,7 @@ namespace IXRIRIO.View4.TrendViewerAddOn
                 }
             }
 
+            checkOnlineModeType();
             updateWindowTitle();
         }
 
@@ -1364,16 +1370,16 @@ namespace IXRIRIO.View4.TrendViewerAddOn
             // Set before queuing so readIndividualDirectories skips reads until the queued delete
             // has run; the delegate clears it.
             m_bInDelete = true;
+            // The directory is taken out of the main app's online list before its node is
+            // deleted.
+            if ((isTrendViewerOnline == true) && (m_currentOnlineMode == TTrendViewOnlineModeType.ONLINE_WITH_MAINAPP) && 
+                (m_syncOnlineDirTreeNodes.Contains(a_TabHeaderItem.treeNode) == true))
+            {
+                m_syncOnlineDirTreeNodes.Remove(a_TabHeaderItem.treeNode);
+                applicationRemoteControl.removeDirectoryFromOnlineMode(a_TabHeaderItem.treeNode);
+            }
             applicationRemoteControl.beginExecuteDelegateInCommunicationThread(new MethodInvoker(delegate
             {
-                // The directory is taken out of the main app's online list before its node is
-                // deleted.
-                if ((isTrendViewerOnline == true) && (m_currentOnlineMode == TTrendViewOnlineModeType.ONLINE_WITH_MAINAPP) && 
-                    (m_syncOnlineDirTreeNodes.Contains(a_TabHeaderItem.treeNode) == true))
-                {
-                    m_syncOnlineDirTreeNodes.Remove(a_TabHeaderItem.treeNode);
-                    applicationRemoteControl.removeDirectoryFromOnlineMode(a_TabHeaderItem.treeNode);
-                }
                 applicationRemoteControl.deleteVirtualTreeNode(a_TabHeaderItem.treeNode);
                 applicationRemoteControl.fireEvents();
                 m_bInDelete = false;
