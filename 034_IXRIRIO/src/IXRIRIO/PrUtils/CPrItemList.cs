@@ -160,7 +160,7 @@ namespace IXRIRIO.PrUtils
             // The first item keeps its default spacing of 0.
             if (Count <= 1)
                 return;
-            CPrItem last = this[Count - 1];
+            CPrItem last = this[Count - 2];
             if(a_item.Type == PrItemTypes.DIRECTORY && last.Type != PrItemTypes.NEW_PAGE)
             {
                 last.vSpaceAfter = 12;
@@ -293,6 +293,8 @@ namespace IXRIRIO.PrUtils
                                     else
                                         bAccept = true;
                                 }
+                                else
+                                    bAccept = true;
                                 break;
                             }
                         case PrItemTypes.NEW_LINE:
@@ -304,6 +306,8 @@ namespace IXRIRIO.PrUtils
                                 else
                                     bAccept = true;
                             }
+                            else
+                                bAccept = true;
                             break;
                         default:
                             bAccept = true;
@@ -340,7 +344,7 @@ namespace IXRIRIO.PrUtils
                 }
 
                 bool breakHere = false;
-                if (iEnd < Count - 1)
+                if (iEnd < Count)
                 {
                     if (iEnd > 0)
                     {
