@@ -212,7 +212,7 @@ namespace IXRIRIO.PrUtils
 
             if (SourceImage != null)       // Spalte 2: Quelle
                 page.AddImage(SourceImage, 2, 2);
-            page.currPosX += usableWidthArray[3];
+            page.currPosX += usableWidthArray[2];
 
             if (DataImage != null)       // Spalte 3: Data-Icon 
                 page.AddImage(DataImage, 2, 2);
