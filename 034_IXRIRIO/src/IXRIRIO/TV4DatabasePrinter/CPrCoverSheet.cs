@@ -71,8 +71,8 @@ namespace IXRIRIO.TV4DatabasePrinter
 
             String strPath = m_PrintDaten.fullFileName;
             String strFileName = System.IO.Path.GetFileName(strPath);
-            DateTime Erstellung = m_projectData.creationTime;
-            DateTime Aenderung = m_projectData.lastModifiedTime;
+            DateTime Erstellung = m_projectData != null ? m_projectData.creationTime : DateTime.MinValue;
+            DateTime Aenderung = m_projectData != null ? m_projectData.lastModifiedTime : DateTime.MinValue;
             String dummyLine;
 
             // Heading of the file section
@@ -87,14 +87,16 @@ namespace IXRIRIO.TV4DatabasePrinter
             myPage.currPosX = INFO_LEFT_MARGIN;
             // "g" gives the culture's short date plus short time, so the output follows the
             // current UI culture.
-            myPage.WriteText(Erstellung.ToString("g", CultureInfo.CurrentCulture));
+            if (m_projectData != null)
+                myPage.WriteText(Erstellung.ToString("g", CultureInfo.CurrentCulture));
 
             // Line to display m_projectData.lastModifiedTime
             myPage.newLine();
             dummyLine = m_PrintDaten.Translate("TV4Print.Cover_Aenderung");
             myPage.WriteText(dummyLine);
             myPage.currPosX = INFO_LEFT_MARGIN;
-            myPage.WriteText(Aenderung.ToString("g", CultureInfo.CurrentCulture));
+            if (m_projectData != null)
+                myPage.WriteText(Aenderung.ToString("g", CultureInfo.CurrentCulture));
 
             myPage.newLine(24);
             myPage.Trennzeile();
