@@ -283,7 +283,8 @@ namespace IXRIRIO.TV4DatabasePrinter
 
             // The end page is set before the start page because each setter checks against the
             // other. PrintToPage throws ArgumentOutOfRangeException if maxSeiten is below the
-            // current start page.
+            // current start page, so the start page is first reset without the range check.
+            iPrintFromPage = 1;
             PrintToPage = maxSeiten.ToString();
             PrintFromPage = "1";
 
