@@ -184,10 +184,10 @@ namespace IXRIRIO.TV4DatabasePrinter
       string idx_dbTxt = GetCurrentLevel(database);
       m_PrintDaten.myDoc.UserLevel = idx_dbTxt;	// String
       string strCurrentVersion = database.versionTable.currentVersionName;
-      // This cast fails if the database carries no ApplicationRemoteControl value;
+      // If the database carries no ApplicationRemoteControl value, the version stays empty;
       // InitPrintDataObject handles the same lookup with a null check.
-      IApplicationRemoteControl iApp = (IApplicationRemoteControl)database.getAdditionalValue("ApplicationRemoteControl");
-      string strAppVersion = iApp.getVersionInfo().tv4VersionText; // Version der Applikation 
+      IApplicationRemoteControl iApp = database.getAdditionalValue("ApplicationRemoteControl") as IApplicationRemoteControl;
+      string strAppVersion = (iApp != null) ? iApp.getVersionInfo().tv4VersionText : ""; // Version der Applikation 
 
 
       m_coverSheet = new CPrCoverSheet(this, m_PrintDaten, a_projectData);
