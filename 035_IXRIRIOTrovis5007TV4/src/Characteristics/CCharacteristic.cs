@@ -186,6 +186,19 @@ namespace IXRIRIO.Trovis5007_TV4.Characteristics {
 
             var nPointCountDifference = gridPoints.Count - gridPointCount;
 
+            // Too few points: the default points replace them and are thinned out below.
+            if (nPointCountDifference < 0) {
+                gridPoints.Clear();
+                foreach (var level0To1 in new double[] { 0.000, 0.023, 0.057, 0.099, 0.149, 0.207, 0.275, 0.360,
+                                                          0.640, 0.725, 0.793, 0.851, 0.901, 0.943, 0.970, 1.000 }) {
+                    gridPoints.Add(new CGridPoint() {
+                        level = a_container.height * level0To1,
+                        volume = a_container.getVolumeForLevel(a_container.height * level0To1)
+                    });
+                }
+                nPointCountDifference = gridPoints.Count - gridPointCount;
+            }
+
             // Too many points: remove them one at a time from whichever half holds more, so both
             // halves stay balanced.
             if (nPointCountDifference > 0) {
@@ -207,16 +220,6 @@ namespace IXRIRIO.Trovis5007_TV4.Characteristics {
                 gridPoints.Clear();
                 gridPoints.AddRange(gridPointsAboveCL);
                 gridPoints.AddRange(gridPointsBelowCL);
-            }
-            else if (nPointCountDifference < 0) {
-                // Add default points:
-                foreach (var level0To1 in new double[] { 0.000, 0.023, 0.057, 0.099, 0.149, 0.207, 0.275, 0.360,
-                                                          0.640, 0.725, 0.793, 0.851, 0.901, 0.943, 0.970, 1.000 }) {
-                    gridPoints.Add(new CGridPoint() {
-                        level = a_container.height * level0To1,
-                        volume = a_container.getVolumeForLevel(a_container.height * level0To1)
-                    });
-                }
             }
 
             if (gridPoints.Count != gridPointCount) {
