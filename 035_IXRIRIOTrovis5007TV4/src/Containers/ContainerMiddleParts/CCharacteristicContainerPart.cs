@@ -23,7 +23,7 @@ namespace IXRIRIO.Trovis5007_TV4.Containers.ContainerMiddleParts
             get
             {
                 // Max throws on an empty cone list, i.e. before init has run.
-                return m_truncatedConeParts.Select(item => item.diameter).Max();
+                return m_truncatedConeParts.Select(item => Math.Max(item.diameter, item.secondDiameter)).Max();
             }
         }
 
