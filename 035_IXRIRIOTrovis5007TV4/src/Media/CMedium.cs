@@ -233,8 +233,8 @@ namespace IXRIRIO.Trovis5007_TV4.Media
                 l_fFactor = 1.0 / (m_fRhoStandardGas * 2.2046226);
                 break;
             case EMediumUnit.PERCENT:
-                // PERCENT returns a_fRelativeVolume itself and ignores a_fValue.
-                return a_fRelativeVolume;
+                // PERCENT is relative to a_fRelativeVolume. Example: 25 of 12 gives 3.
+                return a_fValue * a_fRelativeVolume / 100.0;
             case EMediumUnit.LITER:
                 return a_fValue * m_fRhoFluid / (m_fRhoStandardGas * 1000.0);
             default:
@@ -284,8 +284,10 @@ namespace IXRIRIO.Trovis5007_TV4.Media
                     // than propagated.
                     referenceEndValue = double.IsNaN(rhoFluid * relativeVolume / rhoStandardGas) ? 0 : rhoFluid * relativeVolume / rhoStandardGas;
                 } else {
-                    referenceEndValue = double.IsNaN(convertFromUnitToCubicMeters(referenceEndValue, unit, relativeVolume)) ?
-                        0 : convertFromUnitToCubicMeters(referenceEndValue, unit, relativeVolume);
+                    // A percentage refers to the full reference end value in m³ (standard gas), the
+                    // value the branch above gives.
+                    referenceEndValue = double.IsNaN(convertFromUnitToCubicMeters(referenceEndValue, unit, rhoFluid * relativeVolume / rhoStandardGas)) ?
+                        0 : convertFromUnitToCubicMeters(referenceEndValue, unit, rhoFluid * relativeVolume / rhoStandardGas);
                 }
 
                 // The column length follows the same SAFE rule as the volume, scaled linearly by
@@ -302,7 +304,7 @@ namespace IXRIRIO.Trovis5007_TV4.Media
                                         (l_fContainerColumn * (rhoFluid - rhoContainer)
                                         + a_container.measuringLineHeight * (rhoFluid - rhoMeasuringLine)
                                         + a_container.staticColumn * (rhoContainer - rhoMeasuringLine))
-                                        * 9.80665 * shrinkFactor / 100.0;
+                                        * 9.80665 / 100.0;
                 }
 
                 // In pressure mode the densities are back-solved from the reference end value and
