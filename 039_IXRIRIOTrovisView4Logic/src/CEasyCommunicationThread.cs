@@ -56,6 +56,9 @@ namespace IXRIRIO.TrovisView4Logic
       /// </summary>
       private DateTime m_lastReadCommand = DateTime.Now;
 
+      // command taken from the queue and not yet finished, guarded by lock(this)
+      private CEasyCommunicationCommand m_RunningCommand = null;
+
       #endregion
 
 
@@ -135,6 +138,7 @@ namespace IXRIRIO.TrovisView4Logic
                m_QueuedEvent.WaitOne( 50 /*timeout*/, false);
                lock (this)
                {
+                  m_RunningCommand = null;
                   if (m_bAbortAll)
                   {
                      m_CommandQueue.Clear();
@@ -158,9 +162,14 @@ namespace IXRIRIO.TrovisView4Logic
             CEasyCommunicationCommand cmd;
             lock (this)
             {
-               // Dequeued under the lock; the loop above only breaks out when the queue holds at
-               // least one command.
+               // Dequeued under the lock; an abort may have emptied the queue since the loop above
+               // broke out.
+               if (m_CommandQueue.Count == 0)
+               {
+                  continue;
+               }
                cmd = (CEasyCommunicationCommand)m_CommandQueue.Dequeue();
+               m_RunningCommand = cmd;
             }
             // An abort that arrived after the dequeue drops this command without running it.
             if (m_bAbortAll)
@@ -174,15 +183,20 @@ namespace IXRIRIO.TrovisView4Logic
                if (cmd is CReadItemCommand)
                {
                   // Enforces the read distance by polling every 20 ms. An abort during the wait
-                  // clears the flag but the read still runs.
+                  // drops the read without running it.
                   while ((DateTime.Now - m_lastReadCommand).TotalMilliseconds < m_nReadCommandDistance )
                   {
                      Thread.Sleep(20);
                      if (m_bAbortAll)
                      {
-                        m_bAbortAll = false;
-                        m_bSyncDone = true;
+                        break;
                      }
+                  }
+                  if (m_bAbortAll)
+                  {
+                     m_bAbortAll = false;
+                     m_bSyncDone = true;
+                     continue;
                   }
                }
                cmd.executeCommand(m_SdcBaseGUI);
@@ -348,8 +362,8 @@ namespace IXRIRIO.TrovisView4Logic
       /// -----------------------------------------------------------------------
       public bool isDeviceConnected()
       {
-         // Waits on the command's own done flag rather than the shared sync flags, so an abort or
-         // error that clears the queue first leaves this loop waiting.
+         // Waits on the command's own done flag rather than the shared sync flags, and stops
+         // waiting when the command was dropped without running.
          CIsDeviceConnectedCommand cmd = new CIsDeviceConnectedCommand();
          lock (this)
          {
@@ -359,6 +373,13 @@ namespace IXRIRIO.TrovisView4Logic
          // Done is set in executeCommand's finally block, even when the connection query throws.
          while (!cmd.done)
          {
+            lock (this)
+            {
+               if (!cmd.done && m_RunningCommand != cmd && !m_CommandQueue.Contains(cmd))
+               {
+                  break;
+               }
+            }
             if (m_IInvokeObject != null)
             {
                m_IInvokeObject.pumpInvokes();
@@ -385,8 +406,8 @@ namespace IXRIRIO.TrovisView4Logic
          cmd.invokeObject = m_IInvokeObject;
          m_bSyncDone = false;
          // Unlike the read, the write needs no result value; success is judged only by the error
-         // flag.
-         m_bSyncError = false;
+         // flag, which the callback clears once the write has been reported.
+         m_bSyncError = true;
          lock (this)
          {
             m_CommandQueue.Enqueue(cmd);
@@ -404,8 +425,8 @@ namespace IXRIRIO.TrovisView4Logic
             }
             Thread.Sleep(20);
          }
-         // An abort sets m_bSyncDone without setting m_bSyncError, so an aborted write returns
-         // true.
+         // An abort sets m_bSyncDone without the callback clearing m_bSyncError, so an aborted
+         // write returns false.
          return !m_bSyncError;
       }
 
@@ -415,6 +436,7 @@ namespace IXRIRIO.TrovisView4Logic
       /// -----------------------------------------------------------------------
       private void writeItemSyncCallback(object e, IWriteItemEventArg a_args)
       {
+         m_bSyncError = false;
          m_bSyncDone = true;
       }
 

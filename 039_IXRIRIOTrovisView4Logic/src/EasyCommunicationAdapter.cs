@@ -224,7 +224,7 @@ namespace IXRIRIO.TrovisView4Logic
       public bool writeSyncWithMessageQueue(string a_strItem, string a_strValue)
       {
          m_Thread.setErrorEventHandler(errorResultEvent);
-         // Returns false if the command threw while executing or reporting, and true when an abort
+         // Returns false if the command threw while executing or reporting, or when an abort
          // ended the wait.
          return m_Thread.writeItemSyncWithMessageQueue(a_strItem, a_strValue);
       }
