@@ -2672,7 +2672,7 @@ namespace IXRIRIO.TrovisView4Logic
 				{
 					break;
 				}
-				parentDirectory = getNextVisibleParentDirectory(parentDirectory);
+				parentDirectory = parentDirectory.parentDirectoryTreeNode == null ? null : getNextVisibleParentDirectory((ITV4DirectoryTreeNode)parentDirectory.parentDirectoryTreeNode);
 			}
 			if (parentDirectory == null)
 			{
