@@ -182,8 +182,12 @@ namespace IXRIRIO.TrovisView4Logic
             if (m_languageTable == null)
             {
                 // If language or path is still unset, loading returns early and the table stays
-                // null, so the lookup below throws NullReferenceException.
+                // null, so the ID is returned as unknown.
                 loadLanguageTable();
+                if (m_languageTable == null)
+                {
+                    return "$" + strID;
+                }
             }
 
             int nRecord = m_languageTable.findRowIndex(0, strID);

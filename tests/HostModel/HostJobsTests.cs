@@ -58,6 +58,8 @@ namespace IXRIRIO.Tests.HostModel
 				Assert.Equal(-1, CKernel.database.versionTable.getVersionIndexForVersionNr(9));
 			});
 			Assert.Throws<FileNotFoundException>(() => new CModuleDatabase(Path.GetTempPath(), "Trovis5007", "eng"));
+			// a module opened before a language is chosen shows its texts by their ID
+			Assert.Equal("$130", new CModuleDatabase(CKernel.MODULE, null).translateString(130));
 		}
 
 		[Fact]
