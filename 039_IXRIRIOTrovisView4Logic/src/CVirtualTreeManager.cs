@@ -532,6 +532,7 @@ namespace IXRIRIO.TrovisView4Logic
                 m_currentTreeTable.nodeList[m_currentTreeTable.nodeList.Count - 1] is CVirtualLinkedParameterTreeNode ||
                 m_currentTreeTable.nodeList[m_currentTreeTable.nodeList.Count - 1] is CVirtualLinkedDirectoryTreeNode ||
                 m_currentTreeTable.nodeList[m_currentTreeTable.nodeList.Count - 1] is CVirtualSeparatorTreeNode ||
+                m_currentTreeTable.nodeList[m_currentTreeTable.nodeList.Count - 1] is CVirtualLinkedSeparatorTreeNode ||
                 m_currentTreeTable.nodeList[m_currentTreeTable.nodeList.Count - 1] is CVirtualParameterTreeNode)
             {
                 // Only trailing virtual nodes are removed from the list. The add methods append to
@@ -1300,7 +1301,8 @@ namespace IXRIRIO.TrovisView4Logic
                 // for virtual directories and separators it is their directory or separator ID,
                 // and for links it is the tree node ID of the linked entry. It is also the key
                 // into the language and parameter tables.
-                int nLinkedID = Int32.Parse(treeTable.getItem("LinkedID", row));
+                int nLinkedID;
+                Int32.TryParse(treeTable.getItem("LinkedID", row), out nLinkedID);
 
                 // Create new tree node out of information in tree table
                 switch (treeTable.getItem("LinkedType", row))

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using IXRIRIO.CoreObjects;
 using IXRIRIO.Tests.HostModel;
+using IXRIRIO.TrovisView4Logic.Database;
 using IXRIRIO.TurboDataSet;
 using IXRIRIO.TV4Interfaces;
 using Xunit;
@@ -45,6 +46,42 @@ namespace IXRIRIO.Tests.HostCommunication
 				Assert.Equal(new[] { "Diameter", "Level", "Medium" }, names(loaded));
 				Assert.Equal("40", loaded.childNodes[1].treeItemParameter.Value);
 				manager.deleteVirtualTreeNode(loaded);
+			});
+		}
+
+		/// <summary>A tree saved with the module's own folders in it, which are written without a linked ID, loads again.</summary>
+		[Fact]
+		public void aTreeSavedWithTheModulesOwnFoldersLoadsAgain()
+		{
+			CKernel.run(() =>
+			{
+				IDirectoryType type = CNormalDirectoryType.singelton;
+				ITV4DirectoryTreeNode folder = manager.createVirtualDirectory((IBaseDirectoryTreeNode)node(1), type);
+				((ITV4Directory)folder.treeItemDirectory).currentLanguageName = "Mine";
+				CTurboDataSet dataset = new CTurboDataSet();
+				manager.saveVirtualTreeToDataset(dataset, type);
+				manager.deleteVirtualTreeNode(folder);
+
+				manager.loadVirtualTreeFromDataset(dataset, type);
+				IBaseTreeNode loaded = node(1).childNodes.Last();
+				Assert.Equal("Mine", loaded.treeItemDirectory.name);
+				manager.deleteVirtualTreeNode(loaded);
+			});
+		}
+
+		/// <summary>A version switch removes the user's folders from the node list also when a linked separator was added last.</summary>
+		[Fact]
+		public void versionSwitchRemovesTheUsersNodesWhenALinkedSeparatorWasAddedLast()
+		{
+			CKernel.run(() =>
+			{
+				CUserDirectoryType type = new CUserDirectoryType();
+				var nodes = CKernel.database.currentTreeTable.nodeList;
+				ITV4DirectoryTreeNode folder = manager.createVirtualDirectory((IBaseDirectoryTreeNode)node(0), type);
+				ITV4TreeNode separator = manager.addVirtualTreeNode(folder, node(5), type, true);
+				manager.setVersion(1);
+				Assert.DoesNotContain(folder, nodes);
+				Assert.DoesNotContain(separator, nodes);
 			});
 		}
 	}
