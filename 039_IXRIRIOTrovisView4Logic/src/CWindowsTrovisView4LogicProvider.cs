@@ -48,13 +48,13 @@ namespace IXRIRIO.TrovisView4Logic
         }
 
         /// <summary>
-        /// Splits a packed decimal version number. Below 1000000: 123045 gives 1.23.45. From
-        /// 1000000 on, the major part takes 10^7 and the build five digits: 12345678 gives
+        /// Splits a packed decimal version number. Below 10000000: 123045 gives 1.23.45. From
+        /// 10000000 on, the major part takes 10^7 and the build five digits: 12345678 gives
         /// 1.23.45678.
         /// </summary>
         private static Version splitVersionParts(int a_nVersion)
         {
-            if (a_nVersion >= 1000000)
+            if (a_nVersion >= 10000000)
                 return new Version(a_nVersion / 10000000, (a_nVersion % 10000000) / 100000, a_nVersion % 100000);
             else
                 return new Version(a_nVersion / 100000, (a_nVersion % 100000) / 1000, a_nVersion % 1000);
