@@ -84,8 +84,10 @@ namespace IXRIRIO.TWizard
         private void m_ctrlMediaElement_MediaOpened(object sender, RoutedEventArgs e)
         {
             // The slider range is in seconds; a 90-second clip gives a maximum of 90.
+            this.m_bInTimerTick = true;
             this.m_ctrlSlider.Maximum = this.m_ctrlMediaElement.NaturalDuration.TimeSpan.TotalSeconds;
             this.m_ctrlSlider.Value = 0;
+            this.m_bInTimerTick = false;
         }
 
         private void m_ctrlSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
