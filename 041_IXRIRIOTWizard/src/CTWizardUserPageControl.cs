@@ -75,7 +75,7 @@ namespace IXRIRIO.TWizard
             if (a_entry.layoutEntryType == CTWizardLayoutEntryType.MediaPlayer)
             {
                 String strPath = m_valueResolver.parseText(((CLString)a_entry.Value.entryValue).rawValue, true);
-                if (!strPath.ToLower().StartsWith("http://"))
+                if (!strPath.ToLower().StartsWith("http://") && !strPath.ToLower().StartsWith("https://"))
                     strPath = System.IO.Path.Combine(m_strImageDirectory, strPath);
 
                 ((CMediaPlayer)a_frameworkElement).openFile(strPath);
