@@ -164,6 +164,22 @@ namespace IXRIRIO.TWizard.Editor
       // Starting at -1 lets a first ID of 0 pass unchanged.
       int vLastID = -1;
 
+      // In choice mode the entry that holds the default is found before renumbering, so the
+      // default can follow that entry to its new ID.
+      CChoiceTable vChoiceTable = currentLayoutTable as CChoiceTable;
+      CLayoutTableEntry vDefaultEntry = null;
+      if (choiceMode && vChoiceTable != null)
+      {
+        foreach (CLayoutTableEntry vEntry in currentLayoutTable.layoutEntries)
+        {
+          if (vEntry.id == vChoiceTable.defaultValue)
+          {
+            vDefaultEntry = vEntry;
+            break;
+          }
+        }
+      }
+
       foreach (CLayoutTableEntry vLayoutEntry in currentLayoutTable.layoutEntries)
       {
         if (choiceMode)
@@ -182,6 +198,11 @@ namespace IXRIRIO.TWizard.Editor
         }
 
         vLastID = vLayoutEntry.id;
+      }
+
+      if (vDefaultEntry != null)
+      {
+        vChoiceTable.defaultValue = vDefaultEntry.id;
       }
     }
 
@@ -403,11 +424,10 @@ namespace IXRIRIO.TWizard.Editor
 
       // Index 0 has no preceding item, so only the top edge is marked there.
       vIndex--;
-      if (vIndex >= 0)
+      // get item at index; a virtualized row has no container and gets no mark
+      ListViewItem vBottomItem = vIndex >= 0 ? m_ctrlLayoutEntriesListView.ItemContainerGenerator.ContainerFromIndex(vIndex) as ListViewItem : null;
+      if (vBottomItem != null)
       {
-        // get item at index
-        ListViewItem vBottomItem = m_ctrlLayoutEntriesListView.ItemContainerGenerator.ContainerFromIndex(vIndex) as ListViewItem;
-
         // show target postion 
         LinearGradientBrush vLinearGradientBrush = ((LinearGradientBrush)vBottomItem.Background).Clone();
         vLinearGradientBrush.GradientStops[2].Color = Colors.DarkGray;
@@ -448,12 +468,27 @@ namespace IXRIRIO.TWizard.Editor
       Point vMousePosition = a_dragEventArgs.GetPosition(m_ctrlLayoutEntriesListView);
 
       int vIndex = 0;
+      bool vFoundContainer = false;
 
       // Counts the entries whose bottom edge is at or above the pointer. A pointer below all
       // entries yields Count, which means append.
       foreach (CLayoutTableEntry vLayoutEntry in currentLayoutTable.layoutEntries)
       {
         ListViewItem vItem = m_ctrlLayoutEntriesListView.ItemContainerGenerator.ContainerFromItem(vLayoutEntry) as ListViewItem;
+        if (vItem == null)
+        {
+          // Rows without a container lie above the visible rows until one with a container is
+          // seen, and below them afterwards.
+          if (vFoundContainer)
+          {
+            break;
+          }
+
+          vIndex++;
+          continue;
+        }
+
+        vFoundContainer = true;
         GeneralTransform vGeneralTransform = vItem.TransformToVisual(m_ctrlLayoutEntriesListView);
         Point vBottomLeftPosition = vGeneralTransform.Transform(new Point(0, vItem.ActualHeight));
         if (vBottomLeftPosition.Y > vMousePosition.Y)
