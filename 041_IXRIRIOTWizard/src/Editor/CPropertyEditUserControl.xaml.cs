@@ -31,6 +31,11 @@ namespace IXRIRIO.TWizard.Editor
         private static void layoutTableEntryPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             CPropertyEditUserControl ctrl = (CPropertyEditUserControl)d;
+            if (e.NewValue == null)
+            {
+                ctrl.availableProperties.Clear();
+                return;
+            }
             ctrl.updateAvailableProperties();
         }
 
