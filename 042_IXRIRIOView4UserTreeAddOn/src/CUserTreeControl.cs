@@ -253,10 +253,11 @@ namespace IXRIRIO.View4.UserTreeAddOn
                 }
 
 
-                // The combined list is rebuilt even after a failed parse, so any rows read before
-                // the error still show up.
-                rebuildCombinedRecentTreeList();
             }
+
+            // The combined list is rebuilt even after a failed parse, so any rows read before
+            // the error still show up.
+            rebuildCombinedRecentTreeList();
         }
 
         private void rebuildCombinedRecentTreeList()
@@ -670,8 +671,12 @@ namespace IXRIRIO.View4.UserTreeAddOn
         /// <returns>true - the dro target node is within the source node, false - the target is somewhere else</returns>
         private bool dropTargetIsInSource(ITV4DirectoryTreeNode a_dropTargetNode, ITV4DirectoryTreeNode a_dropSourceNode)
         {
-            // Only the ancestors of the target are checked, not the target itself; the loop stops
+            // The target itself and its ancestors are checked; the loop stops
             // at the root, which has no parent.
+            if (a_dropTargetNode == a_dropSourceNode)
+            {
+                return true;
+            }
             while (a_dropTargetNode.parentTreeNode != null)
             {
                 a_dropTargetNode = a_dropTargetNode.parentDirectoryTreeNode as ITV4DirectoryTreeNode;
