@@ -1,18 +1,19 @@
+using System;
+using System.Collections.Generic;
+
 namespace IXRIRIO.View4.LorraVia.Model
 {
     /// <summary>
-    /// Data record with a description only; it is shown through MockDataRecordViewModel.
+    /// A data record built from test data, with a description of the test case it stands for.
     /// </summary>
-    public class MockDataRecord
+    public class MockDataRecord : RenvirexExportDataRecord
     {
-        /// <summary>
-        /// Gets the description.
-        /// </summary>
-        public string Description
+        public String Description { get; }
+
+        public MockDataRecord(IDictionary<String, String> a_databaseData, String a_description)
+            : base(a_databaseData)
         {
-            get;
-            // The private setter lets callers outside this class only read the description.
-            private set;
+            this.Description = a_description;
         }
     }
 }
