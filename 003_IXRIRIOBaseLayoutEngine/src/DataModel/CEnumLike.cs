@@ -21,7 +21,7 @@ namespace IXRIRIO.BaseLayoutEngine.DataModel
                     {
                         foreach (FieldInfo fieldInfo in t.GetFields(BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly))
                         {
-                            if (fieldInfo.GetValue(null) == (object)this)
+                            if (fieldInfo.GetValue(null) == this)
                             {
                                 m_strName = fieldInfo.Name;
                                 break;
