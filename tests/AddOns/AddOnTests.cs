@@ -60,7 +60,7 @@ namespace IXRIRIO.Tests.AddOns
 		}
 
 		/// <summary>
-		/// 041 job 1: TWizard, created and set up as loadAddOns does with its TV4Families.xml entry, does nothing for
+		/// TWizard, created and set up as loadAddOns does with its TV4Families.xml entry, does nothing for
 		/// a module without its key (no menu or toolbar items); with the key it reads the wizard the key names (and
 		/// then makes its toolbar button and menu entry, WPF controls that Mono can't make).
 		/// </summary>
@@ -94,7 +94,7 @@ namespace IXRIRIO.Tests.AddOns
 		}
 
 		/// <summary>
-		/// 041/018 job 2: the Trovis5007 module's shipped wizard and info window, found through the keys its
+		/// The Trovis5007 module's shipped wizard and info window, found through the keys its
 		/// installation writes and read by the add-ons' data models: the wizard's pages follow its choice, its
 		/// folder page names the container folder and its texts show the container's values; the info window's
 		/// text shows the diameter and its link button edits the diameter's tree node.
@@ -154,7 +154,7 @@ namespace IXRIRIO.Tests.AddOns
 		}
 
 		/// <summary>
-		/// 024 job 3: the script list is loaded and saved per version: on a change to version 2 the list of version 1
+		/// The script list is loaded and saved per version: on a change to version 2 the list of version 1
 		/// is kept under 1 and version 2's is shown, and what the user adds then is saved under 2. The add-on is made
 		/// without its WPF controls (Mono can't make them), its list and database set as its constructor and
 		/// setDatabase set them, and its handler on the host's version change as setDatabase adds it.
@@ -215,7 +215,7 @@ namespace IXRIRIO.Tests.AddOns
 			}
 		}
 
-		/// <summary>024 job 1: a Python script sees the open module as db and the kernel as tv4, and changes both.</summary>
+		/// <summary>A Python script sees the open module as db and the kernel as tv4, and changes both.</summary>
 		[Fact]
 		public void scriptChangesTheOpenModule()
 		{
@@ -232,7 +232,7 @@ namespace IXRIRIO.Tests.AddOns
 			File.Delete(strScript);
 		}
 
-		/// <summary>018 job 2: the info window's _MAIN settings and _LINKS table as a definition file holds them.</summary>
+		/// <summary>The info window's _MAIN settings and _LINKS table as a definition file holds them.</summary>
 		[Fact]
 		public void infoWindowDefinitionIsRead()
 		{

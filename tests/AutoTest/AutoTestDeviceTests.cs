@@ -12,7 +12,7 @@ namespace IXRIRIO.Tests.AutoTest
 	[Collection("HostCommunication")]
 	public class AutoTestDeviceTests
 	{
-		/// <summary>Issue 17 job 6: the watch step's expected-value read on a silent device records the failure and calls back once.</summary>
+		/// <summary>The watch step's expected-value read on a silent device records the failure and calls back once.</summary>
 		[Fact]
 		public void watchStepCallsBackOnceWhenTheDeviceIsSilent()
 		{

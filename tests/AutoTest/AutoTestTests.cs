@@ -22,7 +22,7 @@ using Xunit;
 
 namespace IXRIRIO.Tests.AutoTest
 {
-	/// <summary>The jobs of the AutoTest add-on (002) that run under Mono (numbers of shared/gaps/002-autotest.md B), on the shipped Trovis5007 module.</summary>
+	/// <summary>The jobs of the AutoTest add-on (002) that run under Mono, on the shipped Trovis5007 module.</summary>
 	[Collection("HostModel")]
 	public class AutoTestTests
 	{
@@ -130,7 +130,7 @@ namespace IXRIRIO.Tests.AutoTest
 		}
 
 		/// <summary>
-		/// Issues 22 and 25: the control-file editor's buttons (New, Load, Save, Save As; the list's "+" and Save) are resolved
+		/// The control-file editor's buttons (New, Load, Save, Save As; the list's "+" and Save) are resolved
 		/// as their XAML binds them, against the window's view model or the list's DataContext (the open control), with the
 		/// Tag their click handler fills or the open control file's path. Through them a control file of two tests is loaded,
 		/// a test added in the list, saved, saved as a new file and read back; New gives one empty control.
@@ -219,7 +219,7 @@ namespace IXRIRIO.Tests.AutoTest
 			});
 		}
 
-		/// <summary>Issue 17 job 4: the add-on's settings (TestCreationDisabled) are the values of its own key under the module.</summary>
+		/// <summary>The add-on's settings (TestCreationDisabled) are the values of its own key under the module.</summary>
 		[Fact]
 		public void settingsAreReadFromTheAddOnsKey()
 		{
@@ -237,7 +237,7 @@ namespace IXRIRIO.Tests.AutoTest
 			});
 		}
 
-		/// <summary>Issue 17 job 5: a batch run's e-mail report goes to the mail server View4's App.config names, with its log attached.</summary>
+		/// <summary>A batch run's e-mail report goes to the mail server View4's App.config names, with its log attached.</summary>
 		[Fact]
 		public void emailReportReachesTheConfiguredServer()
 		{

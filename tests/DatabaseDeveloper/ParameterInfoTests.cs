@@ -43,7 +43,7 @@ namespace IXRIRIO.Tests.DatabaseDeveloper
 		}
 
 		/// <summary>
-		/// Issue 18, job 1: each two-way flag box of CParameterInfoControl.xaml binds a settable member of the node or
+		/// Each two-way flag box of CParameterInfoControl.xaml binds a settable member of the node or
 		/// its parameter (WPF refuses a two-way binding to a read-only one) that reads and sets the model's flag.
 		/// </summary>
 		[Fact]

@@ -7,9 +7,9 @@ namespace IXRIRIO.Tests.DeviceModules
 {
 	public class TroDatabaseCompilerTests
 	{
-		/// <summary>Job 18 (033): a failed compile of a database function is reported with the lines around the first error.</summary>
+		/// <summary>033: a failed compile of a database function is reported with the lines around the first error.</summary>
 		[Fact]
-		public void job18_compileErrorShowsTheSource()
+		public void compileErrorShowsTheSource()
 		{
 			string strSource = "class CFunctions\r\n{\r\n  int m_n = ;\r\n}";
 			CCompileErrorException e = new CCompileErrorException(strSource, CSharpSyntaxTree.ParseText(strSource).GetDiagnostics().ToList());

@@ -5,12 +5,12 @@ using Xunit;
 
 namespace IXRIRIO.Tests.DeviceModules
 {
-	/// <summary>The 500x module's logic that runs without its windows (shared/gaps/035-036-033-device-modules.md B).</summary>
+	/// <summary>The 500x module's logic that runs without its windows.</summary>
 	[Collection("HostModel")]
 	public class Trovis500xTests
 	{
 		[Fact]
-		public void job10_permissibleLevelForAVolume()
+		public void permissibleLevelForAVolume()
 		{
 			CKernel.run(() =>
 			{

@@ -48,9 +48,9 @@ namespace IXRIRIO.Tests.DeviceModules
 			public void Dispose() { }
 		}
 
-		/// <summary>Job 1 (037): a form is saved to a stream in the parameter-file format and loaded again; a stream of another kind leaves the form as it was.</summary>
+		/// <summary>037: a form is saved to a stream in the parameter-file format and loaded again; a stream of another kind leaves the form as it was.</summary>
 		[Fact]
-		public void job1_interactiveFormThroughAStream()
+		public void interactiveFormThroughAStream()
 		{
 			MemoryStream stream = new MemoryStream();
 			new CForm { text = "curve 3" }.writeToStream(stream);

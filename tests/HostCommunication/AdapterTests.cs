@@ -6,12 +6,12 @@ using static IXRIRIO.Tests.HostCommunication.CHost;
 
 namespace IXRIRIO.Tests.HostCommunication
 {
-	/// <summary>Jobs 19 and 20: delegates in the communication queue, and the add-ons' easy communication adapter.</summary>
+	/// <summary>Delegates in the communication queue, and the add-ons' easy communication adapter.</summary>
 	[Collection("HostCommunication")]
 	public class AdapterTests
 	{
 		[Fact]
-		public void job19_delegateRunsInTheQueue_job20_adapterReadsAndWritesSyncAndAsync()
+		public void delegateRunsInTheQueue_adapterReadsAndWritesSyncAndAsync()
 		{
 			run(() =>
 			{

@@ -10,12 +10,12 @@ using static IXRIRIO.Tests.HostCommunication.CHost;
 
 namespace IXRIRIO.Tests.HostCommunication
 {
-	/// <summary>The host's communication jobs (numbers of shared/gaps/039-host-logic.md B) on the shipped Trovis5007 module.</summary>
+	/// <summary>The host's communication jobs on the shipped Trovis5007 module.</summary>
 	[Collection("HostCommunication")]
 	public class HostCommunicationTests
 	{
 		[Fact]
-		public void job8_6_7_connectReadAndWriteTheDeviceThroughTheScsServer()
+		public void connectReadAndWriteTheDeviceThroughTheScsServer()
 		{
 			run(() =>
 			{

@@ -6,12 +6,12 @@ using static IXRIRIO.Tests.HostCommunication.CHost;
 
 namespace IXRIRIO.Tests.HostCommunication
 {
-	/// <summary>Jobs 7 and 6 once over the memory pen's file, the module's memory module protocol.</summary>
+	/// <summary>A write and a read once over the memory pen's file, the module's memory module protocol.</summary>
 	[Collection("HostCommunication")]
 	public class MemoryPenRunTests
 	{
 		[Fact]
-		public void job7_6_writeAndReadBackThroughTheMemoryPenFile()
+		public void writeAndReadBackThroughTheMemoryPenFile()
 		{
 			string strFile = Path.GetTempFileName();
 			File.WriteAllBytes(strFile, new byte[2048]);
@@ -32,7 +32,7 @@ namespace IXRIRIO.Tests.HostCommunication
 			});
 		}
 
-		/// <summary>Issue 15 job 5: a complete write onto a blank pen (a new file), then a complete read of it.</summary>
+		/// <summary>A complete write onto a blank pen (a new file), then a complete read of it.</summary>
 		[Fact]
 		public void completeWriteAndReadOfABlankPen()
 		{

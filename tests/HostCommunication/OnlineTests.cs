@@ -8,12 +8,12 @@ using static IXRIRIO.Tests.HostCommunication.CHost;
 
 namespace IXRIRIO.Tests.HostCommunication
 {
-	/// <summary>Job 9, online mode, and job 28, the parameter filter events.</summary>
+	/// <summary>Online mode, and the parameter filter events.</summary>
 	[Collection("HostCommunication")]
 	public class OnlineTests
 	{
 		[Fact]
-		public void job9_onlineModePollsWritesAndEndsOnADeviceError()
+		public void onlineModePollsWritesAndEndsOnADeviceError()
 		{
 			run(() =>
 			{
@@ -58,7 +58,7 @@ namespace IXRIRIO.Tests.HostCommunication
 		}
 
 		[Fact]
-		public void job28_filterEventsTakeParametersOutOfAReadSet()
+		public void filterEventsTakeParametersOutOfAReadSet()
 		{
 			run(() =>
 			{

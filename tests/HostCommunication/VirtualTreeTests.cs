@@ -10,7 +10,7 @@ using static IXRIRIO.Tests.HostCommunication.CHost;
 
 namespace IXRIRIO.Tests.HostCommunication
 {
-	/// <summary>Job 15: separators, value parameters, copied directories and reordering in the user's folders (saving a folder with a link: tests/HostModel).</summary>
+	/// <summary>Separators, value parameters, copied directories and reordering in the user's folders (saving a folder with a link: tests/HostModel).</summary>
 	[Collection("HostCommunication")]
 	public class VirtualTreeTests
 	{
@@ -20,7 +20,7 @@ namespace IXRIRIO.Tests.HostCommunication
 		}
 
 		[Fact]
-		public void job15_separatorsValueParametersAndCopiedDirectoriesAreReorderedSavedAndLoaded()
+		public void separatorsValueParametersAndCopiedDirectoriesAreReorderedSavedAndLoaded()
 		{
 			CKernel.run(() =>
 			{

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace IXRIRIO.Tests.HostModel
 {
-	/// <summary>The host jobs of 039 on the shipped Trovis5007 module (numbers of shared/gaps/039-host-logic.md B).</summary>
+	/// <summary>The host jobs of 039 on the shipped Trovis5007 module.</summary>
 	/// <summary>The type of a user's folders, as the user tree add-on has one.</summary>
 	internal class CUserDirectoryType : IDirectoryType
 	{
@@ -35,7 +35,7 @@ namespace IXRIRIO.Tests.HostModel
 		private static IBaseParameter parameter(int a_nID) { return CKernel.database.currentParameterTable.parameters[a_nID]; }
 
 		[Fact]
-		public void job1_kernelStartsWithDefaults_job11_29_versionSwitchAppliesSettings()
+		public void kernelStartsWithDefaults_versionSwitchAppliesSettings()
 		{
 			CKernel.run(() =>
 			{
@@ -63,7 +63,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job2_3_4_saveLoadAndExport()
+		public void saveLoadAndExport()
 		{
 			string strDir = Path.Combine(Path.GetTempPath(), "i8host");
 			Directory.CreateDirectory(strDir);
@@ -99,7 +99,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job2_11_filesOfAnotherDeviceOrUnknownVersionAreRefused()
+		public void filesOfAnotherDeviceOrUnknownVersionAreRefused()
 		{
 			string strOther = Path.Combine(Path.GetTempPath(), "i8other.tro"), strUnknown = Path.Combine(Path.GetTempPath(), "i8unknown.tro");
 			new CTroFile(new CTroProjectData(), new CTroHeaderData("Trovis9999", "1", 330, false, "test"), new CTroParameterData()).writeToFile(strOther);
@@ -112,7 +112,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job12_versionListOfTheModule()
+		public void versionListOfTheModule()
 		{
 			CVersionXMLParser parser = new CVersionXMLParser(CKernel.MODULE, "deu");
 			Assert.True(parser.languageSupported);
@@ -124,7 +124,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job13_setToMinMaxDefaultSparesLockedNodes()
+		public void setToMinMaxDefaultSparesLockedNodes()
 		{
 			CKernel.run(() =>
 			{
@@ -142,7 +142,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job14_navigationSkipsHiddenDirectories()
+		public void navigationSkipsHiddenDirectories()
 		{
 			CKernel.run(() =>
 			{
@@ -161,7 +161,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job16_treeContextMenuFollowsOnlineState()
+		public void treeContextMenuFollowsOnlineState()
 		{
 			CKernel.run(() =>
 			{
@@ -178,7 +178,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job17_rebuildEventsComeOnTheTimerAfterTheDebounce()
+		public void rebuildEventsComeOnTheTimerAfterTheDebounce()
 		{
 			CKernel.run(() =>
 			{
@@ -203,7 +203,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job18_commandBusCallsEveryRegisteredDelegate()
+		public void commandBusCallsEveryRegisteredDelegate()
 		{
 			List<string> calls = new List<string>();
 			CKernel.manager.registerCommand("i8.echo", new Action<string>(s => calls.Add("a" + s)));
@@ -214,7 +214,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job23_24_25_26_helpFileNameLanguageAndVersionInfo()
+		public void helpFileNameLanguageAndVersionInfo()
 		{
 			CKernel.run(() =>
 			{
@@ -248,7 +248,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job27_modifiedStateAndSaveRequired()
+		public void modifiedStateAndSaveRequired()
 		{
 			CKernel.run(() =>
 			{
@@ -268,7 +268,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job15_userTreeIsSavedAndLoadedAgain()
+		public void userTreeIsSavedAndLoadedAgain()
 		{
 			CKernel.run(() =>
 			{

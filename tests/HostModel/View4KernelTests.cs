@@ -6,7 +6,7 @@ using Xunit;
 
 namespace IXRIRIO.Tests.HostModel
 {
-	/// <summary>The kernel side of View4's main window on the shipped Trovis5007 module (issue 15, jobs 1, 2, 6).</summary>
+	/// <summary>The kernel side of View4's main window on the shipped Trovis5007 module: its module menu, an offline edit and the filling limit.</summary>
 	[Collection("HostModel")]
 	public class View4KernelTests
 	{
@@ -31,7 +31,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job1_theModuleMenuOfVersion2RunsAnEntryByItsIndex()
+		public void theModuleMenuOfVersion2RunsAnEntryByItsIndex()
 		{
 			CKernel.run(() =>
 			{
@@ -45,7 +45,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job2_aDeviceParameterIsEditedOffline()
+		public void aDeviceParameterIsEditedOffline()
 		{
 			CKernel.run(() =>
 			{
@@ -57,7 +57,7 @@ namespace IXRIRIO.Tests.HostModel
 		}
 
 		[Fact]
-		public void job6_theFillingLimitRecomputesThePermissibleVolume()
+		public void theFillingLimitRecomputesThePermissibleVolume()
 		{
 			CKernel.run(() =>
 			{

@@ -32,7 +32,7 @@ namespace IXRIRIO.Tests.LayoutEngine
 		}
 
 		/// <summary>
-		/// 041 job 4 and the conditions of job 2: a wizard definition as pages of their kinds, choices
+		/// 041: a wizard definition as pages of their kinds, choices
 		/// and links between them, the same after save and reload; a NextPage condition over a choice
 		/// follows the choice.
 		/// </summary>

@@ -124,7 +124,7 @@ namespace IXRIRIO.Tests.LorraVia
 			public IWin32Window Owner => null;
 		}
 
-		/// <summary>Issue 17 job 8: an order of the shipped mock database exports through validation to a saved parameter file, its protocol beside it.</summary>
+		/// <summary>An order of the shipped mock database exports through validation to a saved parameter file, its protocol beside it.</summary>
 		[Fact]
 		public void mockOrderExportsToASavedParameterFile()
 		{

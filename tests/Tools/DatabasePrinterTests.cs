@@ -8,7 +8,7 @@ namespace IXRIRIO.Tests.Tools
     [Collection("HostModel")]
     public class DatabasePrinterTests
     {
-        // Job 034: the table of contents numbers each heading by its level ("2.1.") and, once the
+        // 034: the table of contents numbers each heading by its level ("2.1.") and, once the
         // cover and contents pages are known, moves every entry's page number past them.
         [Fact]
         public void contentsNumberHeadingsByLevelAndShiftPagesPastTheFrontPages()
@@ -26,7 +26,7 @@ namespace IXRIRIO.Tests.Tools
             Assert.Equal(new[] { 3, 4, 4, 5, 6, 6 }, contents.List.ConvertAll(i => i.PageNo).ToArray());
         }
 
-        // Job 055 for 034: the module's _LEVEL table fills the database's level table in its language; the
+        // 055 for 034: the module's _LEVEL table fills the database's level table in its language; the
         // printer's footer shows the name of the database's user level from it (GetCurrentLevel, which
         // stops on a level the table lacks; CTV4DatabasePrinter itself does not load under Mono).
         [Fact]

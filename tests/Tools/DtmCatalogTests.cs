@@ -6,7 +6,7 @@ namespace IXRIRIO.Tests.Tools
 {
     public class DtmCatalogTests
     {
-        // Job 011: after the DTM package is installed or uninstalled, the FDT catalogue flag in
+        // 011: after the DTM package is installed or uninstalled, the FDT catalogue flag in
         // HKLM changes (a new GUID each time) and the comment tells which step ran for which module.
         [Fact]
         public void installAndUninstallFlagTheDtmCatalogue()

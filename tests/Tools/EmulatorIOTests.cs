@@ -13,7 +13,7 @@ namespace IXRIRIO.Tests.Tools
     [Collection("HostModel")]
     public class EmulatorIOTests
     {
-        // Job 008: the add-on's connection learns a server's IOs, reads its outputs and writes its
+        // 008: the add-on's connection learns a server's IOs, reads its outputs and writes its
         // inputs (what readParameters/writeParameters do per connection); a server that is gone
         // makes the exchange throw, which the add-on turns into the parameters' error.
         [Fact]
@@ -43,7 +43,7 @@ namespace IXRIRIO.Tests.Tools
             Assert.ThrowsAny<System.Exception>(() => connection.sendReceive(0, false, null));
         }
 
-        // Issues 18 and 21: what the host does with a parameter as 008's addConnection (WPF) creates it from an in/out
+        // What the host does with a parameter as 008's addConnection (WPF) creates it from an in/out
         // pair: the input's range (0..16, not the output's 0..10), and 008's C format "%0.<decimals>lf" as the shown
         // decimals and the step (value 4 in "%0.1lf" shows "4.0", step 0.1).
         [Fact]

@@ -16,7 +16,7 @@ namespace IXRIRIO.Tests.ViewStart
 {
 	/// <summary>
 	/// What View4's start (CProgramm) joins to the kernel: the command line, the conversion to a connected device's
-	/// version and the question for a file of a version the module lacks (issue 15, jobs 7, 3, 4). Jobs 3 and 4 run in
+	/// version and the question for a file of a version the module lacks. The connect and the load run in
 	/// the View4 that ViewStartTests starts in its AppDomain (a further AppDomain makes Mono's runs of the other
 	/// AppDomain and SCS2 tests fail more often).
 	/// </summary>
@@ -36,7 +36,7 @@ namespace IXRIRIO.Tests.ViewStart
 		}
 
 		[Fact]
-		public void job7_aBadVersionOnTheCommandLineLeavesItUnset()
+		public void aBadVersionOnTheCommandLineLeavesItUnset()
 		{
 			string strModuleKey;
 			int nVersionNr;
@@ -45,7 +45,7 @@ namespace IXRIRIO.Tests.ViewStart
 			Assert.Equal(-1, nVersionNr);
 		}
 
-		/// <summary>For job 3, in the tests' own AppDomain: an SCS2 server with a device of version 2.50 on "COM78".</summary>
+		/// <summary>For the connect, in the tests' own AppDomain: an SCS2 server with a device of version 2.50 on "COM78".</summary>
 		internal static CTCPServer startServerWithADeviceOfVersion2(out int a_nPort)
 		{
 			CTCPServer server = ServerTests.startServer(out a_nPort);
@@ -57,7 +57,7 @@ namespace IXRIRIO.Tests.ViewStart
 			return server;
 		}
 
-		/// <summary>Job 3 in the started View4 (ViewStartTests): a device of version 2 answers the connect.</summary>
+		/// <summary>In the started View4 (ViewStartTests): a device of version 2 answers the connect.</summary>
 		internal static string connectToADeviceOfVersion2()
 		{
 			object nPort = AppDomain.CurrentDomain.GetData("port");
@@ -80,7 +80,7 @@ namespace IXRIRIO.Tests.ViewStart
 				+ (CProgramm.applicationControlManager.communicationManager.isDeviceConnectionOpen ? "open" : "closed");
 		}
 
-		/// <summary>Job 4 in the started View4 (ViewStartTests): a file of version 3 is loaded.</summary>
+		/// <summary>In the started View4 (ViewStartTests): a file of version 3 is loaded.</summary>
 		internal static string loadAFileOfVersion3()
 		{
 			CUser user = new CUser();

@@ -15,7 +15,7 @@ namespace IXRIRIO.Tests.ViewStart
 		/// View4's start as App runs it, up to the main window: the command line names module and version,
 		/// the installed module's database is set up (with the printer), the kernel started with its add-ons, and stopped again as the exit does.
 		/// It runs in an AppDomain of its own, as the kernel is a singleton that the host model tests start too.
-		/// Then the started View4 runs jobs 4 and 3 of issue 15 (View4HostTests). Job 3 loads the SSP SCM into the tests'
+		/// Then the started View4 loads a file of version 3 and connects to a device of version 2 (View4HostTests). The connect loads the SSP SCM into the tests'
 		/// domain, so this runs after the parallel tests, as Scs2FolderTests must load it first from SCS2's folder.
 		/// </summary>
 		[Fact]
@@ -28,8 +28,8 @@ namespace IXRIRIO.Tests.ViewStart
 			domain.DoCallBack(start);
 			server.stopServer();
 			Assert.Equal("Trovis5000\\Trovis5007 v2, 95, add-ons 0, edit, print, started", domain.GetData("result"));
-			Assert.Equal("loaded, 3300, The file was saved with another version.", domain.GetData("job4"));
-			Assert.Equal("version 2, connected 2 times, open", domain.GetData("job3"));
+			Assert.Equal("loaded, 3300, The file was saved with another version.", domain.GetData("loadAFileOfVersion3"));
+			Assert.Equal("version 2, connected 2 times, open", domain.GetData("connectToADeviceOfVersion2"));
 			AppDomain.Unload(domain);
 		}
 
@@ -47,9 +47,9 @@ namespace IXRIRIO.Tests.ViewStart
 				+ CProgramm.database.currentParameterTable.parameters[10].Value + ", add-ons " + CProgramm.applicationControlManager.addOns.Count
 				+ (CTV4ValueParameter.editDelegate != null && CProgramm.database.getAdditionalValue("MessageBoxProvider") is CView4MessageBoxProvider ? ", edit, " : ", ")
 				+ (CProgramm.applicationControlManager.printDirectoryCallback != null ? "print, " : "") + strStarted);
-			AppDomain.CurrentDomain.SetData("job4", View4HostTests.loadAFileOfVersion3());
+			AppDomain.CurrentDomain.SetData("loadAFileOfVersion3", View4HostTests.loadAFileOfVersion3());
 			CProgramm.applicationControlManager.setVersion(0);
-			AppDomain.CurrentDomain.SetData("job3", View4HostTests.connectToADeviceOfVersion2());
+			AppDomain.CurrentDomain.SetData("connectToADeviceOfVersion2", View4HostTests.connectToADeviceOfVersion2());
 			CProgramm.exit();
 		}
 	}
