@@ -5,7 +5,7 @@ using IXRIRIO.FLoad2BaseLib;
 using IXRIRIO.PureBaseTools;
 using Xunit;
 
-namespace IXRIRIO.Tests.Jobs
+namespace IXRIRIO.Tests.BaseTools
 {
     // Changes the current directory, so it runs alone.
     [CollectionDefinition("CurrentDirectory", DisableParallelization = true)]
