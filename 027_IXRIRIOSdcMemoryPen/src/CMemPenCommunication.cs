@@ -130,21 +130,7 @@ namespace IXRIRIO.SdcMemoryPen
 			// This is a dummy write that sets the address pointer, followed by a repeated start
 			// and a read from the same device.
 			byte nBaseAddress;
-			bool bSuccess = false;
-			int nRetry = 0;
-			while (!bSuccess)
-			{
-				if (nRetry > 100)
-				{
-					throw new Exception(m_rm.getString("strNoAnswerFromMempen"));
-				}
-				m_iic.sendStart();
-				if (a_bLargeEEprom)
-					bSuccess = sendLargeAddress(a_nAddress, true);
-				else
-					bSuccess = sendSmallAddress(a_nAddress, true);
-				nRetry++;
-			}
+			sendAddressUntilAcknowledged(a_nAddress, a_bLargeEEprom);
 			if (a_bLargeEEprom)
 			{
 				nBaseAddress = 0xA0;
@@ -167,6 +153,34 @@ namespace IXRIRIO.SdcMemoryPen
 			byte[] buffer = m_iic.receiveBytes(a_nLength, a_progressDelegate);
 			m_iic.sendStop();
 			return buffer;
+		}
+
+		/// <summary>
+		/// Sends a start and the address for writing until the EEPROM acknowledges it. This polls for
+		/// an ACK while a previous page is being written internally, and gives up after 102 attempts.
+		/// </summary>
+		private void sendAddressUntilAcknowledged(int a_nAddress, bool a_bLargeEEprom)
+		{
+			bool bSuccess = false;
+			int nRetry = 0;
+			while (!bSuccess)
+			{
+				if (nRetry > 100)
+				{
+					throw new Exception(m_rm.getString("strNoAnswerFromMempen"));
+				}
+
+				m_iic.sendStart();
+				if (a_bLargeEEprom)
+				{
+					bSuccess = sendLargeAddress(a_nAddress, true);
+				}
+				else
+				{
+					bSuccess = sendSmallAddress(a_nAddress, true);
+				}
+				nRetry++;
+			}
 		}
 
 		private bool sendLargeAddress(int a_nAddress, bool a_bWrite)
@@ -246,28 +260,7 @@ namespace IXRIRIO.SdcMemoryPen
 				// send I2C bus start command to initialize/restart writing
 				if (bStart || nCurAddress % nPageSize == 0)
 				{
-					bool bSuccess = false;
-					int nRetry = 0;
-					// This polls for an ACK while the previous page is being written internally.
-					// It gives up after 102 attempts.
-					while (!bSuccess)
-					{
-						if (nRetry > 100)
-						{
-							throw new Exception(m_rm.getString("strNoAnswerFromMempen"));
-						}
-
-						m_iic.sendStart();
-						if (a_bLargeEEprom)
-						{
-							bSuccess = sendLargeAddress(nCurAddress, true);
-						}
-						else
-						{
-							bSuccess = sendSmallAddress(nCurAddress, true);
-						}
-						nRetry++;
-					}
+					sendAddressUntilAcknowledged(nCurAddress, a_bLargeEEprom);
 					bStart = false;
 				}
 				//send I2C write command
