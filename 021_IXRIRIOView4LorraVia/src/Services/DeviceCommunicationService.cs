@@ -68,6 +68,17 @@ namespace IXRIRIO.View4.LorraVia.Services
     }
 
     /// <summary>
+    /// Takes the pending reads of a parameter out of the list before their callbacks run, so a read
+    /// started from a callback stays pending and the list is not changed while it is enumerated.
+    /// </summary>
+    private List<ReadCommunicationItem> takeReadCommunicationItems(string a_parameterId)
+    {
+      List<ReadCommunicationItem> l_matchingItems = m_readCommunicationItems.Where(a_communicationItem => a_communicationItem.ParameterId == a_parameterId).ToList();
+      m_readCommunicationItems.RemoveAll(a_communicationItem => a_communicationItem.ParameterId == a_parameterId);
+      return l_matchingItems;
+    }
+
+    /// <summary>
     /// Handles the <see cref="E:ErrorResultEvent" /> event.
     /// </summary>
     /// <param name="a_Sender">The a  sender.</param>
@@ -76,13 +87,9 @@ namespace IXRIRIO.View4.LorraVia.Services
     {
       lock (m_myLock)
       {
-        // All pending reads for the same parameter are answered by one result and then removed, so
+        // All pending reads for the same parameter are taken out and answered by one result, so
         // reading one parameter twice before it completes gives both callbacks the same answer.
-        List<ReadCommunicationItem> l_matchingItems = m_readCommunicationItems.Where(a_communicationItem => a_communicationItem.ParameterId == a_EventArgs.item).ToList();
-        // The matching items are taken out before the callbacks run, so a read started from a
-        // callback stays pending and the list is not changed while it is enumerated.
-        m_readCommunicationItems.RemoveAll(a_communicationItem => l_matchingItems.Contains(a_communicationItem));
-        foreach (ReadCommunicationItem l_communicationItem in l_matchingItems)
+        foreach (ReadCommunicationItem l_communicationItem in takeReadCommunicationItems(a_EventArgs.item))
         {
           l_communicationItem.Callback.Invoke(false, null, a_EventArgs.error);
         }
@@ -98,11 +105,7 @@ namespace IXRIRIO.View4.LorraVia.Services
     {
       lock (m_myLock)
       {
-        List<ReadCommunicationItem> l_matchingItems = m_readCommunicationItems.Where(a_communicationItem => a_communicationItem.ParameterId == a_ReadEventArgs.item).ToList();
-        // The matching items are taken out before the callbacks run, so a read started from a
-        // callback stays pending and the list is not changed while it is enumerated.
-        m_readCommunicationItems.RemoveAll(a_communicationItem => l_matchingItems.Contains(a_communicationItem));
-        foreach (ReadCommunicationItem l_communicationItem in l_matchingItems)
+        foreach (ReadCommunicationItem l_communicationItem in takeReadCommunicationItems(a_ReadEventArgs.item))
         {
           l_communicationItem.Callback.Invoke(true, a_ReadEventArgs.Value, null);
         }
