@@ -48,71 +48,69 @@ namespace IXRIRIO.View4.AutoTestAddOn
                     byte l_b = l_Byte;
                     if (l_b >= 128)
                     {
-                        // The row offset uses a fixed width of 128 columns, but the bit-line
-                        // offset uses the real width, so the layout only lines up when the widest
-                        // row is 128 bytes.
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 7)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 7)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 7)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 7)] = 0;
+                        // Each row is 8 pixel lines of the widest row's width.
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 7)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 7)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 7)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 7)] = 0;
                         // Each bit is cleared after it is drawn, so the next >= test sees only the
                         // lower bits; the tests must run from 128 down to 1.
                         l_b = (byte)(l_b & 127);
                     }
                     if (l_b >= 64)
                     {
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 6)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 6)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 6)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 6)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 6)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 6)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 6)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 6)] = 0;
                         l_b = (byte)(l_b & 191);
                     }
                     if (l_b >= 32)
                     {
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 5)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 5)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 5)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 5)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 5)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 5)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 5)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 5)] = 0;
                         l_b = (byte)(l_b & 223);
                     }
                     if (l_b >= 16)
                     {
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 4)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 4)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 4)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 4)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 4)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 4)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 4)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 4)] = 0;
                         l_b = (byte)(l_b & 239);
                     }
                     if (l_b >= 8)
                     {
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 3)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 3)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 3)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 3)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 3)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 3)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 3)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 3)] = 0;
                         l_b = (byte)(l_b & 247);
                     }
                     if (l_b >= 4)
                     {
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 2)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 2)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 2)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 2)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 2)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 2)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 2)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 2)] = 0;
                         l_b = (byte)(l_b & 251);
                     }
                     if (l_b >= 2)
                     {
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 1)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 1)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 1)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 1)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 1)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 1)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 1)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 1)] = 0;
                         l_b = (byte)(l_b & 253);
                     }
                     if (l_b >= 1)
                     {
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 0)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 0)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 0)] = 0;
-                        l_bPixelsArray[l_iYCoordinate * 128 * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 0)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + (l_iMaxLengthXCoordinate * 4 * 0)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 1 + (l_iMaxLengthXCoordinate * 4 * 0)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 2 + (l_iMaxLengthXCoordinate * 4 * 0)] = 0;
+                        l_bPixelsArray[l_iYCoordinate * l_iMaxLengthXCoordinate * 4 * 8 + l_iXCoordinate * 4 + 3 + (l_iMaxLengthXCoordinate * 4 * 0)] = 0;
                         l_b = (byte)(l_b & 254);
                     }
                     l_iXCoordinate++;
@@ -127,9 +125,8 @@ namespace IXRIRIO.View4.AutoTestAddOn
             {
                 for(int j=0; j < l_iMaxLengthXCoordinate; j++)
                 {
-                    // This copy reads one byte per pixel position from a buffer with 4 bytes per
-                    // pixel, so it holds only the first quarter of the BGRA data in order.
-                    l_bPixelsArray2Dim[j, i] = l_bPixelsArray[i * l_iMaxLengthXCoordinate + j];
+                    // The first of each pixel's 4 bytes: 0 for a set pixel, 255 for an unset one.
+                    l_bPixelsArray2Dim[j, i] = l_bPixelsArray[(i * l_iMaxLengthXCoordinate + j) * 4];
                 }
             }
             //Create the witeable bitmap, that is displayed to the user.
@@ -150,8 +147,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
         }
 
         /// <summary>
-        /// Splits a flat buffer into 8 rows of Length/8 bytes; the source offset i*128 only matches
-        /// when the buffer is 1024 bytes.
+        /// Splits a flat buffer into 8 rows of Length/8 bytes.
         /// </summary>
         public static CWriteableBitmapWithPixelsSavedInArray FlexPosBytesAsByteArray(byte[] a_Displaydata)
         {
@@ -161,7 +157,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
                 byte[] l_bInBytes = new byte[a_Displaydata.Length/8];
                 for (int j = 0; j < a_Displaydata.Length / 8; j++)
                 {
-                    l_bInBytes[j] = a_Displaydata[i * 128 + j];
+                    l_bInBytes[j] = a_Displaydata[i * (a_Displaydata.Length / 8) + j];
                 }
                 a_DiplayData.Add(l_bInBytes);
             }
