@@ -105,6 +105,20 @@ namespace IXRIRIO.Tests.AutoTest
 			});
 		}
 
+		/// <summary>A test sheet read as a test file keeps each table in its own list and is saved back with all four tables.</summary>
+		[Fact]
+		public void testFileKeepsItsTablesApartAndSavesAllFour()
+		{
+			CTestFile file = CTestFile.loadFromXml(writeSheet("sheetFile"));
+			Assert.Equal("HGT", file.configurationParameter.Single()[2]);
+			Assert.Equal("DIA", file.watchParameter.Single()[2]);
+
+			string strCopy = Path.Combine(s_strDir, "sheetFileCopy.xml");
+			file.Save(strCopy, null);
+			Assert.True(CTestFile.isTestFile(strCopy));
+			Assert.Equal("DIA", CTestFile.loadFromXml(strCopy).watchParameter.Single()[2]);
+		}
+
 		/// <summary>J12, J8: a control file made in the editor's model lists its tests with counts; the run expands it to one path a run.</summary>
 		[Fact]
 		public void controlFileListsItsTestsAndExpands()

@@ -11,7 +11,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.Funktionstest
   /// handles the file itself; this class maps tables to lists.
   /// </summary>
   public class CTestFile
-    : CTurboDataSetFileBase<CTestControlFile>
+    : CTurboDataSetFileBase<CTestFile>
   {
     #region Private Fields
     /// <summary>
@@ -131,7 +131,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.Funktionstest
 
       a_turboDataSet.getTable(WATCH_PARAM_TABLE).foreachRowDo(item =>
       {
-        m_configurationParameter.Add(item);
+        m_watchParameter.Add(item);
       });
 
       a_turboDataSet.getTable(START_PARAM_TABLE).foreachRowDo(item =>
@@ -141,7 +141,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.Funktionstest
 
       a_turboDataSet.getTable(CONFIGURE_PARAM_TABLE).foreachRowDo(item =>
       {
-        m_watchParameter.Add(item);
+        m_configurationParameter.Add(item);
       });
     }
 
@@ -162,6 +162,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.Funktionstest
       {
         turboDataTable.addRow(s);
       }
+      a_turboDataSet.addTable(turboDataTable);
 
       // Configure_Param
       turboDataTable = new CTurboDataTable(CONFIGURE_PARAM_TABLE);
@@ -174,6 +175,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.Funktionstest
       {
         turboDataTable.addRow(s);
       }
+      a_turboDataSet.addTable(turboDataTable);
 
       // Start_Param
       turboDataTable = new CTurboDataTable(START_PARAM_TABLE);
@@ -186,6 +188,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.Funktionstest
       {
         turboDataTable.addRow(s);
       }
+      a_turboDataSet.addTable(turboDataTable);
 
       // Watch_Param
       turboDataTable = new CTurboDataTable(WATCH_PARAM_TABLE);
@@ -198,6 +201,7 @@ namespace IXRIRIO.View4.AutoTestAddOn.Funktionstest
       {
         turboDataTable.addRow(s);
       }
+      a_turboDataSet.addTable(turboDataTable);
     }
     #endregion //OverridenMethods
 
