@@ -16,6 +16,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
     internal class CDisplayData
     {
         private Action m_callback;
+        private Action m_failedCallback;
         private ITestEnvironmentProvider m_TestEnvironmentProvider;
         private List <IBaseTreeNode> m_TreeNodesToRead = null;
         private CDisplaySnifferConnector m_SerialPort = null;
@@ -53,9 +54,10 @@ namespace IXRIRIO.View4.AutoTestAddOn
                 }
             }
         }
-        public void getDisplayDataViaSSP(Action a_Callback, List<int> a_TreenodeIds)
+        public void getDisplayDataViaSSP(Action a_Callback, List<int> a_TreenodeIds, Action a_FailedCallback)
         {
             m_callback = a_Callback;
+            m_failedCallback = a_FailedCallback;
             m_TreeNodesToRead = new List<IBaseTreeNode>();
             for(int i=0; i < a_TreenodeIds.Count(); i++) 
             {
@@ -63,7 +65,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
                 m_TreeNodesToRead.Add(database.currentTreeTable.nodeDictionary[a_TreenodeIds[i]]);
             }
             // This call only begins the read; DisplayData is filled later in
-            // readDisplayParamCallback.
+            // readDisplayParamCallback, or a_FailedCallback is called before a_Callback.
             appRemoteControl.beginReadTreeNodes(m_TreeNodesToRead, false, false, false, true, CAsyncCommResult.wrap(readDisplayParamCallback), "");
         }
         public bool getDisplayDataViaSPI(Action a_Callback)
@@ -99,6 +101,12 @@ namespace IXRIRIO.View4.AutoTestAddOn
         }
         private void readDisplayParamCallback(AsyncCommResult a_result, bool a_bVersionConverted, Object a_tag)
         {
+            if (a_result != AsyncCommResult.SUCCESSFUL || m_TreeNodesToRead.Any(node => node.treeItemParameter.errorMessage != null))
+            {
+                m_failedCallback.Invoke();
+                m_callback.Invoke();
+                return;
+            }
             DisplayData = new List<byte[]>();
             for (int i=0; i < m_TreeNodesToRead.Count(); i++)
             {

@@ -701,7 +701,9 @@ namespace IXRIRIO.View4.AutoTestAddOn
             if (a_strHowToGetDisplayData == "SSP")
             {
                 // These are the SSP addresses read to get the display content.
-                this.m_myDisplayData.getDisplayDataViaSSP(a_Callback, new List<int> { 173, 174, 175, 176, 177, 178, 179, 180 });
+                // A failed read is recorded, so the callback ends the test instead of reading again.
+                this.m_myDisplayData.getDisplayDataViaSSP(a_Callback, new List<int> { 173, 174, 175, 176, 177, 178, 179, 180 },
+                    () => this.failedObjects.Add(new CFailedObject(0, m_FunctionTestControlUnit.RM.getString("strErrOpenInSSP"))));
             }
             else if (a_strHowToGetDisplayData == "SPI")//another Else if for other Display types, like tV3
             {

@@ -182,10 +182,9 @@ namespace IXRIRIO.View4.AutoTestAddOn
             if(var2.Contains(".."))
             {
                 string[] fromToValue = var2.Split(new string[] { ".." }, StringSplitOptions.None);
-                // TryParse here uses the current culture but the comparison uses the invariant
-                // culture. If either bound fails to parse, var1 matches only when it equals one of
-                // the bound strings.
-                if(double.TryParse(fromToValue[0], out test) && double.TryParse(fromToValue[1], out test))
+                // The bounds and var1 are read as invariant-culture numbers. If one of them is no
+                // number, var1 matches only when it equals one of the bound strings.
+                if(double.TryParse(fromToValue[0], NumberStyles.Float, CultureInfo.InvariantCulture, out test) && double.TryParse(fromToValue[1], NumberStyles.Float, CultureInfo.InvariantCulture, out test) && double.TryParse(var1, NumberStyles.Float, CultureInfo.InvariantCulture, out test))
                 {
                     if(double.Parse(var1, System.Globalization.CultureInfo.InvariantCulture) >= double.Parse(fromToValue[0], CultureInfo.InvariantCulture) && double.Parse(var1, CultureInfo.InvariantCulture) <= double.Parse(fromToValue[1], CultureInfo.InvariantCulture))
                     {
@@ -210,10 +209,10 @@ namespace IXRIRIO.View4.AutoTestAddOn
             if(var2.Contains("<"))
             {
                 string[] array = var2.Split(new string[] { "<" }, StringSplitOptions.None);
-                // Only the text after the last "<" is used as the limit. If it is not numeric,
-                // var2 must match var1 exactly, including the "<".
+                // Only the text after the last "<" is used as the limit. If it or var1 is not
+                // numeric, var2 must match var1 exactly, including the "<".
                 var2 = array[array.Length - 1];
-                if(double.TryParse(var2, out test))
+                if(double.TryParse(var2, NumberStyles.Float, CultureInfo.InvariantCulture, out test) && double.TryParse(var1, NumberStyles.Float, CultureInfo.InvariantCulture, out test))
                 {
                     if (double.Parse(var1, System.Globalization.CultureInfo.InvariantCulture) < double.Parse(var2, CultureInfo.InvariantCulture))
                     {
@@ -240,7 +239,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
             {
                 string[] array = var2.Split(new string[] { ">" }, StringSplitOptions.None);
                 var2 = array[array.Length - 1];
-                if (double.TryParse(var2, out test))
+                if (double.TryParse(var2, NumberStyles.Float, CultureInfo.InvariantCulture, out test) && double.TryParse(var1, NumberStyles.Float, CultureInfo.InvariantCulture, out test))
                 {
                     if (double.Parse(var1, System.Globalization.CultureInfo.InvariantCulture) > double.Parse(var2, CultureInfo.InvariantCulture))
                     {

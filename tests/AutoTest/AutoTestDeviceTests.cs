@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using IXRIRIO.CoreObjects;
 using IXRIRIO.Tests.HostCommunication;
 using IXRIRIO.Tests.HostModel;
 using IXRIRIO.View4.AutoTestAddOn;
@@ -27,6 +30,59 @@ namespace IXRIRIO.Tests.AutoTest
 				CHost.waitFor(() => nCallbacks > 0);
 				Assert.Equal(1, nCallbacks);
 				Assert.StartsWith("Parameter DIA konnte nicht gelesen werden.", functionTest.failedObjects.Single().Test);
+			});
+		}
+
+		/// <summary>
+		/// The watch step compares a range or bound numerically only when the value is a number, read in the invariant
+		/// culture whatever the machine's culture is; a text value against a range is a mismatch, and the step calls back.
+		/// </summary>
+		[Fact]
+		public void watchStepComparesRangesAsInvariantNumbersAndTextAsAMismatch()
+		{
+			CHost.run(() =>
+			{
+				CFunctionTestControlUnit controlUnit = new CFunctionTestControlUnit(new AutoTestTests.CKernelEnvironment());
+				controlUnit.TestConfiguration = new CTestConfiguration(CKernel.database);
+				CFunctionTest functionTest = new CFunctionTest(controlUnit);
+				int nCallbacks = 0;
+				IBaseTreeNode tagNode = CKernel.database.currentTreeTable.getParameterTreeNodes(CHost.parameter(7)).First();
+				new CProofWatchParameterTestStep(functionTest, tagNode, new CMonitoringParameterItem(1, 7, tagNode.id, 0, "TAG", "", "", "1..10")).proofExpectedValue(() => nCallbacks++);
+				CHost.waitFor(() => nCallbacks > 0);
+				Assert.StartsWith("Der Parameter TAG hatte nach Funktionsende den Wert: TANK 7.", functionTest.failedObjects.Single().Test);
+
+				// the read's callback compares on another thread, in the machine's default culture
+				CultureInfo culture = CultureInfo.DefaultThreadCurrentCulture;
+				CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("fr-FR");
+				try
+				{
+					new CProofWatchParameterTestStep(functionTest, CHost.node(3), new CMonitoringParameterItem(1, 2, 3, 0, "DIA", "", "", "2499.5..2500.5")).proofExpectedValue(() => nCallbacks++);
+					CHost.waitFor(() => nCallbacks > 1);
+				}
+				finally
+				{
+					CultureInfo.DefaultThreadCurrentCulture = culture;
+				}
+				Assert.Single(functionTest.failedObjects);
+			});
+		}
+
+		/// <summary>A display read over SSP that fails records the failure, stores nothing and calls back once.</summary>
+		[Fact]
+		public void failedDisplayReadOverSspIsRecordedAndNotTakenAsTheScreen()
+		{
+			CHost.run(() =>
+			{
+				CFunctionTestControlUnit controlUnit = new CFunctionTestControlUnit(new AutoTestTests.CKernelEnvironment());
+				controlUnit.TestConfiguration = new CTestConfiguration(CKernel.database);
+				CDisplayData displayData = new CDisplayData(new CFunctionTest(controlUnit), null);
+				CHost.device.answers = false;
+				int nCallbacks = 0, nFailures = 0;
+				displayData.getDisplayDataViaSSP(() => nCallbacks++, new List<int> { 3 }, () => nFailures++);
+				CHost.waitFor(() => nCallbacks > 0);
+				Assert.Equal(new[] { 1, 1 }, new[] { nCallbacks, nFailures });
+				Assert.False(displayData.isDisplayDataActual);
+				Assert.Null(displayData.DisplayData);
 			});
 		}
 	}
