@@ -620,14 +620,13 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestControlCreation.ViewModel
 
             m_bIsCollectionChanging = true;
 
-            // On Reset the list is cleared first, so the loop that follows never runs and the
-            // children stay empty.
+            // On Reset the view models are rebuilt from the model's children.
             if (a_collectionChangedEventArgs.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
                 {
                 m_children.Clear();
-                foreach (ITestViewModelItem iter_itemViewModel in m_children)
+                foreach (ITestModelItem iter_item in m_testControlModel.children)
                     {
-                    m_children.Add(new CTestControlViewModel(iter_itemViewModel as CTestControlModel, null));
+                    m_children.Add(iter_item is CTestControlModel ? (ITestViewModelItem)new CTestControlViewModel((CTestControlModel)iter_item, this) : new CTestViewModel((CTestModel)iter_item, this));
                     }
                 }
             else
@@ -685,9 +684,9 @@ namespace IXRIRIO.View4.AutoTestAddOn.TestControlCreation.ViewModel
                     raisePropertyChangedEvent(a_propertyChangedEventArgs.PropertyName);
                     break;
                 case "children":
-                    // A "children" change on the model is treated as a Reset of the view model
-                    // list, which rebuilds the model children from the current view models.
-                    viewModel_children_CollectionChanged(this, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
+                    // A "children" change on the model is treated as a Reset of the model's list,
+                    // which rebuilds the view models from the model children.
+                    dataModel_children_CollectionChanged(this, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
                     break;
             }
         }
