@@ -198,8 +198,7 @@ namespace IXRIRIO.Trovis500x_TV4
         return;
       }
 
-      // Only IOException is caught here; parse errors from convertStringToDouble pass to the
-      // caller.
+      // An IOException or a value that convertStringToDouble can't read is shown to the user.
       try
       {
         String[] strRow = dataTable.getRow(a_nRowIndex);
@@ -220,6 +219,10 @@ namespace IXRIRIO.Trovis500x_TV4
       catch (System.IO.IOException ioException)
       {
         ((IMessageBoxProvider)m_applicationInfo.getAdditionalValue("MessageBoxProvider")).Show(ioException.Message, m_applicationInfo.applicationTitle, ProviderMessageBoxButtons.OK, ProviderMessageBoxIcon.Information);
+      }
+      catch (FormatException formatException)
+      {
+        ((IMessageBoxProvider)m_applicationInfo.getAdditionalValue("MessageBoxProvider")).Show(formatException.Message, m_applicationInfo.applicationTitle, ProviderMessageBoxButtons.OK, ProviderMessageBoxIcon.Information);
       }
     }
 
@@ -367,12 +370,16 @@ namespace IXRIRIO.Trovis500x_TV4
           if (a_table.getRowCount() > 0)
           {
             // The last ID plus one gives the new ID, so "7" becomes "8". An empty or non-numeric
-            // ID throws FormatException, which the IOException handler below does not catch.
-            strNewIndex = (int.Parse(
+            // last ID leaves "0", as in an empty table.
+            int nOldIndex;
+            if (int.TryParse(
                                       a_table.getRow(a_table.getRowCount() - 1)[a_table.indexOfColumn("ID")]          // old index
                                     , System.Globalization.NumberStyles.Integer
                                     , System.Globalization.CultureInfo.InvariantCulture
-                                    ) + 1).ToString();     // old index + 1 = new index
+                                    , out nOldIndex))
+            {
+              strNewIndex = (nOldIndex + 1).ToString();     // old index + 1 = new index
+            }
           }
 
           // The new row is appended, so getRowCount() - 1 addresses it in every setItem below.
