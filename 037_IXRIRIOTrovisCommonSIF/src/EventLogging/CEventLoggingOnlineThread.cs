@@ -112,16 +112,16 @@ namespace IXRIRIO.TrovisCommonSIF.EventLogging
                     {
                       m_parentSif.setArbitraryMessage ( EventLoggingStatusBarArbitraryMessages.ReadingSuccess );
 
-                      communicationItems.Clear ();
-                      readCompleted.Clear ();
-
-                      m_protocolAdapter.clearGroup ( dataGroupID );
-
                       // The read is committed only if the counter still equals its value when the
-                      // read started and a newer sample confirms it. Otherwise the parameter list
-                      // and the pending flag are kept.
+                      // read started and a newer sample confirms it. Otherwise the read, its items
+                      // and the pending flag are kept for the next pass.
                       if ( totalCounterForError == totalCounter && timeStampForError < item.timeStamp )
                       {
+                        communicationItems.Clear ();
+                        readCompleted.Clear ();
+
+                        m_protocolAdapter.clearGroup ( dataGroupID );
+
                         dataReadWriteParameterList.Clear ();
                         m_parentSif.bDataConsistence = true;
                         bDataReadingPending = false;
