@@ -168,12 +168,11 @@ namespace IXRIRIO.TrovisView4SettingsManager
 		public static string getUserLevelPassword(string a_strModuleFullKey, int a_nUserLevel)
 		{
 			string strLevelPassword = m_CurrentUserTrovisRegistry.readUserLevelPassword(a_strModuleFullKey, a_nUserLevel);
-			string str = CFamilyConfig.families[a_strModuleFullKey.Split('\\')[0]].modules[a_strModuleFullKey].getUserLevelPassword(a_nUserLevel);
 			if (strLevelPassword != null)
 			{
 				return strLevelPassword;
 			}
-			return str;
+			return CFamilyConfig.families[a_strModuleFullKey.Split('\\')[0]].modules[a_strModuleFullKey].getUserLevelPassword(a_nUserLevel);
 		}
 
 		//**************************************************************************************************

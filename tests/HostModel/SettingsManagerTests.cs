@@ -36,6 +36,10 @@ namespace IXRIRIO.Tests.HostModel
 
 			// a module unknown to the family config and the registry has no directory
 			Assert.Null(CSettingsManager.getModuleDirectory("Other\\Nothing", true));
+
+			// a user level password stored for a module the family config doesn't know
+			CSettingsManager.setUserLevelPassword("Other\\Stored", 2, "2222");
+			Assert.Equal("2222", CSettingsManager.getUserLevelPassword("Other\\Stored", 2));
 		}
 
 		[Fact]
