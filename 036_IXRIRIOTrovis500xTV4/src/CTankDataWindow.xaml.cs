@@ -366,6 +366,12 @@ namespace IXRIRIO.Trovis500x_TV4
                     ProviderMessageBoxButtons.OK,
                     ProviderMessageBoxIcon.Error);
             }
+            catch (FormatException formatException)
+            {
+                ((IMessageBoxProvider)m_applicationInfo.getAdditionalValue("MessageBoxProvider")).Show(formatException.Message, m_applicationInfo.applicationTitle,
+                    ProviderMessageBoxButtons.OK,
+                    ProviderMessageBoxIcon.Error);
+            }
         }
 
 
