@@ -266,7 +266,14 @@ namespace IXRIRIO.TrovisView4SettingsManager
 				return strFilenameFormat;
 			}
 
-			return CFamilyConfig.families[a_strModuleFullKey.Split('\\')[0]].modules[a_strModuleFullKey].getFilenameFormatString(a_strVersion);
+			// a module only in the registry gets what the family config gives for an absent value
+			CFamilyConfig family;
+			CModuleConfig module;
+			if (CFamilyConfig.families.TryGetValue(a_strModuleFullKey.Split('\\')[0], out family) && family.modules.TryGetValue(a_strModuleFullKey, out module))
+			{
+				return module.getFilenameFormatString(a_strVersion);
+			}
+			return "";
 		}
 
 		public static void setFilenameFormatString(string a_strModuleFullKey, string a_strVersion, string a_strFilenameFormat)
@@ -282,7 +289,14 @@ namespace IXRIRIO.TrovisView4SettingsManager
 				return (bool)nbIsFilenameFormatEnabled;
 			}
 
-			return CFamilyConfig.families[a_strModuleFullKey.Split('\\')[0]].modules[a_strModuleFullKey].isFilenameFormatEnabled;
+			// a module only in the registry gets what the family config gives for an absent value
+			CFamilyConfig family;
+			CModuleConfig module;
+			if (CFamilyConfig.families.TryGetValue(a_strModuleFullKey.Split('\\')[0], out family) && family.modules.TryGetValue(a_strModuleFullKey, out module))
+			{
+				return module.isFilenameFormatEnabled;
+			}
+			return false;
 		}
 
 		/// <summary>

@@ -37,7 +37,9 @@ namespace IXRIRIO.Tests.HostModel
 			// a module unknown to the family config and the registry has no directory
 			Assert.Null(CSettingsManager.getModuleDirectory("Other\\Nothing", true));
 
-			// a user level password stored for a module the family config doesn't know
+			// a module the family config doesn't know: no file name format until the user sets one, and his password
+			Assert.False(CSettingsManager.isFilenameFormatEnabled("Other\\Stored"));
+			Assert.Equal("", CSettingsManager.getFilenameFormatString("Other\\Stored", "1"));
 			CSettingsManager.setUserLevelPassword("Other\\Stored", 2, "2222");
 			Assert.Equal("2222", CSettingsManager.getUserLevelPassword("Other\\Stored", 2));
 		}
