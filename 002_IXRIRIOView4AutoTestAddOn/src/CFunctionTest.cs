@@ -873,6 +873,11 @@ namespace IXRIRIO.View4.AutoTestAddOn
             TestConfiguration.FunctionTestXML.errorText = "";
 
             this.ParameterListIndex = 0;
+            // A run repeated on the same loaded test starts its watch timeouts afresh.
+            foreach (CMonitoringParameterItem l_watchItem in TestConfiguration.monitoringParameterList)
+            {
+                l_watchItem.firstTimeProofed = DateTime.MinValue;
+            }
             this.StepCounter = myStepCounterEnum.configure;
             this.m_bDisplayIsChecked = false;
             this.isTestActive = true;
