@@ -433,6 +433,11 @@ namespace IXRIRIO.TrovisView4Logic
 			// version switch.
 			filenameManager.init(m_Database);
 
+			// The old version's tree nodes are gone, so an open directory restarts at the new root.
+			if (m_currentDirectory != null)
+			{
+				setCurrentDirectory((ITV4DirectoryTreeNode)m_Database.currentTreeTable.rootNode);
+			}
 			setInconsistentDeviceDataset();
 			onVersionChanged();
 		}

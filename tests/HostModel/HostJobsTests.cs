@@ -44,9 +44,12 @@ namespace IXRIRIO.Tests.HostModel
 				int nChanged = 0;
 				EventHandler handler = (s, e) => nChanged++;
 				CKernel.manager.versionChangedEvent += handler;
+				Assert.True(CKernel.manager.openDirectory((IBaseDirectoryTreeNode)node(8)));
 				CKernel.manager.setVersion(1);
 				CKernel.manager.versionChangedEvent -= handler;
 				Assert.Equal(1, nChanged);
+				// the open directory of the old version's tree gives way to the new root
+				Assert.Same(CKernel.database.currentTreeTable.rootNode, CKernel.manager.currentDirectory);
 				Assert.Equal(2, CKernel.database.versionTable.currentVersionNr);
 				Assert.Equal("95", parameter(10).Value);	// from Trovis5007_TV4Settings.xml, not the default 100
 
