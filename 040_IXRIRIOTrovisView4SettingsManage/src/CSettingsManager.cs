@@ -267,13 +267,8 @@ namespace IXRIRIO.TrovisView4SettingsManager
 			}
 
 			// a module only in the registry gets what the family config gives for an absent value
-			CFamilyConfig family;
-			CModuleConfig module;
-			if (CFamilyConfig.families.TryGetValue(a_strModuleFullKey.Split('\\')[0], out family) && family.modules.TryGetValue(a_strModuleFullKey, out module))
-			{
-				return module.getFilenameFormatString(a_strVersion);
-			}
-			return "";
+			CModuleConfig module = findModuleConfig(a_strModuleFullKey);
+			return module != null ? module.getFilenameFormatString(a_strVersion) : "";
 		}
 
 		public static void setFilenameFormatString(string a_strModuleFullKey, string a_strVersion, string a_strFilenameFormat)
@@ -290,13 +285,8 @@ namespace IXRIRIO.TrovisView4SettingsManager
 			}
 
 			// a module only in the registry gets what the family config gives for an absent value
-			CFamilyConfig family;
-			CModuleConfig module;
-			if (CFamilyConfig.families.TryGetValue(a_strModuleFullKey.Split('\\')[0], out family) && family.modules.TryGetValue(a_strModuleFullKey, out module))
-			{
-				return module.isFilenameFormatEnabled;
-			}
-			return false;
+			CModuleConfig module = findModuleConfig(a_strModuleFullKey);
+			return module != null && module.isFilenameFormatEnabled;
 		}
 
 		/// <summary>
@@ -305,13 +295,16 @@ namespace IXRIRIO.TrovisView4SettingsManager
 		/// </summary>
 		public static string getModuleVersion(string a_strModuleFullKey)
 		{
+			CModuleConfig module = findModuleConfig(a_strModuleFullKey);
+			return module != null ? module.version : m_LocalMachineTrovisRegistry.readModuleVersion(a_strModuleFullKey);
+		}
+
+		/// <summary>The family config's entry of a module, null for a module it doesn't list.</summary>
+		private static CModuleConfig findModuleConfig(string a_strModuleFullKey)
+		{
 			CFamilyConfig family;
 			CModuleConfig module;
-			if (CFamilyConfig.families.TryGetValue(a_strModuleFullKey.Split('\\')[0], out family) && family.modules.TryGetValue(a_strModuleFullKey, out module))
-			{
-				return module.version;
-			}
-			return m_LocalMachineTrovisRegistry.readModuleVersion(a_strModuleFullKey);
+			return CFamilyConfig.families.TryGetValue(a_strModuleFullKey.Split('\\')[0], out family) && family.modules.TryGetValue(a_strModuleFullKey, out module) ? module : null;
 		}
 
 		public static void setFilenameFormatEnabled(string a_strModuleFullKey, bool a_bEnabled)
