@@ -171,6 +171,12 @@ namespace IXRIRIO.View4.AutoTestAddOn
             }
         }
 
+        static bool isInvariantNumber(string a_str)
+        {
+            double test;
+            return double.TryParse(a_str, NumberStyles.Float, CultureInfo.InvariantCulture, out test);
+        }
+
         /// <summary>
         /// Accepted forms of var2 are "a..b" for an inclusive range, "&lt;x", "&gt;x", or a
         /// literal. Numeric forms compare var1 as an invariant-culture double, so "5" matches
@@ -178,13 +184,12 @@ namespace IXRIRIO.View4.AutoTestAddOn
         /// </summary>
         bool proofIfVar1PartOfVar2(string var1, string var2)
         {
-            double test;
             if(var2.Contains(".."))
             {
                 string[] fromToValue = var2.Split(new string[] { ".." }, StringSplitOptions.None);
                 // The bounds and var1 are read as invariant-culture numbers. If one of them is no
                 // number, var1 matches only when it equals one of the bound strings.
-                if(double.TryParse(fromToValue[0], NumberStyles.Float, CultureInfo.InvariantCulture, out test) && double.TryParse(fromToValue[1], NumberStyles.Float, CultureInfo.InvariantCulture, out test) && double.TryParse(var1, NumberStyles.Float, CultureInfo.InvariantCulture, out test))
+                if(isInvariantNumber(fromToValue[0]) && isInvariantNumber(fromToValue[1]) && isInvariantNumber(var1))
                 {
                     if(double.Parse(var1, System.Globalization.CultureInfo.InvariantCulture) >= double.Parse(fromToValue[0], CultureInfo.InvariantCulture) && double.Parse(var1, CultureInfo.InvariantCulture) <= double.Parse(fromToValue[1], CultureInfo.InvariantCulture))
                     {
@@ -212,7 +217,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
                 // Only the text after the last "<" is used as the limit. If it or var1 is not
                 // numeric, var2 must match var1 exactly, including the "<".
                 var2 = array[array.Length - 1];
-                if(double.TryParse(var2, NumberStyles.Float, CultureInfo.InvariantCulture, out test) && double.TryParse(var1, NumberStyles.Float, CultureInfo.InvariantCulture, out test))
+                if(isInvariantNumber(var2) && isInvariantNumber(var1))
                 {
                     if (double.Parse(var1, System.Globalization.CultureInfo.InvariantCulture) < double.Parse(var2, CultureInfo.InvariantCulture))
                     {
@@ -239,7 +244,7 @@ namespace IXRIRIO.View4.AutoTestAddOn
             {
                 string[] array = var2.Split(new string[] { ">" }, StringSplitOptions.None);
                 var2 = array[array.Length - 1];
-                if (double.TryParse(var2, NumberStyles.Float, CultureInfo.InvariantCulture, out test) && double.TryParse(var1, NumberStyles.Float, CultureInfo.InvariantCulture, out test))
+                if (isInvariantNumber(var2) && isInvariantNumber(var1))
                 {
                     if (double.Parse(var1, System.Globalization.CultureInfo.InvariantCulture) > double.Parse(var2, CultureInfo.InvariantCulture))
                     {
