@@ -15,15 +15,21 @@ namespace IXRIRIO.Tests.AutoTest
 	[Collection("HostCommunication")]
 	public class AutoTestDeviceTests
 	{
+		/// <summary>A function test on the open module with an empty configuration, as the run window makes it.</summary>
+		private static CFunctionTest newFunctionTest()
+		{
+			CFunctionTestControlUnit controlUnit = new CFunctionTestControlUnit(new AutoTestTests.CKernelEnvironment());
+			controlUnit.TestConfiguration = new CTestConfiguration(CKernel.database);
+			return new CFunctionTest(controlUnit);
+		}
+
 		/// <summary>The watch step's expected-value read on a silent device records the failure and calls back once.</summary>
 		[Fact]
 		public void watchStepCallsBackOnceWhenTheDeviceIsSilent()
 		{
 			CHost.run(() =>
 			{
-				CFunctionTestControlUnit controlUnit = new CFunctionTestControlUnit(new AutoTestTests.CKernelEnvironment());
-				controlUnit.TestConfiguration = new CTestConfiguration(CKernel.database);
-				CFunctionTest functionTest = new CFunctionTest(controlUnit);
+				CFunctionTest functionTest = newFunctionTest();
 				CHost.device.answers = false;
 				int nCallbacks = 0;
 				new CProofWatchParameterTestStep(functionTest, CHost.node(3), new CMonitoringParameterItem(1, 2, 3, 0, "DIA", "", "", "2000")).proofExpectedValue(() => nCallbacks++);
@@ -42,9 +48,7 @@ namespace IXRIRIO.Tests.AutoTest
 		{
 			CHost.run(() =>
 			{
-				CFunctionTestControlUnit controlUnit = new CFunctionTestControlUnit(new AutoTestTests.CKernelEnvironment());
-				controlUnit.TestConfiguration = new CTestConfiguration(CKernel.database);
-				CFunctionTest functionTest = new CFunctionTest(controlUnit);
+				CFunctionTest functionTest = newFunctionTest();
 				int nCallbacks = 0;
 				IBaseTreeNode tagNode = CKernel.database.currentTreeTable.getParameterTreeNodes(CHost.parameter(7)).First();
 				new CProofWatchParameterTestStep(functionTest, tagNode, new CMonitoringParameterItem(1, 7, tagNode.id, 0, "TAG", "", "", "1..10")).proofExpectedValue(() => nCallbacks++);
@@ -73,9 +77,7 @@ namespace IXRIRIO.Tests.AutoTest
 		{
 			CHost.run(() =>
 			{
-				CFunctionTestControlUnit controlUnit = new CFunctionTestControlUnit(new AutoTestTests.CKernelEnvironment());
-				controlUnit.TestConfiguration = new CTestConfiguration(CKernel.database);
-				CDisplayData displayData = new CDisplayData(new CFunctionTest(controlUnit), null);
+				CDisplayData displayData = new CDisplayData(newFunctionTest(), null);
 				CHost.device.answers = false;
 				int nCallbacks = 0, nFailures = 0;
 				displayData.getDisplayDataViaSSP(() => nCallbacks++, new List<int> { 3 }, () => nFailures++);
